@@ -127,6 +127,13 @@ namespace Ralvaria
 			protected override global::System.Type ThresholdType {
 				get { return typeof (LoaderInvoker); }
 			}
+
+			public override void OnDownloadComplete (global::Ralvaria.IUrlDownloader p0, global::System.IO.Stream p1, string p2)
+			{
+				if (id_onDownloadComplete_Lcom_elvavan_urlimageviewhelper_UrlDownloader_Ljava_io_InputStream_Ljava_lang_String_ == IntPtr.Zero)
+					id_onDownloadComplete_Lcom_elvavan_urlimageviewhelper_UrlDownloader_Ljava_io_InputStream_Ljava_lang_String_ = JNIEnv.GetMethodID (JNIEnv.FindClass ("com/elvavan/urlimageviewhelper/UrlImageViewHelper$Loader"), "onDownloadComplete", "(Lcom/elvavan/urlimageviewhelper/UrlDownloader;Ljava/io/InputStream;Ljava/lang/String;)V");
+				JNIEnv.CallVoidMethod (Handle, id_onDownloadComplete_Lcom_elvavan_urlimageviewhelper_UrlDownloader_Ljava_io_InputStream_Ljava_lang_String_, new JValue (p0), new JValue (global::Android.Runtime.InputStreamAdapter.ToLocalJniHandle (p1)), new JValue (JNIEnv.NewString (p2)));
+			}
 		}
 
 		static IntPtr id_getDownloaders;
@@ -247,6 +254,13 @@ namespace Ralvaria
 
 			protected override global::System.Type ThresholdType {
 				get { return typeof (IRequestPropertiesCallbackInvoker); }
+			}
+
+			public global::System.Collections.Generic.IList<global::Org.Apache.Http.INameValuePair> GetHeadersForRequest (global::Android.Content.Context p0, string p1)
+			{
+				if (id_getHeadersForRequest_Landroid_content_Context_Ljava_lang_String_ == IntPtr.Zero)
+					id_getHeadersForRequest_Landroid_content_Context_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "getHeadersForRequest", "(Landroid/content/Context;Ljava/lang/String;)Ljava/util/ArrayList;");
+				return global::Android.Runtime.JavaList<global::Org.Apache.Http.INameValuePair>.FromJniHandle (JNIEnv.CallObjectMethod (Handle, id_getHeadersForRequest_Landroid_content_Context_Ljava_lang_String_, new JValue (p0), new JValue (JNIEnv.NewString (p1))), JniHandleOwnership.TransferLocalRef);
 			}
 
 			static Delegate cb_getHeadersForRequest_Landroid_content_Context_Ljava_lang_String_;

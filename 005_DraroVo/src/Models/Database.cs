@@ -19,6 +19,7 @@ namespace DraroVo.Models
 {
 	internal class Database
 	{
+		public static string dbName = "ZenvariaData.db";
 		private static SQLiteConnection connectionZenvariaData = null;
 
 		private static SQLiteConnection connectionZenvariaDataInitial = null;

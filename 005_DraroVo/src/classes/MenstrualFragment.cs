@@ -75,9 +75,9 @@ namespace DraroVo.classes
         private ShapeDrawable CreateRingDrawable(int today,float progress)
         {
             ringShape = new RingShape(
-                innerRadius: 30,
-                outerRadius: 455,
-                sweepAngle: 45,
+                margin: 30,
+                radius: 455,
+                thickness: 45,
                 today: today);
 
             ringShape.DrawProgress = progress;
@@ -112,7 +112,7 @@ namespace DraroVo.classes
             animator.Update += (sender, e) =>
             {
                 float value = (float)e.Animation.AnimatedValue;
-                ringShape?.SetDrawProgress(value);
+                ringShape?.DrawProgress = value;
                 ringDrawable?.InvalidateSelf();
                 imgShape?.Invalidate();
             };

@@ -16,6 +16,8 @@ namespace Android.Content.Res
 	public class Resources : Java.Lang.Object
 	{
 		readonly Dictionary<int, (string kind, string name)> names = new Dictionary<int, (string, string)> ();
+		readonly Dictionary<(string kind, string name), int> ids = new Dictionary<(string, string), int> ();
+		int nextId = 0x7f7f0000;
 		readonly Dictionary<(string, string), string> values = new Dictionary<(string, string), string> ();
 		readonly Dictionary<string, string[]> arrays = new Dictionary<string, string[]> ();
 		public string ResDir { get; }
@@ -26,9 +28,14 @@ namespace Android.Content.Res
 		{
 			ResDir = resDir;
 			if (resourceClass != null)
-				foreach (var kind in resourceClass.GetNestedTypes ())
+				foreach (var kind in resourceClass.GetNestedTypes ().Where (k => k.Name != "Styleable"))
 					foreach (var f in kind.GetFields (BindingFlags.Public | BindingFlags.Static).Where (f => f.FieldType == typeof (int)))
 						names [(int) f.GetValue (null)] = (kind.Name.ToLowerInvariant (), f.Name);
+			foreach (var kind in typeof (Android.Resource).GetNestedTypes ())
+				foreach (var f in kind.GetFields ().Where (f => f.FieldType == typeof (int)))
+					names.TryAdd ((int) f.GetValue (null), (kind.Name.ToLowerInvariant (), "android:" + f.Name));
+			foreach (var n in names)
+				ids.TryAdd (n.Value, n.Key);
 			var valuesDir = resDir == null ? null : System.IO.Path.Combine (resDir, "values");
 			if (valuesDir != null && Directory.Exists (valuesDir))
 				foreach (var file in Directory.GetFiles (valuesDir, "*.xml"))
@@ -48,7 +55,40 @@ namespace Android.Content.Res
 		public (string kind, string name)? Lookup (int id) => names.TryGetValue (id, out var n) ? n : null;
 
 		public int GetIdentifier (string name, string defType, string defPackage)
-			=> names.FirstOrDefault (p => p.Value.name == name && (defType == null || p.Value.kind == defType.ToLowerInvariant ())).Key;
+		{
+			lock (ids)
+				return defType != null ? (ids.TryGetValue ((defType.ToLowerInvariant (), name), out var id) ? id : 0)
+					: names.FirstOrDefault (p => p.Value.name == name).Key;
+		}
+
+		/// <summary>An id for an @+id/ name the app's Resource class lacks (so printing still names it).</summary>
+		public int NewId (string name)
+		{
+			lock (ids) {
+				if (ids.TryGetValue (("id", name), out var id))
+					return id;
+				ids [("id", name)] = ++nextId;
+				names [nextId] = ("id", name);
+				return nextId;
+			}
+		}
+
+		public Android.Graphics.Drawables.Drawable GetDrawable (int id) => GetDrawable (id, null);
+		public Android.Graphics.Drawables.Drawable GetDrawable (int id, Theme theme)
+		{
+			if (Lookup (id) is var (kind, name) && kind == "color" && values.TryGetValue (("color", name), out var c))
+				return new Android.Graphics.Drawables.ColorDrawable (Android.Graphics.Color.ParseColor (c));
+			return new Android.Graphics.Drawables.ResourceDrawable (id);
+		}
+
+		/// <summary>A dimension ("12dp", "14sp", "3px", "2.5") in pixels.</summary>
+		public static float ParseDimension (string v, Android.Util.DisplayMetrics m)
+		{
+			v = v?.Trim () ?? "0";
+			var num = new string (v.TakeWhile (c => char.IsDigit (c) || c == '.' || c == '-').ToArray ());
+			float f = float.Parse (num.Length == 0 ? "0" : num, System.Globalization.CultureInfo.InvariantCulture);
+			return v.EndsWith ("dp") || v.EndsWith ("dip") ? f * m.Density : v.EndsWith ("sp") ? f * m.ScaledDensity : f;
+		}
 
 		public string GetResourceEntryName (int resid) => Lookup (resid)?.name ?? throw new NotFoundException ("Resource ID #0x" + resid.ToString ("x"));
 
@@ -77,10 +117,7 @@ namespace Android.Content.Res
 		public float GetDimension (int id)
 		{
 			var n = Lookup (id) ?? throw new NotFoundException ("Dimension resource ID #0x" + id.ToString ("x"));
-			var v = values.TryGetValue (("dimen", n.name), out var s) ? s : "0";
-			var num = new string (v.TakeWhile (c => char.IsDigit (c) || c == '.' || c == '-').ToArray ());
-			float f = float.Parse (num.Length == 0 ? "0" : num, System.Globalization.CultureInfo.InvariantCulture);
-			return v.EndsWith ("dp") || v.EndsWith ("dip") || v.EndsWith ("sp") ? f * DisplayMetrics.Density : f;
+			return ParseDimension (values.TryGetValue (("dimen", n.name), out var s) ? s : "0", DisplayMetrics);
 		}
 
 		public int GetDimensionPixelSize (int id) => (int) Math.Round (GetDimension (id));
@@ -100,7 +137,11 @@ namespace Android.Content.Res
 
 		public Stream OpenRawResource (int id) => File.OpenRead (FileOf (id));
 
-		public class Theme : Java.Lang.Object { }
+		public class Theme : Java.Lang.Object
+		{
+			public TypedArray ObtainStyledAttributes (Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray (Android.App.Application.Host.Resources, set, attrs);
+			public TypedArray ObtainStyledAttributes (int[] attrs) => new TypedArray (Android.App.Application.Host.Resources, null, attrs);
+		}
 
 		public class NotFoundException : Java.Lang.RuntimeException
 		{
@@ -111,7 +152,7 @@ namespace Android.Content.Res
 
 	public class Configuration : Java.Lang.Object
 	{
-		public int Orientation = 1;
+		public Orientation Orientation = Orientation.Portrait;
 		public int ScreenWidthDp = 411, ScreenHeightDp = 820, DensityDpi = 420;
 		public float FontScale = 1;
 		public Java.Util.Locale Locale = new Java.Util.Locale ("fa");

@@ -138,6 +138,12 @@ namespace Android.Graphics
 
 		public int GetPixel (int x, int y) => (int) (uint) Sk.GetPixel (x, y);
 		public void SetPixel (int x, int y, int color) => Sk.SetPixel (x, y, (SKColor) (uint) color);
+		public void GetPixels (int[] pixels, int offset, int stride, int x, int y, int width, int height)
+		{
+			for (int r = 0; r < height; r++)
+				for (int c = 0; c < width; c++)
+					pixels [offset + r * stride + c] = GetPixel (x + c, y + r);
+		}
 		public void EraseColor (int color) => Sk.Erase ((SKColor) (uint) color);
 		public void Recycle () { Sk?.Dispose (); Sk = null; }
 		public bool HasAlpha => Sk.AlphaType != SKAlphaType.Opaque;
@@ -285,6 +291,7 @@ namespace Android.Graphics
 		public bool ClipRect (RectF rect) { Sk.ClipRect (rect.ToSK ()); return true; }
 		public bool ClipRect (Rect rect) { Sk.ClipRect (rect.ToSK ()); return true; }
 		public bool ClipRect (float left, float top, float right, float bottom) { Sk.ClipRect (new SKRect (left, top, right, bottom)); return true; }
+		public bool ClipPath (Path path) { Sk.ClipPath (path.Sk, antialias: true); return true; }
 		public void DrawColor (Color color) => Sk.Clear (color.ToSK ());
 		public void DrawColor (int color) => Sk.Clear ((SKColor) (uint) color);
 		public void DrawARGB (int a, int r, int g, int b) => Sk.Clear (new SKColor ((byte) r, (byte) g, (byte) b, (byte) a));
@@ -320,6 +327,7 @@ namespace Android.Graphics
 		public void DrawLine (float startX, float startY, float stopX, float stopY, Paint paint) => Sk.DrawLine (startX, startY, stopX, stopY, paint.Sk);
 		public void DrawPath (Path path, Paint paint) => Sk.DrawPath (path.Sk, paint.Sk);
 		public void DrawText (string text, float x, float y, Paint paint) => Sk.DrawText (text ?? "", x, y, paint.Font, paint.Sk);
+		public void DrawTextOnPath (string text, Path path, float hOffset, float vOffset, Paint paint) => Sk.DrawTextOnPath (text ?? "", path.Sk, hOffset, vOffset, paint.Font, paint.Sk);
 		public void DrawPaint (Paint paint) => Sk.DrawPaint (paint.Sk);
 	}
 

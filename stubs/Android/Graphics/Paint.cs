@@ -43,8 +43,8 @@ namespace Android.Graphics
 			throw new Java.Lang.IllegalArgumentException ("Unknown color");
 		}
 
-		public static int Argb (int alpha, int red, int green, int blue) => (alpha << 24) | ((red & 0xff) << 16) | ((green & 0xff) << 8) | (blue & 0xff);
-		public static int Rgb (int red, int green, int blue) => Argb (255, red, green, blue);
+		public static Color Argb (int alpha, int red, int green, int blue) => new Color ((alpha << 24) | ((red & 0xff) << 16) | ((green & 0xff) << 8) | (blue & 0xff));
+		public static Color Rgb (int red, int green, int blue) => Argb (255, red, green, blue);
 		public static int GetAlphaComponent (int color) => (color >> 24) & 0xff;
 		public static int GetRedComponent (int color) => (color >> 16) & 0xff;
 		public static int GetGreenComponent (int color) => (color >> 8) & 0xff;
@@ -61,6 +61,8 @@ namespace Android.Graphics
 		public static Color Yellow => new Color (unchecked((int) 0xffffff00));
 		public static Color Orange => new Color (unchecked((int) 0xffffa500));
 		public static Color Transparent => new Color (0);
+		public static Color Maroon => new Color (unchecked((int) 0xff800000));
+		public static Color CornflowerBlue => new Color (unchecked((int) 0xff6495ed));
 
 		public static implicit operator int (Color c) => c.ToArgb ();
 		public static bool operator == (Color a, Color b) => a.argb == b.argb;
@@ -202,5 +204,8 @@ namespace Android.Graphics
 		public void AddRoundRect (RectF rect, float rx, float ry, Direction dir) => Sk.AddRoundRect (rect.ToSK (), rx, ry, dir == Direction.Cw ? SKPathDirection.Clockwise : SKPathDirection.CounterClockwise);
 		public void Close () => Sk.Close ();
 		public void Reset () => Sk.Reset ();
+		public enum FillType { Winding, EvenOdd, InverseWinding, InverseEvenOdd }
+		public void SetFillType (FillType ft) => Sk.FillType = (SKPathFillType) (int) ft;
+		public void AddPath (Path src) => Sk.AddPath (src.Sk);
 	}
 }

@@ -51,6 +51,8 @@ namespace Android.Graphics.Drawables.Shapes
 {
 	public abstract class Shape : Java.Lang.Object
 	{
+		protected Shape () { }
+		protected Shape (IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer) { }
 		public abstract void Draw (Canvas canvas, Paint paint);
 	}
 

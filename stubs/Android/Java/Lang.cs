@@ -57,6 +57,11 @@ namespace Java.Lang
 		public static implicit operator Object (double value) => new Double (value);
 		public static implicit operator Object (float value) => new Float (value);
 		public static explicit operator string (Object value) => value?.ToString ();
+		public static explicit operator int (Object value) => value is Integer i ? i.Value : Convert.ToInt32 (value?.ToString (), System.Globalization.CultureInfo.InvariantCulture);
+		public static explicit operator long (Object value) => value is Long l ? l.Value : Convert.ToInt64 (value?.ToString (), System.Globalization.CultureInfo.InvariantCulture);
+		public static explicit operator float (Object value) => value is Float f ? f.Value : Convert.ToSingle (value?.ToString (), System.Globalization.CultureInfo.InvariantCulture);
+		public static explicit operator double (Object value) => value is Double d ? d.Value : Convert.ToDouble (value?.ToString (), System.Globalization.CultureInfo.InvariantCulture);
+		public static explicit operator bool (Object value) => value is Boolean b ? b.Value : bool.Parse (value?.ToString () ?? "false");
 	}
 
 	public interface ICharSequence : IJavaObject, System.Collections.Generic.IEnumerable<char>
@@ -134,6 +139,7 @@ namespace Java.Lang
 		public string SimpleName => Name.Substring (Name.LastIndexOf ('.') + 1);
 		public static Class FromType (Type type) => new Class (JavaBridge.FindClass (JavaBridge.JavaNameOf (type)));
 		public static Class ForName (string name) => new Class (JavaBridge.FindClass (name.Replace ('.', '/')));
+		public Reflect.Field GetDeclaredField (string name) => throw new NoSuchFieldException (name);
 		public override bool Equals (object obj) => obj is Class c && c.Ref.Name == Ref.Name;
 		public override int GetHashCode () => Ref.Name.GetHashCode ();
 		public override string ToString () => "class " + Name;

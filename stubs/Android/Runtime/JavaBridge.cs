@@ -430,7 +430,7 @@ namespace Android.Runtime
 					Type host = t;
 					int colon = conn.IndexOf (':');
 					if (colon >= 0) {
-						host = Type.GetType (conn.Substring (colon + 1).Trim ()) ?? t;
+						host = Type.GetType (conn.Substring (colon + 1).Trim ().Replace ('/', '+')) ?? t; // a nested type is named with '/' there
 						conn = conn.Substring (0, colon);
 					}
 					found = (m, conn, host);

@@ -26,7 +26,7 @@ namespace Android.Views
 	public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 
 	[Register ("android/view/View", DoNotGenerateAcw = true)]
-	public class View : Java.Lang.Object
+	public partial class View : Java.Lang.Object
 	{
 		Context context;
 		ViewStates visibility;
@@ -50,9 +50,10 @@ namespace Android.Views
 
 		public virtual bool PerformClick ()
 		{
-			if (!Enabled || Click == null)
+			if (!Enabled || (Click == null && !HasClickListener))
 				return false;
-			Click (this, EventArgs.Empty);
+			Click?.Invoke (this, EventArgs.Empty);
+			RunClickListener ();
 			return true;
 		}
 
@@ -77,7 +78,7 @@ namespace Android.Views
 	}
 
 	[Register ("android/view/ViewGroup", DoNotGenerateAcw = true)]
-	public class ViewGroup : View
+	public partial class ViewGroup : View
 	{
 		readonly List<View> children = new List<View> ();
 		public ViewGroup (Context context) : base (context) { }
@@ -96,8 +97,9 @@ namespace Android.Views
 			else
 				children.Insert (index, child);
 			child.Parent = this;
+			RaiseChildAdded (child);
 		}
-		public virtual void RemoveView (View child) { if (children.Remove (child)) child.Parent = null; }
+		public virtual void RemoveView (View child) { if (children.Remove (child)) { child.Parent = null; RaiseChildRemoved (child); } }
 		public virtual void RemoveAllViews () { foreach (var c in children) c.Parent = null; children.Clear (); }
 
 		public override View FindViewById (int id)
@@ -146,7 +148,7 @@ namespace Android.Widget
 	using Android.Views;
 
 	[Register ("android/widget/ImageView", DoNotGenerateAcw = true)]
-	public class ImageView : View
+	public partial class ImageView : View
 	{
 		public enum ScaleType { Matrix, FitXy, FitStart, FitCenter, FitEnd, Center, CenterCrop, CenterInside }
 
@@ -172,7 +174,7 @@ namespace Android.Widget
 	}
 
 	[Register ("android/widget/TextView", DoNotGenerateAcw = true)]
-	public class TextView : View
+	public partial class TextView : View
 	{
 		public enum BufferType { Normal, Spannable, Editable }
 
@@ -198,9 +200,20 @@ namespace Android.Widget
 		public virtual void SetText (Java.Lang.ICharSequence value, BufferType type) { text = value?.ToString () ?? ""; TextFormatted = value; OnTextChanged (); }
 		public void SetText (int resId) => Text = Context.GetString (resId);
 		public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
-		void OnTextChanged () => TextChanged?.Invoke (this, new Android.Text.TextChangedEventArgs (text, 0, 0, text.Length));
+		void OnTextChanged () { TextChanged?.Invoke (this, new Android.Text.TextChangedEventArgs (text, 0, 0, text.Length)); Typed (); }
+		partial void Typed ();
 		public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
 		public int LineCount => text.Length == 0 ? 0 : text.Split ('\n').Length;
+		/// <summary>A tap on a text holding a clickable span (a link, a "more" label) clicks that span.</summary>
+		public override bool PerformClick ()
+		{
+			var spans = (TextFormatted as Android.Text.ISpanned)?.GetSpans (0, text.Length, null);
+			var span = spans == null ? null : Array.Find (spans, s => s is Android.Text.Style.ClickableSpan) as Android.Text.Style.ClickableSpan;
+			if (span == null || !Enabled)
+				return base.PerformClick ();
+			span.OnClick (this);
+			return true;
+		}
 	}
 }
 
