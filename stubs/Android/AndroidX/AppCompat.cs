@@ -98,7 +98,7 @@ namespace AndroidX.Fragment.App
 		public void Show (FragmentManager manager, string tag) => manager.BeginTransaction ().Add (this, tag).Commit ();
 		public int Show (FragmentTransaction transaction, string tag) => transaction.Add (this, tag).Commit ();
 		public void ShowNow (FragmentManager manager, string tag) => Show (manager, tag);
-		public void Dismiss () => DismissDialog ();
+		public virtual void Dismiss () => DismissDialog ();
 		public void DismissAllowingStateLoss () => DismissDialog ();
 		public virtual Dialog OnCreateDialog (Bundle savedInstanceState) => new Dialog (RequireContext ());
 		public virtual void OnCancel (IDialogInterface dialog) { }
@@ -155,6 +155,12 @@ namespace AndroidX.AppCompat.App
 		public virtual bool OnSupportNavigateUp () { OnBackPressed (); return true; }
 		public void SupportInvalidateOptionsMenu () => InvalidateOptionsMenu ();
 		public bool SupportRequestWindowFeature (int featureId) => true;
+	}
+
+	public static class AppCompatDelegate
+	{
+		public static bool CompatVectorFromResourcesEnabled { get; set; }
+		public static int DefaultNightMode { get; set; }
 	}
 
 	[Register ("androidx/appcompat/app/AppCompatDialog", DoNotGenerateAcw = true)]
@@ -265,21 +271,6 @@ namespace AndroidX.AppCompat.Widget
 		protected AppCompatImageView (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 	}
 
-	[Register ("androidx/appcompat/widget/AppCompatButton", DoNotGenerateAcw = true)]
-	public class AppCompatButton : Button
-	{
-		public AppCompatButton (Context context) : base (context) { }
-		public AppCompatButton (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		protected AppCompatButton (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
-	}
-
-	[Register ("androidx/appcompat/widget/AppCompatEditText", DoNotGenerateAcw = true)]
-	public class AppCompatEditText : EditText
-	{
-		public AppCompatEditText (Context context) : base (context) { }
-		public AppCompatEditText (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		protected AppCompatEditText (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
-	}
 }
 
 namespace AndroidX.Core.Content
@@ -292,12 +283,6 @@ namespace AndroidX.Core.Content
 		public static void StartForegroundService (Context context, Intent intent) => context.StartForegroundService (intent);
 		public static void StartActivity (Context context, Intent intent, Bundle options) => context.StartActivity (intent);
 		public static Java.IO.File[] GetExternalFilesDirs (Context context, string type) => new [] { context.GetExternalFilesDir (type) };
-	}
-
-	[Register ("androidx/core/content/FileProvider", DoNotGenerateAcw = true)]
-	public class FileProvider : Java.Lang.Object
-	{
-		public static Android.Net.Uri GetUriForFile (Context context, string authority, Java.IO.File file) => Android.Net.Uri.FromFile (file);
 	}
 }
 
@@ -340,13 +325,6 @@ namespace AndroidX.Core.View
 	public static class ViewCompat
 	{
 		public static void SetElevation (Android.Views.View view, float elevation) => view.Elevation = elevation;
-		public static void SetLayoutDirection (Android.Views.View view, int layoutDirection) => view.LayoutDirection = (LayoutDirection) layoutDirection;
-		public static bool IsAttachedToWindow (Android.Views.View view) => view.IsAttachedToWindow;
-	}
-
-	public static class GravityCompat
-	{
-		public const int Start = 8388611, End = 8388613;
 	}
 }
 
@@ -362,11 +340,5 @@ namespace AndroidX.Legacy.Content
 
 namespace AndroidX.Legacy.App
 {
-	/// <summary>The drawer toggle of the legacy support library: syncs nothing, opens and closes its drawer.</summary>
-	public class ActionBarDrawerToggle : Java.Lang.Object
-	{
-		public ActionBarDrawerToggle (Android.App.Activity activity, AndroidX.DrawerLayout.Widget.DrawerLayout drawerLayout, int drawerImageRes, int openDrawerContentDescRes, int closeDrawerContentDescRes) { }
-		public void SyncState () { }
-		public bool DrawerIndicatorEnabled { get; set; }
-	}
+	public class ActionBarDrawerToggle : Java.Lang.Object { }
 }

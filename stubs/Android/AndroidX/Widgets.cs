@@ -1,6 +1,6 @@
 // Stand-in of AndroidX's RecyclerView (adapter, view holder, layout managers, scroll listener),
 // SwipeRefreshLayout, ViewPager with PagerAdapter, ViewPager2, DrawerLayout, CoordinatorLayout and
-// NestedScrollView. A RecyclerView lays out its items (at most AdapterView.MaxRows) as children on
+// NestedScrollView (the last two only hold their children). A RecyclerView lays out its items (at most AdapterView.MaxRows) as children on
 // the UI queue when its adapter is set or notifies a change; a pager holds its current page only.
 using System;
 using System.Collections.Generic;
@@ -197,20 +197,6 @@ namespace AndroidX.RecyclerView.Widget
 		public override bool CanScrollHorizontally () => Orientation == Horizontal;
 	}
 
-	[Register ("androidx/recyclerview/widget/GridLayoutManager", DoNotGenerateAcw = true)]
-	public class GridLayoutManager : LinearLayoutManager
-	{
-		public GridLayoutManager (Context context, int spanCount) : base (context) { SpanCount = spanCount; }
-		public GridLayoutManager (Context context, int spanCount, int orientation, bool reverseLayout) : base (context, orientation, reverseLayout) { SpanCount = spanCount; }
-		public int SpanCount { get; set; }
-	}
-
-	[Register ("androidx/recyclerview/widget/DividerItemDecoration", DoNotGenerateAcw = true)]
-	public class DividerItemDecoration : RecyclerView.ItemDecoration
-	{
-		public const int Horizontal = 0, Vertical = 1;
-		public DividerItemDecoration (Context context, int orientation) { }
-	}
 }
 
 namespace AndroidX.SwipeRefreshLayout.Widget
@@ -249,7 +235,8 @@ namespace AndroidX.ViewPager.Widget
 		public abstract int Count { get; }
 		public abstract bool IsViewFromObject (View view, Java.Lang.Object @object);
 		public virtual Java.Lang.Object InstantiateItem (ViewGroup container, int position) => throw new Java.Lang.Exception ("Required method instantiateItem was not overridden");
-		public virtual void DestroyItem (ViewGroup container, int position, Java.Lang.Object @object) { if (@object is View v) container.RemoveView (v); }
+		public virtual void DestroyItem (ViewGroup container, int position, Java.Lang.Object @object) => DestroyItem ((View) container, position, @object);
+		public virtual void DestroyItem (View container, int position, Java.Lang.Object @object) { if (@object is View v) (container as ViewGroup)?.RemoveView (v); }
 		public virtual int GetItemPosition (Java.Lang.Object @object) => PositionUnchanged;
 		public virtual Java.Lang.ICharSequence GetPageTitleFormatted (int position) => null;
 		public virtual void StartUpdate (ViewGroup container) { }

@@ -136,7 +136,7 @@ namespace Android.App
 		internal void PerformRestart () { if (state == State.Stopped) { OnRestart (); PerformStart (); } }
 		internal void PerformResume () { if (state == State.Resumed) return; if (state == State.Stopped) PerformRestart (); OnResume (); Move (State.Resumed); OnPostResume (); }
 		internal void PerformPause () { if (state != State.Resumed) return; Move (State.Paused); OnPause (); }
-		internal void PerformStop () { if (state == State.Stopped || state == State.Destroyed) return; PerformPause (); Move (State.Stopped); OnStop (); }
+		internal void PerformStop () { if (state != State.Started && state != State.Resumed && state != State.Paused) return; PerformPause (); Move (State.Stopped); OnStop (); }
 		internal void PerformDestroy () { PerformStop (); Move (State.Destroyed); OnDestroy (); foreach (var d in ActivityThread.Dialogs.ToArray ()) if (d.Context == this) d.Dismiss (); }
 		internal void PerformNewIntent (Intent intent) { OnNewIntent (intent); }
 
@@ -166,6 +166,8 @@ namespace Android.App
 		public virtual void OnWindowFocusChanged (bool hasFocus) { }
 		public virtual void OnAttachedToWindow () { }
 		public virtual void OnUserInteraction () { }
+		public virtual bool OnTouchEvent (MotionEvent e) => false;
+		public virtual bool DispatchTouchEvent (MotionEvent ev) => Window.DecorView.DispatchTouchEvent (ev) || OnTouchEvent (ev);
 		public virtual bool OnKeyDown ([GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
 		public virtual void OnLowMemory () { }
 

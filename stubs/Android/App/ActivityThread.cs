@@ -3,17 +3,19 @@
 // service's lists). Public host-side API for the device (stubs/Device) and tests:
 //   ActivityThread.Configure (dataDir, assetsDir, resDir, resourceType, appAssembly)  set up the app
 //   ActivityThread.LauncherType (assembly)        the class marked [Activity (MainLauncher = true)]
-//   ActivityThread.Start (Type | Intent | "Name", extras)  start an activity as the launcher does
+//   ActivityThread.Start (Type | Intent | "Name")  start an activity as the launcher does (returns it)
 //   ActivityThread.Current, Stack                 the shown activity, the back stack (bottom first)
-//   ActivityThread.Run (action | func)            run on the UI thread and wait (exceptions rethrown)
+//   ActivityThread.ShownDialogs, TopDialog        the dialogs on the screen (of the current activity)
+//   ActivityThread.Run (action | func, timeoutMs) run on the UI thread and wait (exceptions rethrown)
 //   ActivityThread.Post (action, delayMs)         queue work on the UI thread
 //   ActivityThread.WaitIdle (timeoutMs, quietMs)  wait until the UI queue and HTTP calls stay quiet
 //   ActivityThread.Wait (ms)                      let time pass (delayed posts and timers run)
 //   ActivityThread.Back ()                        the back key: top dialog, else the activity
 //   ActivityThread.Broadcast (intent)             a system broadcast (BOOT_COMPLETED, …)
-//   ActivityThread.Pick (path)                    answer the pending image picker with a file
-//   Records: Toasts, Dialogs (showing), Notifications (by id), Broadcasts, Intents (implicit ones
-//   started), Errors (exceptions thrown on the UI thread), Services (running).
+//   ActivityThread.ServiceFor (action)            the app's service of that [IntentFilter] (e.g. Firebase's)
+//   ActivityThread.Pick (path)                    answer the pending image picker (PendingPick) with a file
+//   Records: Toasts, Dialogs (showing, all activities), Notifications (by id), Broadcasts, Intents
+//   (implicit ones started), Errors (exceptions thrown on the UI thread), Services (running).
 // Everything that touches activities and views runs on one dedicated UI thread whose
 // SynchronizationContext is the queue, so `await` in activities continues there.
 using System;
@@ -67,9 +69,23 @@ namespace Android.App
 			}));
 		}
 
-		/// <summary>Chooses the app's data folder, assets, resources and assembly (for [BroadcastReceiver]s, activities by name).</summary>
+		/// <summary>A fresh device for the app: its data folder, assets, resources and assembly (for [BroadcastReceiver]s, activities by name).
+		/// What ran before is ended (activities destroyed, services stopped) and the records are cleared.</summary>
 		public static void Configure (string dataDir, string assetsDir, string resDir, Type resourceClass, Assembly appAssembly = null)
 		{
+			if (ui != null)
+				Run (() => {
+					foreach (var a in Stack.Reverse ())
+						Remove (a);
+					foreach (var t in Services.Keys.ToArray ())
+						StopService (t);
+				});
+			WaitIdle ();
+			foreach (var list in new System.Collections.IList [] { Toasts, Dialogs, Broadcasts, Intents, Errors })
+				lock (list) list.Clear ();
+			lock (Notifications) Notifications.Clear ();
+			lock (receivers) receivers.Clear ();
+			PendingPick = null;
 			Application.Configure (new AndroidHost {
 				DataDir = dataDir, Assets = new Content.Res.AssetManager (assetsDir),
 				Resources = new Content.Res.Resources (resDir, resourceClass),
@@ -145,20 +161,27 @@ namespace Android.App
 			Console.Error.WriteLine ("error on the UI thread: " + e);
 		}
 
-		/// <summary>Runs on the UI thread and waits; an exception is rethrown to the caller.</summary>
-		public static void Run (Action action) => Run<object> (() => { action (); return null; });
+		/// <summary>Runs on the UI thread and waits; an exception is rethrown to the caller. A UI thread that stays
+		/// busy past timeoutMs (the app not responding) gives a TimeoutException, and the work is dropped.</summary>
+		public static void Run (Action action, int timeoutMs = Timeout.Infinite) => Run<object> (() => { action (); return null; }, timeoutMs);
 
-		public static T Run<T> (Func<T> func)
+		public static T Run<T> (Func<T> func, int timeoutMs = Timeout.Infinite)
 		{
 			if (IsUiThread)
 				return func ();
-			using var done = new ManualResetEventSlim ();
+			var done = new ManualResetEventSlim ();
 			T result = default;
 			ExceptionDispatchInfo error = null;
+			bool dropped = false;
 			Post (() => {
+				if (Volatile.Read (ref dropped))
+					return;
 				try { result = func (); } catch (Exception e) { error = ExceptionDispatchInfo.Capture (e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e); } finally { done.Set (); }
 			});
-			done.Wait ();
+			if (!done.Wait (timeoutMs)) {
+				Volatile.Write (ref dropped, true);
+				throw new TimeoutException ("the UI thread is busy: the app does not respond");
+			}
 			error?.Throw ();
 			return result;
 		}
@@ -209,18 +232,10 @@ namespace Android.App
 				?? types.FirstOrDefault (t => t.Name == name || t.FullName.EndsWith ("." + name));
 		}
 
-		/// <summary>Starts an activity as the launcher or the activity manager does (extras given as key/value).</summary>
-		public static Activity Start (Type activity, IDictionary<string, string> extras = null)
-		{
-			var intent = new Intent (Application.Context, activity);
-			if (extras != null)
-				foreach (var kv in extras)
-					intent.PutExtra (kv.Key, kv.Value);
-			return Start (intent);
-		}
+		/// <summary>Starts an activity as the launcher or the activity manager does (a new task), on the UI thread; returns it once resumed.</summary>
+		public static Activity Start (Type activity) => Start (new Intent (Application.Context, activity));
 
-		public static Activity Start (string className, IDictionary<string, string> extras = null)
-			=> Start (FindClass (className) ?? throw new ArgumentException ("no activity class " + className), extras);
+		public static Activity Start (string className) => Start (FindClass (className) ?? throw new ArgumentException ("no activity class " + className));
 
 		public static Activity Start (Intent intent) => Run (() => Launch (intent.AddFlags (ActivityFlags.NewTask), null, null, -1));
 
@@ -334,7 +349,19 @@ namespace Android.App
 			Current?.OnBackPressed ();
 		});
 
-		public static Dialog TopDialog { get { lock (Dialogs) return Dialogs.LastOrDefault (); } }
+		/// <summary>The dialogs on the screen: those of the current activity (or of no activity), the top one last.</summary>
+		public static IReadOnlyList<Dialog> ShownDialogs
+		{
+			get {
+				var current = Current;
+				lock (Dialogs)
+					return Dialogs.Where (d => OwnerOf (d.Context) is not Activity a || a == current).ToList ();
+			}
+		}
+
+		public static Dialog TopDialog => ShownDialogs.LastOrDefault ();
+
+		static Activity OwnerOf (Context c) => c as Activity ?? (c as ContextWrapper)?.BaseContext as Activity;
 
 		/// <summary>Answers the pending image picker with a file: RESULT_OK and the file's Uri.</summary>
 		public static bool Pick (string path) => Run (() => {

@@ -92,8 +92,12 @@ namespace Android.App
 
 		public virtual void Show ()
 		{
-			if (IsShowing)
+			if (IsShowing) {
+				lock (ActivityThread.Dialogs)
+					if (!ActivityThread.Dialogs.Contains (this))
+						ActivityThread.Dialogs.Add (this);
 				return;
+			}
 			Create ();
 			IsShowing = true;
 			OnStart ();
@@ -101,6 +105,7 @@ namespace Android.App
 			ShowEvent?.Invoke (this, EventArgs.Empty);
 		}
 
+		/// <summary>Off the screen, still showing (Show puts it back).</summary>
 		public virtual void Hide () { lock (ActivityThread.Dialogs) ActivityThread.Dialogs.Remove (this); }
 
 		public virtual void Dismiss ()

@@ -113,6 +113,7 @@ namespace Android.App
 			if (s.State > 1 && target <= 1) {
 				s.State = 1;
 				f.Stop ();
+				s.Dialog?.Hide ();
 			}
 			if (s.State > 0 && target <= 0) {
 				s.State = 0;
@@ -362,7 +363,7 @@ namespace Android.App
 		public void SetStyle (DialogFragmentStyle style, int theme) { }
 		public void Show (FragmentManager manager, string tag) => manager.BeginTransaction ().Add (this, tag).Commit ();
 		public int Show (FragmentTransaction transaction, string tag) => transaction.Add (this, tag).Commit ();
-		public void Dismiss () => DismissDialog ();
+		public virtual void Dismiss () => DismissDialog ();
 		public void DismissAllowingStateLoss () => DismissDialog ();
 		public virtual Dialog OnCreateDialog (Bundle savedInstanceState) => new Dialog (Activity);
 		public virtual void OnCancel (IDialogInterface dialog) { }

@@ -1,6 +1,5 @@
 // Stand-in of the Android packages the app barely uses or names only in using lines:
-// android.renderscript (a Gaussian blur done with SkiaSharp), graphics drawables (ShapeDrawable,
-// GradientDrawable), android.widget.Scroller, input connections, org.json's JSONObject, and one
+// android.renderscript (a Gaussian blur done with SkiaSharp), ShapeDrawable, android.widget.Scroller, input connections, org.json's JSONObject, and one
 // type each for android.transition, icu.text, text.format, telephony, speech, print, nfc,
 // location, app.role and annotation; Xamarin.Android.Net's HTTP handler.
 using System;
@@ -91,17 +90,6 @@ namespace Android.Graphics.Drawables
 		public void InvalidateSelf () { }
 	}
 
-	[Register ("android/graphics/drawable/GradientDrawable", DoNotGenerateAcw = true)]
-	public class GradientDrawable : Drawable
-	{
-		public Color Color { get; private set; }
-		public float CornerRadius { get; set; }
-		public void SetColor (Color color) => Color = color;
-		public void SetColor (int argb) => Color = new Color (argb);
-		public void SetStroke (int width, Color color) { }
-		public void SetCornerRadius (float radius) => CornerRadius = radius;
-		public override void Draw (Canvas canvas) => canvas.DrawColor (Color);
-	}
 }
 
 namespace Android.Widget
@@ -181,10 +169,7 @@ namespace Android.Content.Res
 
 namespace Android.Transitions
 {
-	public static class TransitionManager
-	{
-		public static void BeginDelayedTransition (Views.ViewGroup sceneRoot) { }
-	}
+	public static class TransitionManager { }
 }
 
 namespace Android.Icu.Text
@@ -194,27 +179,17 @@ namespace Android.Icu.Text
 
 namespace Android.Text.Format
 {
-	public static class DateUtils
-	{
-		public const long SecondInMillis = 1000, MinuteInMillis = 60000, HourInMillis = 3600000, DayInMillis = 86400000;
-		public static bool IsToday (long when) => DateTimeOffset.FromUnixTimeMilliseconds (when).LocalDateTime.Date == DateTime.Today;
-	}
+	public static class DateUtils { }
 }
 
 namespace Android.Telephony
 {
-	public class TelephonyManager : Java.Lang.Object
-	{
-		public string NetworkOperatorName => "";
-	}
+	public class TelephonyManager : Java.Lang.Object { }
 }
 
 namespace Android.Speech
 {
-	public static class RecognizerIntent
-	{
-		public const string ActionRecognizeSpeech = "android.speech.action.RECOGNIZE_SPEECH", ExtraLanguageModel = "android.speech.extra.LANGUAGE_MODEL", ExtraResults = "android.speech.extra.RESULTS";
-	}
+	public static class RecognizerIntent { }
 }
 
 namespace Android.Print
@@ -239,8 +214,7 @@ namespace Android.App.Roles
 
 namespace Android.Annotation
 {
-	[AttributeUsage (AttributeTargets.All)]
-	public sealed class TargetApiAttribute : Attribute { public int Value { get; set; } }
+	public sealed class TargetApiAttribute : Attribute { }
 }
 
 namespace Java.Lang.Reflect

@@ -61,56 +61,8 @@ namespace Java.Util
 	}
 }
 
-namespace Java.Net
-{
-	public class URL : Java.Lang.Object
-	{
-		public URL (string spec) { Spec = spec; }
-		public string Spec { get; }
-		public override string ToString () => Spec;
-	}
-}
-
-namespace Java.Nio
-{
-	public class ByteBuffer : Java.Lang.Object
-	{
-		public byte[] Array { get; }
-		ByteBuffer (byte[] a) { Array = a; }
-		public static ByteBuffer Allocate (int capacity) => new ByteBuffer (new byte [capacity]);
-		public static ByteBuffer Wrap (byte[] array) => new ByteBuffer (array);
-	}
-}
-
-namespace Java.Security
-{
-	public class MessageDigest : Java.Lang.Object
-	{
-		readonly System.Security.Cryptography.HashAlgorithm h;
-		MessageDigest (System.Security.Cryptography.HashAlgorithm h) { this.h = h; }
-		public static MessageDigest GetInstance (string algorithm) => new MessageDigest (algorithm.ToUpperInvariant ().Replace ("-", "") switch {
-			"MD5" => System.Security.Cryptography.MD5.Create (), "SHA1" => System.Security.Cryptography.SHA1.Create (), _ => System.Security.Cryptography.SHA256.Create () });
-		public byte[] Digest (byte[] input) => h.ComputeHash (input);
-	}
-}
-
-namespace Java.Util.Zip
-{
-	public class CRC32 : Java.Lang.Object
-	{
-		uint crc = 0xffffffff;
-		public void Update (byte[] b) { foreach (var x in b) { crc ^= x; for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320 & (uint) -(int) (crc & 1)); } }
-		public long Value => ~crc & 0xffffffffL;
-		public void Reset () => crc = 0xffffffff;
-	}
-}
-
-namespace Java.Lang.Ref
-{
-	public class WeakReference : Java.Lang.Object
-	{
-		readonly System.WeakReference<object> r;
-		public WeakReference (Java.Lang.Object referent) { r = new System.WeakReference<object> (referent); }
-		public Java.Lang.Object Get () => r.TryGetTarget (out var t) ? t as Java.Lang.Object : null;
-	}
-}
+namespace Java.Net { public class URL : Java.Lang.Object { } }
+namespace Java.Nio { public class ByteBuffer : Java.Lang.Object { } }
+namespace Java.Security { public class MessageDigest : Java.Lang.Object { } }
+namespace Java.Util.Zip { public class CRC32 : Java.Lang.Object { } }
+namespace Java.Lang.Ref { public class WeakReference : Java.Lang.Object { } }

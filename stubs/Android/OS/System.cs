@@ -1,6 +1,7 @@
-// Stand-in of the rest of android.os (Vibrator, PowerManager, Environment, Process, SystemClock,
-// CountDownTimer), android.util (Log to standard error, TypedValue), android.media (a MediaPlayer
-// that plays nothing but keeps its state, AudioManager, AudioAttributes) and java.lang.JavaSystem.
+// Stand-in of the rest of android.os (Vibrator, PowerManager, Environment, Process),
+// android.util (Log to standard error, TypedValue), android.media (a MediaPlayer
+// that plays nothing but keeps its state, AudioManager, AudioAttributes), ParcelFileDescriptor with
+// java.io.FileDescriptor, and java.lang.JavaSystem.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -23,6 +24,17 @@ namespace Android.OS
 		public const int DefaultAmplitude = -1;
 		public static VibrationEffect CreateOneShot (long milliseconds, int amplitude) => new VibrationEffect ();
 		public static VibrationEffect CreateWaveform (long[] timings, int repeat) => new VibrationEffect ();
+	}
+
+	[Flags] public enum ParcelFileMode { ReadOnly = 268435456, WriteOnly = 536870912, ReadWrite = 805306368, Create = 134217728, Truncate = 67108864 }
+
+	/// <summary>An open file: its descriptor is the file's path here.</summary>
+	public class ParcelFileDescriptor : Java.Lang.Object, IDisposable
+	{
+		public Java.IO.FileDescriptor FileDescriptor { get; private set; }
+		public static ParcelFileDescriptor Open (Java.IO.File file, ParcelFileMode mode) => file.Exists () ? new ParcelFileDescriptor { FileDescriptor = new Java.IO.FileDescriptor (file.AbsolutePath) } : throw new Java.IO.FileNotFoundException (file.AbsolutePath);
+		public void Close () { }
+		public override void Dispose () { }
 	}
 
 	[Register ("android/os/PowerManager", DoNotGenerateAcw = true)]
@@ -50,34 +62,6 @@ namespace Android.OS
 		public static void KillProcess (int pid) { foreach (var a in App.ActivityThread.Stack) a.Finish (); }
 	}
 
-	public static class SystemClock
-	{
-		public static long ElapsedRealtime () => System.Environment.TickCount64;
-		public static long UptimeMillis () => System.Environment.TickCount64;
-		public static void Sleep (long ms) => System.Threading.Thread.Sleep ((int) ms);
-	}
-
-	/// <summary>Ticks on the UI queue every interval until the end.</summary>
-	[Register ("android/os/CountDownTimer", DoNotGenerateAcw = true)]
-	public abstract class CountDownTimer : Java.Lang.Object
-	{
-		readonly long total, interval;
-		long end;
-		bool cancelled;
-		protected CountDownTimer (long millisInFuture, long countDownInterval) { total = millisInFuture; interval = countDownInterval; }
-		public abstract void OnTick (long millisUntilFinished);
-		public abstract void OnFinish ();
-		public CountDownTimer Start () { cancelled = false; end = System.Environment.TickCount64 + total; Tick (); return this; }
-		public void Cancel () => cancelled = true;
-		void Tick ()
-		{
-			if (cancelled) return;
-			long left = end - System.Environment.TickCount64;
-			if (left <= 0) { OnFinish (); return; }
-			OnTick (left);
-			App.ActivityThread.Post (Tick, Math.Min (interval, left));
-		}
-	}
 }
 
 namespace Android.Util
@@ -116,14 +100,11 @@ namespace Android.Media
 	public enum RingerMode { Silent = 0, Vibrate = 1, Normal = 2 }
 	public enum AudioUsageKind { Unknown = 0, Media = 1, Notification = 5, NotificationRingtone = 6, Alarm = 4 }
 	public enum AudioContentType { Unknown = 0, Speech = 1, Music = 2, Movie = 3, Sonification = 4 }
-	public enum Stream { VoiceCall = 0, System = 1, Ring = 2, Music = 3, Alarm = 4, Notification = 5 }
 
 	[Register ("android/media/AudioManager", DoNotGenerateAcw = true)]
 	public class AudioManager : Java.Lang.Object
 	{
 		public RingerMode RingerMode { get; set; } = RingerMode.Normal;
-		public int GetStreamVolume (Stream streamType) => 5;
-		public int GetStreamMaxVolume (Stream streamType) => 15;
 		public bool SpeakerphoneOn { get; set; }
 	}
 
@@ -157,8 +138,8 @@ namespace Android.Media
 		public static MediaPlayer Create (Context context, int resid) { context.Resources.FileOf (resid); return new MediaPlayer { DataSource = "res:" + resid }; }
 		public static MediaPlayer Create (Context context, Net.Uri uri) => new MediaPlayer { DataSource = uri?.ToString () };
 		public void SetDataSource (string path) => DataSource = path;
+		public void SetDataSource (Java.IO.FileDescriptor fd) => DataSource = fd.Path;
 		public void SetDataSource (Context context, Net.Uri uri) => DataSource = uri?.ToString ();
-		public void SetAudioStreamType (Stream streamtype) { }
 		public void SetAudioAttributes (AudioAttributes attributes) { }
 		public void SetVolume (float left, float right) { }
 		public void Prepare () { }
@@ -192,12 +173,16 @@ namespace Android.Media
 	public enum MediaError { Unknown = 1, ServerDied = 100 }
 	public enum MediaInfo { Unknown = 1, VideoRenderingStart = 3, BufferingStart = 701, BufferingEnd = 702 }
 
-	public static class RingtoneManager
-	{
-		public static Net.Uri GetDefaultUri (RingtoneType type) => Net.Uri.Parse ("content://settings/system/notification_sound");
-	}
+}
 
-	public enum RingtoneType { Ringtone = 1, Notification = 2, Alarm = 4, All = 7 }
+namespace Java.IO
+{
+	public sealed class FileDescriptor : Java.Lang.Object
+	{
+		internal string Path;
+		internal FileDescriptor (string path) { Path = path; }
+		public bool Valid () => System.IO.File.Exists (Path);
+	}
 }
 
 namespace Java.Lang

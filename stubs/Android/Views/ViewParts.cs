@@ -320,27 +320,6 @@ namespace Android.Views.Animations
 		public ScaleAnimation (float fromX, float toX, float fromY, float toY, Dimension pivotXType, float pivotXValue, Dimension pivotYType, float pivotYValue) { }
 	}
 
-	public class TranslateAnimation : Animation
-	{
-		public TranslateAnimation (float fromXDelta, float toXDelta, float fromYDelta, float toYDelta) { }
-	}
-
-	public class AlphaAnimation : Animation
-	{
-		public AlphaAnimation (float fromAlpha, float toAlpha) { }
-	}
-
-	public class RotateAnimation : Animation
-	{
-		public RotateAnimation (float fromDegrees, float toDegrees) { }
-		public RotateAnimation (float fromDegrees, float toDegrees, Dimension pivotXType, float pivotXValue, Dimension pivotYType, float pivotYValue) { }
-	}
-
-	public class AnimationSet : Animation
-	{
-		public AnimationSet (bool shareInterpolator) { }
-		public void AddAnimation (Animation a) { }
-	}
 
 	public static class AnimationUtils
 	{
@@ -360,20 +339,8 @@ namespace Android.Views.Animations
 		public virtual float GetInterpolation (float input) => 1 - (1 - input) * (1 - input);
 	}
 
-	public class AccelerateInterpolator : Java.Lang.Object, IInterpolator
-	{
-		public virtual float GetInterpolation (float input) => input * input;
-	}
-
 	public class BounceInterpolator : Java.Lang.Object, IInterpolator
 	{
-		public virtual float GetInterpolation (float input) => input;
-	}
-
-	public class OvershootInterpolator : Java.Lang.Object, IInterpolator
-	{
-		public OvershootInterpolator () { }
-		public OvershootInterpolator (float tension) { }
 		public virtual float GetInterpolation (float input) => input;
 	}
 }

@@ -280,6 +280,8 @@ namespace Android.Widget
 		public event EventHandler<ScrollEventArgs> Scroll;
 		public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
 		public void SmoothScrollToPosition (int position) { }
+		public bool RequestFocusFromTouch () => RequestFocus ();
+		public void InvalidateViews () => RequestRows ();
 		public void SetSelection (int position) { }
 		public void SetSelectionFromTop (int position, int y) { }
 
@@ -314,15 +316,6 @@ namespace Android.Widget
 		}
 		/// <summary>A tap on a row: ItemClick with the row's view (headers counted, as Android does).</summary>
 		public bool ClickRow (int position) => PerformItemClick (GetChildAt (position), position, GetItemIdAtPosition (position - headers.Count));
-	}
-
-	[Register ("android/widget/GridView", DoNotGenerateAcw = true)]
-	public class GridView : AbsListView
-	{
-		public GridView (Context context) : base (context) { }
-		public GridView (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		protected GridView (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
-		public int NumColumns { get; set; }
 	}
 
 	[Register ("android/widget/AbsSpinner", DoNotGenerateAcw = true)]

@@ -1,4 +1,4 @@
-// Stand-in of android.text's input types, TextUtils, Editable and TextWatcher, Html, Linkify, and of
+// Stand-in of android.text's input types, TextUtils, Editable and TextWatcher, Linkify, key listeners, and of
 // android.webkit: a WebView that keeps the address (or data) it was given and tells its clients
 // that the page started and finished loading; nothing is fetched or drawn.
 using System;
@@ -45,13 +45,6 @@ namespace Android.Text
 		public static bool IsEmpty (Java.Lang.ICharSequence str) => str == null || str.Length () == 0;
 		public static string Join (string delimiter, IEnumerable<string> tokens) => string.Join (delimiter, tokens);
 
-		public sealed class TruncateAt : Java.Lang.Object
-		{
-			readonly string name;
-			TruncateAt (string name) { this.name = name; }
-			public static readonly TruncateAt Start = new TruncateAt ("START"), Middle = new TruncateAt ("MIDDLE"), End = new TruncateAt ("END"), Marquee = new TruncateAt ("MARQUEE");
-			public override string ToString () => name;
-		}
 	}
 
 	public interface IEditable : Java.Lang.ICharSequence
@@ -88,18 +81,6 @@ namespace Android.Text
 		public IEditable Editable { get; }
 	}
 
-	public enum FromHtmlOptions { ModeLegacy = 0, ModeCompact = 63 }
-
-	/// <summary>HTML to plain text (tags dropped, line breaks kept, entities decoded).</summary>
-	public static class Html
-	{
-		public static Java.Lang.ICharSequence FromHtml (string source) => FromHtml (source, FromHtmlOptions.ModeLegacy);
-		public static Java.Lang.ICharSequence FromHtml (string source, FromHtmlOptions flags)
-		{
-			var t = Regex.Replace (source ?? "", "<(br|/p|/div)[^>]*>", "\n", RegexOptions.IgnoreCase);
-			return new Java.Lang.String (WebUtility.HtmlDecode (Regex.Replace (t, "<[^>]*>", "")).Trim ());
-		}
-	}
 }
 
 namespace Android.Text.Util
@@ -273,14 +254,4 @@ namespace Android.Text.Method
 		public InputTypes InputType => InputTypes.ClassPhone;
 	}
 
-	public class DigitsKeyListener : Java.Lang.Object, IKeyListener
-	{
-		public static DigitsKeyListener GetInstance (string accepted) => new DigitsKeyListener ();
-		public InputTypes InputType => InputTypes.ClassNumber;
-	}
-
-	public class PasswordTransformationMethod : Java.Lang.Object
-	{
-		public static PasswordTransformationMethod Instance { get; } = new PasswordTransformationMethod ();
-	}
 }

@@ -36,7 +36,6 @@ namespace Android.Widget
 		public Android.Text.Method.IKeyListener KeyListener { get; set; }
 		public InputTypes InputType { get; set; } = InputTypes.ClassText;
 		public GravityFlags Gravity { get; set; }
-		public TextUtils.TruncateAt Ellipsize { get; set; }
 		public int MinLines { get; set; }
 		public int ImeOptions { get; set; }
 		public bool LinksClickable { get; set; }
@@ -100,16 +99,6 @@ namespace Android.Widget
 		public void SetSelection (int index) => SetSelection (index, index);
 		public void SetSelection (int start, int stop) { SelectionStart = Math.Clamp (start, 0, Text.Length); SelectionEnd = Math.Clamp (stop, 0, Text.Length); }
 		public void SelectAll () => SetSelection (0, Text.Length);
-	}
-
-	[Register ("android/widget/AutoCompleteTextView", DoNotGenerateAcw = true)]
-	public class AutoCompleteTextView : EditText
-	{
-		public AutoCompleteTextView (Context context) : base (context) { }
-		public AutoCompleteTextView (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		public int Threshold { get; set; }
-		public void SetAdapter<T> (T adapter) where T : IListAdapter => Adapter = adapter;
-		public IListAdapter Adapter { get; private set; }
 	}
 
 	[Register ("android/widget/Button", DoNotGenerateAcw = true)]
@@ -215,6 +204,7 @@ namespace Android.Widget
 		public LinearLayout (Context context) : base (context) { }
 		public LinearLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public LinearLayout (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
+		public LinearLayout (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr) { }
 		protected LinearLayout (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 		public Orientation Orientation { get; set; }
 		public float WeightSum { get; set; }
@@ -265,6 +255,7 @@ namespace Android.Widget
 		public FrameLayout (Context context) : base (context) { }
 		public FrameLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public FrameLayout (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
+		public FrameLayout (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr) { }
 		protected FrameLayout (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 		public Drawable Foreground { get; set; }
 
@@ -285,6 +276,7 @@ namespace Android.Widget
 		public RelativeLayout (Context context) : base (context) { }
 		public RelativeLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public RelativeLayout (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
+		public RelativeLayout (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr) { }
 		protected RelativeLayout (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 		public GravityFlags Gravity { get; set; }
 		public void SetGravity (GravityFlags gravity) => Gravity = gravity;
@@ -360,16 +352,6 @@ namespace Android.Widget
 		protected ViewSwitcher (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 		public View NextView => GetChildAt ((DisplayedChild + 1) % Math.Max (1, ChildCount));
 		public void Reset () => DisplayedChild = 0;
-	}
-
-	[Register ("android/widget/ViewFlipper", DoNotGenerateAcw = true)]
-	public class ViewFlipper : ViewAnimator
-	{
-		public ViewFlipper (Context context) : base (context) { }
-		public ViewFlipper (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		public int FlipInterval { get; set; }
-		public void StartFlipping () { }
-		public void StopFlipping () { }
 	}
 
 	[Register ("android/widget/ProgressBar", DoNotGenerateAcw = true)]
@@ -455,15 +437,6 @@ namespace Android.Widget
 		}
 		public class StartTrackingTouchEventArgs : EventArgs { public StartTrackingTouchEventArgs (SeekBar seekBar) { SeekBar = seekBar; } public SeekBar SeekBar { get; } }
 		public class StopTrackingTouchEventArgs : EventArgs { public StopTrackingTouchEventArgs (SeekBar seekBar) { SeekBar = seekBar; } public SeekBar SeekBar { get; } }
-	}
-
-	[Register ("android/widget/RatingBar", DoNotGenerateAcw = true)]
-	public class RatingBar : AbsSeekBar
-	{
-		public RatingBar (Context context) : base (context) { }
-		public RatingBar (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		public float Rating { get; set; }
-		public int NumStars { get; set; } = 5;
 	}
 
 	[Register ("android/widget/NumberPicker", DoNotGenerateAcw = true)]
