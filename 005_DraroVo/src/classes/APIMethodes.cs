@@ -1479,7 +1479,7 @@ namespace DraroVo.classes
         }
 
         /// <summary>
-        /// Returns the trimmed reply unchanged, or "-2" when the request fails.
+        /// Returns the trimmed reply unchanged, or "-1" when the request fails.
         /// </summary>
         public string ForgetPasswordChangePassword(string Username, string VerifyCode, string Password)
         {
@@ -1502,7 +1502,7 @@ namespace DraroVo.classes
             }
             catch
             {
-                return "-2";
+                return "-1";
             }
         }
         /// <summary>
