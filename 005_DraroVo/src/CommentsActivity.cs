@@ -20,7 +20,7 @@ namespace DraroVo
     [Activity(Label = "CommentsActivity", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class CommentsActivity : AndroidX.AppCompat.App.AppCompatActivity
     {
-        private static Pattern URL_PATTERN = Pattern.Compile("(https?:\\/\\/(?:www\\.|(?!www))[a-zA-Z0-9][a-zA-Z0-9-]+[a-zA-Z0-9]\\.[^\\s]{2,}|www\\.[a-zA-Z0-9][a-zA-Z0-9-]+[a-zA-Z0-9]\\.[^\\s]{2,}|https?:\\/\\/(?:www\\.|(?!www))[a-zA-Z0-9]\\.[^\\s]{2,}|www\\.[a-zA-Z0-9]\\.[^\\s]{2,})", RegexOptions.CaseInsensitive | RegexOptions.Multiline | RegexOptions.DotAll);
+        private static Pattern URL_PATTERN = Pattern.Compile("(https?:\\/\\/(?:www\\.|(?!www))[a-zA-Z0-9][a-zA-Z0-9-]+[a-zA-Z0-9]\\.[^\\s]{2,}|www\\.[a-zA-Z0-9][a-zA-Z0-9-]+[a-zA-Z0-9]\\.[^\\s]{2,}|https?:\\/\\/(?:www\\.|(?!www))[a-zA-Z0-9]\\.[^\\s]{2,}|www\\.[a-zA-Z0-9]\\.[^\\s]{2,})", RegexOptions.CaseInsensitive | RegexOptions.Multiline | RegexOptions.Dotall);
         
         List<CommentPost> comments;
         ListView ListComments;

@@ -9,16 +9,11 @@ using DraroVo.Models;
 
 namespace DraroVo
 {
-    // Out of the build: QuestionsActivity.cs, PostActivity.cs, ZenvariaService.cs.
+    // Out of the build: QuestionsActivity.cs, ZenvariaService.cs.
     public class QuestionsActivity : AppCompatActivity
     {
         public static int PaperCount = 0, QuestionCount = 0;
         public static bool AllowQuestionUpdate = true;
-    }
-
-    public class PostActivity : AppCompatActivity
-    {
-        public static int PaperCount;
     }
 
     public class ZenvariaService
@@ -31,8 +26,4 @@ namespace DraroVo
     public class ActiveActivity : AppCompatActivity { }
     public class SendingActivationCodeActivity : AppCompatActivity { }
     public class CalendarActivity : AppCompatActivity { }
-    public class PostListMessageActivity : AppCompatActivity
-    {
-        public static int CountShow;
-    }
 }

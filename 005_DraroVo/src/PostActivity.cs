@@ -321,7 +321,7 @@ namespace DraroVo
                             ThreadPool.QueueUserWorkItem(state =>
                             {
                                 Models.Post[] resultFav = db.GetTableData<Post>("ZenvariaData.db").ToArray();
-                                var PinnedPost = from a in resultFav where a.Pinned = a.Body != null orderby a.Id descending select a;
+                                var PinnedPost = from a in resultFav where a.Pinned && a.Body != null orderby a.Id descending select a;
                                 RunOnUiThread(() =>
                                 {
                                     adapter.SetItems(PinnedPost);

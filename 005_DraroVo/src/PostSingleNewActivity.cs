@@ -349,7 +349,7 @@ namespace DraroVo
                                 try
                                 {
                                     string playerHtml = DraroVo.classes.APIMethodes.shared.GetPlayerById(Id);
-                                    if (!string.IsNullOrEmpty(playerHtml))
+                                    if (!string.IsNullOrEmpty(playerHtml) && playerHtml != "-1")
                                     {
                                         playerHtml = playerHtml.Replace("src='/uploads", "src='" + GeneralMethods.ZenvariaCDN + "/uploads");
                                         body = body.Replace(m.Value, playerHtml);
@@ -757,7 +757,7 @@ namespace DraroVo
                 this.context = context;
             }
 
-            public bool ShouldOverrideUrlLoadingFunction(WebView view, string url)
+            public override bool ShouldOverrideUrlLoading(WebView view, string url)
             {
                 url = url.ToLower();
                 offline = false;

@@ -6,7 +6,7 @@ using AndroidX.AppCompat.App;
 using AndroidX.RecyclerView.Widget;
 using FFImageLoading;
 using FFImageLoading.Work;
-using DraroVo.Classes;
+using DraroVo.classes;
 using DraroVo.Models;
 using System;
 using System.Collections.Generic;
