@@ -16,6 +16,7 @@ using ImageViews.Rounded;
 using Newtonsoft.Json.Linq;
 using DraroVo.classes;
 using DraroVo.Models;
+using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 
 namespace DraroVo
 {

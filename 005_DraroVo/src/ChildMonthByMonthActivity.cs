@@ -7,7 +7,7 @@ using Android.Widget;
 using RadioGroup = Android.Widget.RadioGroup;
 using DraroVo.Models;
 using DraroVo.classes;
-using DraroVo.classes.Request;
+using DraroVo.classes.Requests;
 using Color = Android.Graphics.Color;
 using Path = System.IO.Path;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;

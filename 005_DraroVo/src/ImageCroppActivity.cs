@@ -55,7 +55,7 @@ namespace DraroVo
             editor.Crop(new System.Drawing.Rectangle(), false);
             string path = Application.Context.FilesDir.AbsolutePath;
             string fileName = System.IO.Path.Combine(path, "AlbumChild.png");
-            GM.SaveImageInPath(editor.Bitmap, path, "AlbumChild.png", CompressFormat.Png);
+            GM.SaveImageInPath(editor.Bitmap, path, "AlbumChild", CompressFormat.Png);
             SetResult(Result.Ok);
             Finish();
             OverridePendingTransition(Resource.Animation.abc_slide_in_top, Resource.Animation.abc_slide_out_bottom);

@@ -138,10 +138,10 @@ namespace DraroVo
                 if (listStickersCat != null && listStickersCat.Count != 0)
                 {
                     foreach (StickersCategory st in listStickersCat)
-                        db.InserToTable(st);
+                        db.InserToTable(st, "ZenvariaData.db");
                     liststickCat = db.GetStickerCategory(false);
                     MainActivity.PInfo.StickerVersionCode = liststickCat.Max(c => c.VersionCode);
-                    bool done = db.InsertOrUpdateTable(MainActivity.PInfo);
+                    bool done = db.InsertOrUpdateTable(MainActivity.PInfo, "ZenvariaData.db");
                     if (!done)
                         RunOnUiThread(() =>
                         {

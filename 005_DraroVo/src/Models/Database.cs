@@ -258,7 +258,7 @@ namespace DraroVo.Models
 			{
 				StickersCategory cat = tbl as StickersCategory;
 				SQLiteConnection sQLiteConnection6 = createDatabaseZenvariaData(new StickersCategory());
-				StickersCategory stickersCategory = sQLiteConnection6.Query<StickersCategory>("select Id from StickersCategory where id = ?", cat.id).FirstOrDefault();
+				StickersCategory stickersCategory = sQLiteConnection6.Query<StickersCategory>("select * from StickersCategory where id = ?", cat.id).FirstOrDefault();
 				GeneralMethods generalMethods = new GeneralMethods();
 				string text = Android.App.Application.Context.FilesDir.AbsolutePath + "/stickers/main";
 				if (stickersCategory == null)
@@ -377,7 +377,7 @@ namespace DraroVo.Models
 				List<ChildMeasurement> list = null;
 				if (MainActivity.ActiveChild != null)
 				{
-					list = sQLiteConnection12.Query<ChildMeasurement>("select * from ChildMeasurement where InputDate = ? and ChildId = ?", childMeasurement.InputDate, MainActivity.ActiveChild.id);
+					list = sQLiteConnection12.Query<ChildMeasurement>("select * from ChildMeasurement where InputDate = ? and ChildId = ?", childMeasurement.InputDate, childMeasurement.ChildId);
 				}
 
 				if (list == null)

@@ -20,7 +20,7 @@ namespace DraroVo.classes
             if (tooltipView.ChartDataPoint is WeightToHeight)
             {
                 textview1.Text = "آخرین داده وارد شده";
-                textView2.Text = "وزن: " + ((WeightToHeight)tooltipView.ChartDataPoint).Height.ToString() + " کیلوگرم" + "\n" + "قد: " + ((WeightToHeight)tooltipView.ChartDataPoint).Value.ToString() + " سانتیمتر";
+                textView2.Text = "وزن: " + ((WeightToHeight)tooltipView.ChartDataPoint).Value.ToString() + " کیلوگرم" + "\n" + "قد: " + ((WeightToHeight)tooltipView.ChartDataPoint).Height.ToString() + " سانتیمتر";
             }
             else
             {

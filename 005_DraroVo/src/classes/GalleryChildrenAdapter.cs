@@ -15,6 +15,7 @@ using Newtonsoft.Json;
 using AndroidX.AppCompat.App;
 using ImageViews.Rounded;
 using Android.Text;
+using Path = System.IO.Path;
 
 namespace DraroVo.classes
 {

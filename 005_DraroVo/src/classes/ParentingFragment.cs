@@ -16,7 +16,7 @@ using AndroidX.Legacy.Content;
 using DraroVo.Controleres;
 using Android.Widget;
 using Android.Views;
-using RoundedImageView;
+using ImageViews.Rounded;
 using Android.Graphics;
 using DraroVo.Models;
 using Android;
@@ -814,7 +814,7 @@ namespace DraroVo.classes
             if (MainActivity.ActiveChild == null)
             {
                 MainActivity.PInfo.Status = 0;
-                db.InsertOrUpdateTable(MainActivity.PInfo);
+                db.InsertOrUpdateTable(MainActivity.PInfo, "ZenvariaData.db");
                 Activity.Finish();
                 return;
             }

@@ -98,6 +98,15 @@ namespace Android.Views
 				children.Insert (index, child);
 			child.Parent = this;
 			RaiseChildAdded (child);
+			if (IsAttachedToWindow)
+				child.DispatchAttachedToWindow ();
+		}
+		/// <summary>A view added to a window's tree (and its descendants) hears OnAttachedToWindow, as on a device.</summary>
+		internal override void DispatchAttachedToWindow ()
+		{
+			base.DispatchAttachedToWindow ();
+			foreach (var c in children.ToArray ())
+				c.DispatchAttachedToWindow ();
 		}
 		public virtual void RemoveView (View child) { if (children.Remove (child)) { child.Parent = null; RaiseChildRemoved (child); } }
 		public virtual void RemoveAllViews () { foreach (var c in children) c.Parent = null; children.Clear (); }

@@ -24,6 +24,7 @@ namespace Android.Views
 		internal void FinishInflate () => OnFinishInflate ();
 		protected virtual void OnFinishInflate () { }
 		protected virtual void OnAttachedToWindow () { }
+		internal virtual void DispatchAttachedToWindow () => OnAttachedToWindow ();
 		protected virtual void OnDetachedFromWindow () { }
 		protected virtual void OnMeasure (int widthMeasureSpec, int heightMeasureSpec) => SetMeasuredDimension (MeasureSpec.GetSize (widthMeasureSpec), MeasureSpec.GetSize (heightMeasureSpec));
 		protected void SetMeasuredDimension (int measuredWidth, int measuredHeight) { Width = measuredWidth; Height = measuredHeight; }
