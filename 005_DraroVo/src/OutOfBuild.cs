@@ -30,7 +30,6 @@ namespace DraroVo
     // Still to be written (docs/missing.md §4).
     public class ActiveActivity : AppCompatActivity { }
     public class SendingActivationCodeActivity : AppCompatActivity { }
-    public class CalendarActivity : AppCompatActivity { }
     public class PostListMessageActivity : AppCompatActivity
     {
         public static int CountShow;

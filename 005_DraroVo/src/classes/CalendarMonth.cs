@@ -293,7 +293,7 @@ namespace DraroVo.classes
 
 
                 /* خط زیر هفته 40 بارداری را نمایش می دهد */
-                if (280 - tsPregnancyWeek.Days >= 0 && 280 - tsPregnancyWeek.Days <= NumberOfDaysInTheMonth)
+                if (280 - tsPregnancyWeek.Days >= 1 && 280 - tsPregnancyWeek.Days <= NumberOfDaysInTheMonth)
                     this.CalendarCellsArray[InitialDayOfMonth + 279 - tsPregnancyWeek.Days].BirthVisible = true;
 
                 Line = 16;
@@ -926,7 +926,7 @@ namespace DraroVo.classes
                     break;
 
                 case 306:
-                    output = FormatHelper.toPersianNumber("10 تا 6 ماهگی: جوانه زدن دندان پیشین پهلویی فک پایین");
+                    output = FormatHelper.toPersianNumber("10 تا 16 ماهگی: جوانه زدن دندان پیشین پهلویی فک پایین");
                     break;
 
                 case 184:
@@ -957,7 +957,7 @@ namespace DraroVo.classes
                     break;
 
                 case 1096:
-                    output = "تست بینایی سنجی: دومین مراجعه در سه ماهگی";
+                    output = "تست بینایی سنجی: دومین مراجعه در سه سالگی";
                     break;
 
 
