@@ -138,6 +138,23 @@ namespace DraroVo
                 ShowCycleInfo(true);
         }
 
+        /// <summary>Brought back to front (ReorderToFront, SingleTop): the ring may ask for the cycle settings.</summary>
+        protected override void OnNewIntent(Android.Content.Intent intent)
+        {
+            base.OnNewIntent(intent);
+            if (intent.GetBooleanExtra("OpenMenstrualInfo", false))
+                ShowCycleInfo(true);
+        }
+
+        /// <summary>The profile (status, pregnancy, cycle) may have changed on another screen.</summary>
+        protected override void OnRestart()
+        {
+            base.OnRestart();
+            LoadPeriods();
+            RefreshMonths();
+            SetSwitchVisibility();
+        }
+
         protected override void OnPause()
         {
             base.OnPause();
