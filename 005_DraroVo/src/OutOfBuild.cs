@@ -22,6 +22,4 @@ namespace DraroVo
         public static bool? BanooAccess, FullAccess, ZenvariaChat;
     }
 
-    // Still to be written (docs/missing.md §4).
-    public class CalendarActivity : AppCompatActivity { }
 }
