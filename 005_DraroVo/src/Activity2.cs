@@ -3,7 +3,7 @@ using System.Net.Http;
 using Android.App;
 using Android.OS;
 using Android.Runtime;
-using Android.Support.V7.App;
+using AndroidX.AppCompat.App;
 using Android.Widget;
 using Java.Security;
 

@@ -8,7 +8,7 @@ using Android.Content.PM;
 using Android.Media;
 using Android.OS;
 using Android.Runtime;
-using Android.Support.V7.App;
+using AndroidX.AppCompat.App;
 using Android.Widget;
 using System.Net;
 using System.Net.Http;

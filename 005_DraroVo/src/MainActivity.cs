@@ -1,17 +1,24 @@
 /*
  * The launcher and hub (docs/missing.md 2.1). It loads the single PersonalInfo row into PInfo; with no
  * registered user (no row or no SerialNumber) it opens EnteranceActivity and closes. Otherwise it
- * shows the hub: the card of the user's status and the other home fragments, each in its container
- * of layoutMain. Its statics are the app-wide state that the other screens read.
+ * shows the hub: the card of the user's status (cycle, pregnancy or parenting), the unread answers,
+ * new posts, the partner-site cards, the profile form (InfoFragment "MainInfo") and the bottom
+ * toolbar, each in its container of layoutMain. It receives the results of the screens that those
+ * fragments start, starts the polling service and retries what the push service left pending. Its
+ * statics are the app-wide state that the other screens read.
  */
 using System.IO;
 using System.Linq;
 using Android.App;
+using Android.Content;
 using Android.Content.PM;
+using Android.Graphics;
 using Android.OS;
 using Android.Provider;
+using Android.Runtime;
 using AndroidX.AppCompat.App;
 using DraroVo.classes;
+using DraroVo.classes.Enums;
 using DraroVo.Models;
 
 namespace DraroVo
@@ -34,6 +41,11 @@ namespace DraroVo
         GeneralMethods GM = new GeneralMethods();
         Database db = new Database();
         MenstrualFragment menstrualFragment;
+        PregnancyMainFragment pregnancyFragment;
+        ParentingFragment parentingFragment;
+        InfoFragment infoFragment;
+        byte? shownStatus;
+        bool infoLoaded;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -58,23 +70,155 @@ namespace DraroVo
             if (!File.Exists(Database.GetDbPath("ZenvariaDataInitial.db")))
                 try { Database.CopyDatabaseFromAsset(this, "ZenvariaDataInitial.db"); } catch { }
 
-            // The status card: 0 (cycle) is the only one in the build yet; 1 (pregnancy) and
-            // 2 (parenting) come with their fragments.
+            infoFragment = new InfoFragment();
+            infoFragment.OnSaveInfo += InfoFragment_OnSaveInfo;
+            infoFragment.OnServerChanegdProfileImage += (sender, e) => RunOnUiThread(() => SetImageProfile(GeneralMethods.ProfilePhoto));
             var transaction = SupportFragmentManager.BeginTransaction();
-            if (PInfo.Status == (byte)Enums.EnumPersonalStatus.Provide)
-                transaction.Add(Resource.Id.frmStatusCard, menstrualFragment = new MenstrualFragment(), "MenstrualMain");
+            transaction.Add(Resource.Id.frmStatusCard, StatusCard(), "StatusCard");
+            transaction.Add(Resource.Id.frmAnswerNotifications, new AnswerNotificationsFragment(), "AnswerNotifications");
+            transaction.Add(Resource.Id.frmNewPost, new NewPostFragment(), "NewPost");
+            transaction.Add(Resource.Id.frmDiet, new DietFragment(), "Diet");
+            transaction.Add(Resource.Id.frmGym, new GymFragment(), "Gym");
+            transaction.Add(Resource.Id.frmShopping, new ShoppingFragment(), "Shopping");
+            transaction.Add(Resource.Id.frmInfo, infoFragment, "MainInfo");
+            transaction.Add(Resource.Id.frmToolbar, new ToolbarMainFragment(), "ToolbarMain");
             transaction.Commit();
+
+            GM.RunZenvariaService(this);
+            ZenvariaFirebaseMessagingService.CreateNotificationChannel(this);
+            if (GeneralMethods.UseFirebaseNotifications)
+                ZenvariaFirebaseMessagingService.RequestAndSendCurrentToken();
+            ZenvariaFirebaseMessagingService.ProcessPendingSyncs(this);
             allowFragment = true;
+        }
+
+        /// <summary>The card of PInfo.Status: pregnancy (1), parenting (2), else the menstrual cycle.</summary>
+        AndroidX.Fragment.App.Fragment StatusCard()
+        {
+            menstrualFragment = null;
+            pregnancyFragment = null;
+            parentingFragment = null;
+            shownStatus = PInfo.Status;
+            switch (PInfo.Status)
+            {
+                case (byte)Enums.EnumPersonalStatus.Pregnant:
+                    return pregnancyFragment = new PregnancyMainFragment();
+                case (byte)Enums.EnumPersonalStatus.NewBorn:
+                    return parentingFragment = new ParentingFragment();
+                default:
+                    return menstrualFragment = new MenstrualFragment();
+            }
+        }
+
+        void ShowStatusCard()
+        {
+            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frmStatusCard, StatusCard(), "StatusCard").Commit();
+        }
+
+        void InfoFragment_OnSaveInfo(object sender, int? preStatus)
+        {
+            ActiveChild = db.GetActiveChild();
+            if (PInfo.Status != shownStatus)
+                ShowStatusCard();
+            else if (pregnancyFragment != null)
+            {
+                pregnancyFragment.SetSeekbarWeek();
+                pregnancyFragment.GetChildBirth();
+            }
+            else if (menstrualFragment != null && MenstrualFragment.UpdateMenstrual)
+            {
+                MenstrualFragment.UpdateMenstrual = false;
+                menstrualFragment.RefreshMenstrualRing();
+            }
+            GM.CustomToast(this, "اطلاعات با موفقیت ذخیره شد");
+        }
+
+        /// <summary>Shows a new profile photo on the profile card.</summary>
+        public void SetImageProfile(Bitmap bitmap)
+        {
+            if (bitmap != null)
+                infoFragment?.SetImageProfile(bitmap);
+        }
+
+        protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            if (resultCode != Result.Ok)
+                return;
+            switch (requestCode)
+            {
+                case (int)HubRequest.ProfilePhoto:
+                    SetImageProfile(GeneralMethods.ProfilePhoto);
+                    break;
+                case (int)HubRequest.AlbumCover:
+                    var cover = System.IO.Path.Combine(FilesDir.AbsolutePath, "AlbumChild.png");
+                    if (parentingFragment?.imgPreTake == null)
+                        break;
+                    if (File.Exists(cover))
+                        parentingFragment.imgPreTake.SetImageBitmap(GM.GetImageBitmapFromPath(cover));
+                    else
+                        parentingFragment.imgPreTake.SetImageResource(Resource.Drawable.ImagePlacement);
+                    break;
+                case (int)HubRequest.FirstChild:
+                case (int)Enums.ActivityResults.ChildrenActivity:
+                    ChildrenChanged(data?.GetBooleanExtra("RemoveParenting", false) ?? false);
+                    break;
+            }
+        }
+
+        /// <summary>After the children screens: leave parenting, or show the (new) active child.</summary>
+        void ChildrenChanged(bool removeParenting)
+        {
+            ActiveChild = db.GetActiveChild();
+            if (!removeParenting && ActiveChild == null && PInfo.Status == (byte)Enums.EnumPersonalStatus.NewBorn)
+            {
+                PInfo.Status = (byte)Enums.EnumPersonalStatus.Provide;
+                PInfo.ChildBirth = null;
+                db.InsertOrUpdateTable(PInfo, Database.dbName);
+                removeParenting = true;
+            }
+            if (removeParenting || PInfo.Status != shownStatus)
+            {
+                ShowStatusCard();
+                infoFragment?.refresh();
+            }
+            else
+            {
+                parentingFragment?.Refresh();
+                infoFragment?.RefreshChild();
+            }
         }
 
         protected override void OnResume()
         {
             base.OnResume();
+            if (infoFragment == null)
+                return;
             MainIsActive = true;
+            if (!infoLoaded)
+            {
+                // The form's spinners report their first selections once laid out; after that, changes are the user's.
+                infoLoaded = true;
+                new Handler(Looper.MainLooper).PostDelayed(() => { if (infoFragment != null) infoFragment.initialloading = false; }, 500);
+            }
+            if (PInfo.Status != shownStatus)
+                ShowStatusCard();
             if (MenstrualFragment.UpdateMenstrual && menstrualFragment != null)
             {
                 MenstrualFragment.UpdateMenstrual = false;
                 menstrualFragment.RefreshMenstrualRing();
+            }
+            if (changeChild)
+            {
+                changeChild = false;
+                ChildrenChanged(false);
+            }
+            if (GeneralMethods.AllowRefresh)
+            {
+                GeneralMethods.AllowRefresh = false;
+                GM.DetectAccess("MainActivity");
+                AnswerNotificationsFragment.RefreshAnswerNotification();
+                pregnancyFragment?.SetSeekbarWeek();
             }
         }
 

@@ -5,7 +5,7 @@ using Android.Content;
 using Android.Media;
 using Android.OS;
 using Android.Runtime;
-using Android.Support.V7.App;
+using AndroidX.AppCompat.App;
 using Android.Views;
 using Android.Widget;
 

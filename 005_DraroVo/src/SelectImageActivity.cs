@@ -155,7 +155,7 @@ namespace DraroVo
                 ft.Remove(prev);
             }
             ft.AddToBackStack(null);
-            classes.SendTextDialogFragment df = classes.SendTextDialogFragment.NewInstance(this, savedInstanceState: null, "نمایه متنی درباره من", MainActivity.PInfo.About_me, "مختصری درباره خود بنویسید.", "AboutMe");
+            classes.SendTextDialogFragment df = classes.SendTextDialogFragment.NewInstance(this, bundle: null, "نمایه متنی درباره من", MainActivity.PInfo.About_me, "مختصری درباره خود بنویسید.", "AboutMe");
             // Show Dialog
             df.Show(ft, "dialog");
         }

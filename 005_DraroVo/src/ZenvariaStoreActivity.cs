@@ -321,7 +321,7 @@ namespace DraroVo
                     alert.SetMessage(GM.KindlyNameStartPersian + "، اعتبار اومایی شما " + FormatHelper.toPersianNumber(MainActivity.PInfo.UserCredit.ToString()) + " تومان است\nشما باید مبلغ " + price.ToString() + " تومان برای دریافت این پکیج پرداخت نمایید.");
                     alert.SetTitle("خرید پکیج سلامت بانوان اوما");
                     alert.SetPositiveButton("فهمیدم!", (IntentSender, EventArgs) => {
-                        Android.Net.Uri uri = Android.Net.Uri.Parse("https://zenvaria.example/License/index/?Username=" + MainActivity.PInfo.UserName + "&Acces=" + Access);
+                        Android.Net.Uri uri = Android.Net.Uri.Parse(Models.API.PartnerSites.Zenvaria + "/License/index/?Username=" + MainActivity.PInfo.UserName + "&Acces=" + Access);
                         Intent intent = new Intent(Intent.ActionView, uri);
                         StartActivity(intent);
                         return;
@@ -338,14 +338,14 @@ namespace DraroVo
                 }
                 else
                 {
-                    Android.Net.Uri uri = Android.Net.Uri.Parse("https://zenvaria.example/License/index/?Username=" + MainActivity.PInfo.UserName + "&Acces=" + Access);
+                    Android.Net.Uri uri = Android.Net.Uri.Parse(Models.API.PartnerSites.Zenvaria + "/License/index/?Username=" + MainActivity.PInfo.UserName + "&Acces=" + Access);
                     Intent intent = new Intent(Intent.ActionView, uri);
                     StartActivity(intent);
                 }
             }
             else
             {
-                Android.Net.Uri uri = Android.Net.Uri.Parse("https://zenvaria.example/License/index/?Username=" + MainActivity.PInfo.UserName + "&Acces=" + Access);
+                Android.Net.Uri uri = Android.Net.Uri.Parse(Models.API.PartnerSites.Zenvaria + "/License/index/?Username=" + MainActivity.PInfo.UserName + "&Acces=" + Access);
                 Intent intent = new Intent(Intent.ActionView, uri);
                 StartActivity(intent);
             }
@@ -353,7 +353,7 @@ namespace DraroVo
         }
         void Bt_Click(object sender, EventArgs e)
         {
-            Android.Net.Uri uri = Android.Net.Uri.Parse("https://zenvaria.example/License/index/?Username=" + MainActivity.PInfo.UserName + "&Acces=FullA");
+            Android.Net.Uri uri = Android.Net.Uri.Parse(Models.API.PartnerSites.Zenvaria + "/License/index/?Username=" + MainActivity.PInfo.UserName + "&Acces=FullA");
             Intent intent = new Intent(Intent.ActionView, uri);
             StartActivity(intent);
         }

@@ -145,7 +145,7 @@ namespace DraroVo.classes
             {
 
 
-                    var Autologin = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, "https://shop.zenvaria.org");
+                    var Autologin = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, Models.API.PartnerSites.Shop);
 
                     if (Autologin == null)
                     {
@@ -164,12 +164,12 @@ namespace DraroVo.classes
                 }
                     if (Autologin.message == "non")
                     {
-                        Autologin = APIMethodes.shared.RegisterInSubdomain(MainActivity.PInfo.UserName, MainActivity.PInfo.FirstName, MainActivity.PInfo.LastName, FormatHelper.CreateMD5(MainActivity.PInfo.Password), MainActivity.PInfo.Mobile, MainActivity.PInfo.Email, "https://shop.zenvaria.org");
+                        Autologin = APIMethodes.shared.RegisterInSubdomain(MainActivity.PInfo.UserName, MainActivity.PInfo.FirstName, MainActivity.PInfo.LastName, FormatHelper.CreateMD5(MainActivity.PInfo.Password), MainActivity.PInfo.Mobile, MainActivity.PInfo.Email, Models.API.PartnerSites.Shop);
 
                         if (Autologin.message.StartsWith("success"))
                         {
 
-                            Autologin = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, "https://shop.zenvaria.org");
+                            Autologin = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, Models.API.PartnerSites.Shop);
                             url = URL + "&autologin_code=" + Autologin.autologin;
                         }
                         else

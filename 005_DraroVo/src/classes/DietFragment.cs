@@ -59,7 +59,7 @@ namespace DraroVo.classes
             string Url = "";
             ThreadPool.QueueUserWorkItem(state =>
             {
-                var loginZenvaria = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, "https://nutrition.health.example");
+                var loginZenvaria = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, PartnerSites.Diet);
                 if (loginZenvaria == null)
                 {
                     Activity.RunOnUiThread(() => {
@@ -74,14 +74,14 @@ namespace DraroVo.classes
                 {
                     if (loginZenvaria.message == "non")
                     {
-                        loginZenvaria = APIMethodes.shared.RegisterInSubdomain(MainActivity.PInfo.UserName, MainActivity.PInfo.FirstName, MainActivity.PInfo.LastName, FormatHelper.CreateMD5(MainActivity.PInfo.Password), MainActivity.PInfo.Mobile, MainActivity.PInfo.Email, "https://nutrition.health.example");
+                        loginZenvaria = APIMethodes.shared.RegisterInSubdomain(MainActivity.PInfo.UserName, MainActivity.PInfo.FirstName, MainActivity.PInfo.LastName, FormatHelper.CreateMD5(MainActivity.PInfo.Password), MainActivity.PInfo.Mobile, MainActivity.PInfo.Email, PartnerSites.Diet);
                         if (loginZenvaria.message.StartsWith("success"))
                         {
-                            loginZenvaria = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, "https://nutrition.health.example");
-                            Url = "https://nutrition.health.example/?autologin_code=" + loginZenvaria.autologin;
+                            loginZenvaria = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, PartnerSites.Diet);
+                            Url = PartnerSites.Diet + "/?autologin_code=" + loginZenvaria.autologin;
                         }
                         else
-                            Url = "https://nutrition.health.example";
+                            Url = PartnerSites.Diet;
                         dialog.Dismiss();
                     }
                     else if (loginZenvaria.message == "error auth")
@@ -97,7 +97,7 @@ namespace DraroVo.classes
                         return;
                     }
                     else
-                        Url = "https://nutrition.health.example/?autologin_code=" + loginZenvaria.autologin;
+                        Url = PartnerSites.Diet + "/?autologin_code=" + loginZenvaria.autologin;
                 }
                 Activity.RunOnUiThread(() =>
                 {

@@ -67,7 +67,7 @@ namespace DraroVo.classes
             string Url = "";
             ThreadPool.QueueUserWorkItem(state =>
             {
-                var loginZenvaria = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, "https://fitness.health.example");
+                var loginZenvaria = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, PartnerSites.Gym);
                 if (loginZenvaria == null)
                 {
                     Activity.RunOnUiThread(() => {
@@ -82,14 +82,14 @@ namespace DraroVo.classes
                 {
                     if (loginZenvaria.message == "non")
                     {
-                        loginZenvaria = APIMethodes.shared.RegisterInSubdomain(MainActivity.PInfo.UserName, MainActivity.PInfo.FirstName, MainActivity.PInfo.LastName, FormatHelper.CreateMD5(MainActivity.PInfo.Password), MainActivity.PInfo.Mobile, MainActivity.PInfo.Email, "https://fitness.health.example");
+                        loginZenvaria = APIMethodes.shared.RegisterInSubdomain(MainActivity.PInfo.UserName, MainActivity.PInfo.FirstName, MainActivity.PInfo.LastName, FormatHelper.CreateMD5(MainActivity.PInfo.Password), MainActivity.PInfo.Mobile, MainActivity.PInfo.Email, PartnerSites.Gym);
                         if (loginZenvaria.message.StartsWith("success"))
                         {
-                            loginZenvaria = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, "https://fitness.health.example");
-                            Url = "https://fitness.health.example/?autologin_code=" + loginZenvaria.autologin;
+                            loginZenvaria = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, PartnerSites.Gym);
+                            Url = PartnerSites.Gym + "/?autologin_code=" + loginZenvaria.autologin;
                         }
                         else
-                            Url = "https://fitness.health.example";
+                            Url = PartnerSites.Gym;
                         dialog.Dismiss();
                     }
                     else if (loginZenvaria.message == "error auth")
@@ -103,7 +103,7 @@ namespace DraroVo.classes
                         return;
                     }
                     else
-                        Url = "https://fitness.health.example/?autologin_code=" + loginZenvaria.autologin;
+                        Url = PartnerSites.Gym + "/?autologin_code=" + loginZenvaria.autologin;
                 }
                 Activity.RunOnUiThread(() => {
                     var intent = new Intent(Activity, typeof(LoadURLActivity));

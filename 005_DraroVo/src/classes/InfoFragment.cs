@@ -284,7 +284,7 @@ namespace DraroVo.classes
 
         private void BtActiveChild_Click(object sender, EventArgs e)
         {
-            db.GetActiveChild();
+            MainActivity.ActiveChild = db.GetActiveChild();
             if (MainActivity.ActiveChild != null)
             {
                 Intent intent = new Intent(Activity, typeof(ChildrenActivity));
@@ -805,7 +805,7 @@ namespace DraroVo.classes
                 tvMobile.SetCompoundDrawablesWithIntrinsicBounds(ErrorIconResource, 0, 0, 0);
             }
 
-            else if (tvMobile.Text.Length != 11 && !tvMobile.Text.StartsWith("09"))
+            else if (tvMobile.Text.Length != 11 || !tvMobile.Text.StartsWith("09"))
             {
                 validate = false;
                 tvMobile.SetCompoundDrawablesWithIntrinsicBounds(ErrorIconResource, 0, 0, 0);

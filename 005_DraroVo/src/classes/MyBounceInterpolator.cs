@@ -13,7 +13,7 @@ namespace DraroVo.classes
             mFrequency = frequency;
         }
 
-        public float getInterpolation(float time)
+        public override float GetInterpolation(float time)
         {
             return (float)(-1 * System.Math.Pow(System.Math.E, -time / mAmplitude) * System.Math.Cos(mFrequency * time) + 1);
         }

@@ -67,7 +67,7 @@ namespace DraroVo.classes
                     catch { }
                     clothCell[i].ClothId = ListCloth[i].ClothID;
                     clothCell[i].TextSize = 11f;
-                    clothCell[i].URL = "https://shop.zenvaria.example/?p=" + ListCloth[i].ClothID;
+                    clothCell[i].URL = Models.API.PartnerSites.Shop + "/?p=" + ListCloth[i].ClothID;
                     if (ListCloth[i].ClothName.Contains("تیکه باز"))
                     {
                         clothCell[i].Price = "";
@@ -121,7 +121,7 @@ namespace DraroVo.classes
             ThreadPool.QueueUserWorkItem(state =>
             {
                 LoginZenvariaSubdomain login;
-                login = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, "https://shop.zenvaria.example");
+                login = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, Models.API.PartnerSites.Shop);
                 if (login == null)
                 {
                     this.Activity.RunOnUiThread(() =>
@@ -136,15 +136,15 @@ namespace DraroVo.classes
                 if (login.message == "non")
                 {
                     login = APIMethodes.shared.RegisterInSubdomain(MainActivity.PInfo.UserName, MainActivity.PInfo.FirstName, MainActivity.PInfo.LastName, FormatHelper.CreateMD5(MainActivity.PInfo.Password), MainActivity.PInfo.Mobile,
-                MainActivity.PInfo.Email, "https://shop.zenvaria.example");
+                MainActivity.PInfo.Email, Models.API.PartnerSites.Shop);
                     if (login.message.StartsWith("success"))
                     {
-                        login = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, "https://shop.zenvaria.example");
-                        url = "https://shop.zenvaria.example/shop/?autologin_code=" + login.autologin;
+                        login = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, Models.API.PartnerSites.Shop);
+                        url = Models.API.PartnerSites.Shop + "/shop/?autologin_code=" + login.autologin;
                     }
                     else
                     {
-                        url = "https://shop.zenvaria.example/shop/";
+                        url = Models.API.PartnerSites.Shop + "/shop/";
                     }
 
                 }
@@ -161,7 +161,7 @@ namespace DraroVo.classes
                });
                         return;
                     }
-                    url = "https://shop.zenvaria.example/shop/?autologin_code=" + login.autologin;
+                    url = Models.API.PartnerSites.Shop + "/shop/?autologin_code=" + login.autologin;
                 }
                 this.Activity.RunOnUiThread(() =>
            {

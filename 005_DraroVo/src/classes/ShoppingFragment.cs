@@ -53,7 +53,7 @@ namespace DraroVo.classes
             string url = "";
             ThreadPool.QueueUserWorkItem(_ =>
             {
-                LoginZenvariaSubdomain response = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, "https://shop.zenvaria.example");
+                LoginZenvariaSubdomain response = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, Models.API.PartnerSites.Shop);
                 if (response == null)
                 {
                     Activity.RunOnUiThread(() =>
@@ -66,15 +66,15 @@ namespace DraroVo.classes
                 }
                 else if (response.message == "non")
                 {
-                    response = APIMethodes.shared.RegisterInSubdomain(MainActivity.PInfo.UserName, MainActivity.PInfo.FirstName, MainActivity.PInfo.LastName, FormatHelper.CreateMD5(MainActivity.PInfo.Password), MainActivity.PInfo.Mobile, MainActivity.PInfo.Email, "https://shop.zenvaria.example");
+                    response = APIMethodes.shared.RegisterInSubdomain(MainActivity.PInfo.UserName, MainActivity.PInfo.FirstName, MainActivity.PInfo.LastName, FormatHelper.CreateMD5(MainActivity.PInfo.Password), MainActivity.PInfo.Mobile, MainActivity.PInfo.Email, Models.API.PartnerSites.Shop);
                     if (response.message.StartsWith("success"))
                     {
-                        response = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, "https://shop.zenvaria.example");
-                        url = "https://shop.zenvaria.example/?autologin_code=" + response.autologin;
+                        response = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, Models.API.PartnerSites.Shop);
+                        url = Models.API.PartnerSites.Shop + "/?autologin_code=" + response.autologin;
                     }
                     else
                     {
-                        url = "https://shop.zenvaria.example";
+                        url = Models.API.PartnerSites.Shop;
                     }
                 }
                 else if (response.message == "error auth")
@@ -89,7 +89,7 @@ namespace DraroVo.classes
                 }
                 else
                 {
-                    url = "https://shop.zenvaria.example/?autologin_code=" + response.autologin;
+                    url = Models.API.PartnerSites.Shop + "/?autologin_code=" + response.autologin;
                 }
 
                 Activity.RunOnUiThread(() =>

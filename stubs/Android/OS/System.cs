@@ -77,6 +77,7 @@ namespace Android.Util
 		public static int Info (string tag, string msg) => Write ("I", tag, msg);
 		public static int Warn (string tag, string msg) => Write ("W", tag, msg);
 		public static int Warn (string tag, string msg, Java.Lang.Throwable tr) => Write ("W", tag, msg + " " + tr?.Message);
+		public static int Warn (string tag, string format, params object [] args) => Write ("W", tag, string.Format (format, args));
 		public static int Error (string tag, string msg) => Write ("E", tag, msg);
 		public static int Error (string tag, string msg, Java.Lang.Throwable tr) => Write ("E", tag, msg + " " + tr?.Message);
 		public static int Wtf (string tag, string msg) => Write ("F", tag, msg);

@@ -333,13 +333,15 @@ namespace Android.Widget
 		public void SetSelection (int position) => SetSelection (position, false);
 		public void SetSelection (int position, bool animate)
 		{
-			if (position >= 0 && position < Count) { selected = position; RequestRows (); }
+			if (position >= 0 && (position < Count || HasRow (position))) { selected = position; RequestRows (); }
 		}
+		// Android does not bound the selection by Count: an adapter may serve a row past it (the hint row of a hint spinner).
+		bool HasRow (int position) { try { return Adapter?.GetItem (position) != null; } catch { return false; } }
 		/// <summary>Shows the selected row; reports a changed selection (including the first) as Android does after layout.</summary>
 		public override void LayoutRows ()
 		{
 			RemoveAllViews ();
-			if (selected >= Count) selected = Count > 0 ? 0 : InvalidPosition;
+			if (selected >= Count && !HasRow (selected)) selected = Count > 0 ? 0 : InvalidPosition;
 			if (selected < 0 && Count > 0) selected = 0;
 			if (selected >= 0)
 				AddView (Adapter.GetView (selected, null, this));
