@@ -51,9 +51,9 @@ namespace DraroVo
             if (price < 0)
                 tvMessage.Text = "هزینه ویزیت خصوصی از سرور اوما دریافت نشد، ارتباط با اینترنت خود را بررسی نمایید.";
             else if (credit >= price)
-                tvMessage.Text = (GM.KindlyNameStartPersian + "، اعتبار اومایی شما (" + credit + " تومان) برای ثبت پرسش خصوصی کافی است.").toPersianNumber();
+                tvMessage.Text = GM.KindlyNameStartPersian + ("، اعتبار اومایی شما (" + credit + " تومان) برای ثبت پرسش خصوصی کافی است.").toPersianNumber();
             else
-                tvMessage.Text = (GM.KindlyNameStartPersian + "، هزینه هر ویزیت خصوصی " + price + " تومان و اعتبار اومایی شما " + credit +
+                tvMessage.Text = GM.KindlyNameStartPersian + ("، هزینه هر ویزیت خصوصی " + price + " تومان و اعتبار اومایی شما " + credit +
                     " تومان است. برای ثبت پرسش خصوصی، " + (price - credit) + " تومان به اعتبار خود بیفزایید.").toPersianNumber();
         }
     }

@@ -19,8 +19,8 @@ namespace DraroVo.classes
             var tvCount = view.FindViewById<TextView>(Resource.Id.tvInviteCount);
             string username = MainActivity.PInfo?.UserName;
             int reward = ZenvariaStoreActivity.ZenvariaPrices[5];
-            view.FindViewById<TextView>(Resource.Id.tvInviteText).Text = ("دوستان خود را به اوما دعوت کنید تا هنگام ثبت نام، نام کاربری شما (" + username +
-                ") را به عنوان معرف وارد کنند" + (reward > 0 ? "؛ با هر دعوت موفق " + reward + " تومان اعتبار اومایی می گیرید." : ".")).toPersianNumber();
+            view.FindViewById<TextView>(Resource.Id.tvInviteText).Text = "دوستان خود را به اوما دعوت کنید تا هنگام ثبت نام، نام کاربری شما (" + username +
+                ") را به عنوان معرف وارد کنند" + (reward > 0 ? "؛ با هر دعوت موفق " + reward.ToString().toPersianNumber() + " تومان اعتبار اومایی می گیرید." : ".");
             view.FindViewById<Button>(Resource.Id.btInviteShare).Click += (sender, e) =>
             {
                 var share = new Intent(Intent.ActionSend);
