@@ -27,6 +27,7 @@ namespace DraroVo.Tests
 			Url = Server.ZenvariaServer.Address (App);
 			Environment.SetEnvironmentVariable ("ZENVARIA_API", Url + "/api");
 			Environment.SetEnvironmentVariable ("ZENVARIA_CDN", Url);
+			Environment.SetEnvironmentVariable ("ZENVARIA_SITES", Url);
 		}
 
 		/// <summary>The last activation code the server "sent" by SMS to that mobile.</summary>
