@@ -1,12 +1,17 @@
-// The namespace DraroVo.classes.APIPath that SelectGalleryImageActivity and SelectImageActivity import
-// (docs/missing.md §5): the reply shape of the server's JSON actions.
+using System.Globalization;
+
 namespace DraroVo.classes.APIPath
 {
-    /// <summary>A JSON reply: a result code ("1" done, "0"/"-1" refused or failed), a message for the user and the data.</summary>
+    /// <summary>A reply of the server's form endpoint: its integer code when the text is one (e.g. "-2"), and the text.</summary>
     public class ZenvariaJsonResult
     {
-        public string Result { get; set; }
-        public string Message { get; set; }
-        public object Data { get; set; }
+        public int? Code { get; private set; }
+        public string Text { get; private set; }
+
+        public static ZenvariaJsonResult Parse(string reply) => new ZenvariaJsonResult
+        {
+            Text = reply,
+            Code = int.TryParse(reply?.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out int code) ? code : (int?)null,
+        };
     }
 }
