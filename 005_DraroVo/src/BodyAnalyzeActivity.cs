@@ -363,7 +363,7 @@ namespace DraroVo
                         break;
 
                     case "TriAngle":
-                        imgBody.SetImageResource(Resource.Drawable.body_shape_inverttriangle);
+                        imgBody.SetImageResource(Resource.Drawable.body_shape_triangle);
                         txt.Text =
                             "نوع استایل بدن: مثلثی و یا گلابی شکل\n" +
                             "دور باسن شما بزرگتر از دور سینه شما است، دور کمر شما به زیبایی نمایان است، شما گردنی ظریف و باریک متناسب با بازوها و شانه ها دارید، وزن گیری ابتدایی شما در ناحیه باسن و پاها است که به دنبال آن وزن در شکم و بخش بالایی بدن اضافه خواهد شد. کمر شما یکی از زیباترین بخشهای بدن شما میباشد.";
@@ -377,7 +377,7 @@ namespace DraroVo
                         break;
 
                     case "InvertTriAngle":
-                        imgBody.SetImageResource(Resource.Drawable.body_shape_triangle);
+                        imgBody.SetImageResource(Resource.Drawable.body_shape_inverttriangle);
                         txt.Text =
                             "نوع استایل بدن: مثلثی معکوس شکل\n" +
                             "شما بالاتنه بزگتری نسبت به پایین تنه دارید، شانه های پهن، سینه های کافی و پشت عریضی دارید، باسن کوچکی دارید و بدن شما تمایل به وزن گیری در دو طرف آن دارد، پاهای شما به زیبایی شکل گرفته و نمایان است.";

@@ -100,10 +100,10 @@ namespace DraroVo
             {
                 tvTimeStart.Text = "شروع در " + StartTime.Hour.ToString("D2") + ":" + StartTime.Minute.ToString("D2");
                 TimeSpan duration = DateTime.Now.Subtract(StartTime);
-                if(duration.Seconds < 7200)
+                if((int)duration.TotalSeconds < 7200)
                 {
-                    progressStatus = duration.Seconds;
-                    progressStatus1 = 7200 - duration.Seconds;
+                    progressStatus = (int)duration.TotalSeconds;
+                    progressStatus1 = 7200 - (int)duration.TotalSeconds;
                     SetKickCircle();
                 }
             }
@@ -171,7 +171,7 @@ namespace DraroVo
 
         void BtFinish_Click(object sender, EventArgs e)
         {
-            if(timer == null)
+            if (!started)
             {
                 GM.CustomToast(this, "هنوز شمارشی آغاز نشده است");
                 return;

@@ -495,7 +495,7 @@ namespace DraroVo
                     {
 
                         case 1:
-                            img = Resource.Drawable.SchematicImages_2;
+                            img = Resource.Drawable.SchematicImages_1;
                             break;
                         case 2:
                             img = Resource.Drawable.SchematicImages_2;

@@ -6,7 +6,7 @@ using AndroidX.AppCompat.App;
 using AndroidX.RecyclerView.Widget;
 using FFImageLoading;
 using FFImageLoading.Work;
-using DraroVo.Classes;
+using DraroVo.classes;
 using DraroVo.Models;
 using System;
 using System.Collections.Generic;
@@ -406,7 +406,7 @@ namespace DraroVo.classes
                     Activity.RunOnUiThread(() => ChangeUIinProgress(e, ref imgvSonoId, ref imgvFruitId, ref imgvuBackId, ref tvIconWeekText, ref tvWeekText, ref tvTerimesterText, ref tvDayText, ref tvSonoText, ref tvFruitText, ref tvWeekText1Text, ref tvWeekText2Text));
                 });
                 thread.Start();
-                SetCheckListWeek(e.Progress + 1);
+                SetCheckListWeek(MainActivity.MyWeek);
                 tvVideo.Text = "مشاهده فیلم هفته " + GM.NumberToLetter(seekbarWeek.Progress + 1) + " بارداری";
             }
         }
