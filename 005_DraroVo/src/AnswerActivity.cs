@@ -4,9 +4,9 @@ using Android.Content.PM;
 using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
-using Android.Support.V4.Content;
-using Android.Support.V7.App;
-using Android.Support.V7.Widget;
+using AndroidX.Core.Content;
+using AndroidX.AppCompat.App;
+using AndroidX.AppCompat.Widget;
 using Android.Text;
 using Android.Text.Util;
 using Android.Views;
@@ -22,7 +22,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using AlertDialog = Android.Support.V7.App.AlertDialog;
+using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 
 namespace DraroVo
 {
@@ -30,7 +30,7 @@ namespace DraroVo
     public class AnswerActivity : AppCompatActivity
     {
         Models.Database db = new Models.Database();
-        APIMethods apiM = new APIMethods();
+        APIMethodes apiM = APIMethodes.shared;
         GeneralMethods GM = new GeneralMethods();
         Models.User Questioner = new Models.User();
         public int NowLikedId;
@@ -48,15 +48,15 @@ namespace DraroVo
         ImageView imgSend;
         int QuestionId;
         int UserQuestionId;
-        AnswerListAdapter adapter;
-        List<Answer> resultAnswers;
+        protected AnswerListAdapter adapter;
+        protected List<Answer> resultAnswers;
         private static Java.Util.Regex.Pattern URL_PATTERN = Java.Util.Regex.Pattern.Compile(
       "(https?:\\/\\/(?:www\\.|(?!www))[a-zA-Z0-9][a-zA-Z0-9-]+[a-zA-Z0-9]\\.[^\\s]{2,}|www\\.[a-zA-Z0-9][a-zA-Z0-9-]+[a-zA-Z0-9]\\.[^\\s]{2,}|https?:\\/\\/(?:www\\.|(?!www))[a-zA-Z0-9]\\.[^\\s]{2,}|www\\.[a-zA-Z0-9]\\.[^\\s]{2,})"
 , Java.Util.Regex.RegexOptions.CaseInsensitive | Java.Util.Regex.RegexOptions.Multiline | Java.Util.Regex.RegexOptions.Dotall);
         private System.Timers.Timer TChat;
         private TextView tvdefinition;
         public int SeenUntillId;
-        private Android.Support.V7.Widget.Toolbar mtoolbar;
+        private AndroidX.AppCompat.Widget.Toolbar mtoolbar;
         private PopupWindow popupCopyReply;
         private LinearLayout linearReplyBottom;
         bool disposed;
@@ -64,7 +64,7 @@ namespace DraroVo
         AlertDialog.Builder builder;
         AlertDialog dialog;
         List<Models.Sticker[]> Stickers = new List<Models.Sticker[]>();
-        Models.Answer ReplyTo;
+        protected Models.Answer ReplyTo;
         TextView tvNameReply, tvTextReply;
         ImageView imgRemove;
         protected override void OnCreate(Bundle savedInstanceState)
@@ -82,8 +82,7 @@ namespace DraroVo
             SetContentView(Resource.Layout.AnswerLayout);
             listviewAnswers = FindViewById<ListView>(Resource.Id.listviewQuestions);
 
-            string path = System.IO.Path.Combine(System.Environment.GetFolderPath(
-                System.Environment.SpecialFolder.Personal), "oomabackground.jpg");
+            string path = System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, "oomabackground.jpg");
             if (System.IO.File.Exists(path))
             {
                 var imgView = FindViewById<ImageView>(Resource.Id.chatroombackground);
@@ -96,7 +95,7 @@ namespace DraroVo
             fab = FindViewById<FloatingActionButton>(Resource.Id.fab);
             fab.AttachToListView(listviewAnswers, null, null);
             fab.Click += Fab_Click;
-            mtoolbar = FindViewById<Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar);
+            mtoolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbar);
 
             View HeaderView = LayoutInflater.Inflate(Resource.Layout.headeranswers, null);
             listviewAnswers.AddHeaderView(HeaderView);
@@ -261,7 +260,7 @@ namespace DraroVo
                 if (Questioner == null)
                 {
                     dialog.Dismiss();
-                    APIMethods.urlRand = "?rand=" + System.DateTime.Now.Ticks.ToString();
+                    APIMethodes.urlRand = "?rand=" + System.DateTime.Now.Ticks.ToString();
                     this.OnBackPressed();
                     return;
                 }
@@ -382,7 +381,7 @@ namespace DraroVo
                             {
                                 for (int i = 0; i < stickeee.Count(); i++)
                                 {
-                                    string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/stickers/" + StickersCat.id;
+                                    string path = Android.App.Application.Context.FilesDir.AbsolutePath + "/stickers/" + StickersCat.id;
                                     if (GM.DownloadSticker(StickersCat.CategoryPath + "/" + stickeee[i].Name + ".svg", path, stickeee[i].Name + ".svg") == false)
                                         errorcount++;
                                     else
@@ -496,7 +495,7 @@ namespace DraroVo
                 imv.Click += ImgLastUse_Click;
                 linearstickerCat.AddView(imv);
 
-                string path2 = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/stickers/main";
+                string path2 = Android.App.Application.Context.FilesDir.AbsolutePath + "/stickers/main";
                 foreach (Models.StickersCategory itemm in liststickCat)
                 {
                     string path = path2 + "/" + itemm.id.ToString() + ".png";
@@ -998,7 +997,7 @@ namespace DraroVo
 
             public void OnCancel(IDialogInterface dialog)
             {
-                APIMethods.urlRand = "?rand=" + DateTime.Now.Ticks.ToString();
+                APIMethodes.urlRand = "?rand=" + DateTime.Now.Ticks.ToString();
                 this.CX.OnBackPressed();
             }
         }
@@ -1040,7 +1039,7 @@ namespace DraroVo
                                     RunOnUiThread(delegate
                                     {
                                         if (QuestionsActivity.adapter != null)
-                                            QuestionsActivity.adapter.NotifyItemRemoved(QuestionsActivity.position);
+                                            QuestionsActivity.adapter.RemoveItem(QuestionId);
                                     });
                                 }
                             }
@@ -1100,11 +1099,13 @@ namespace DraroVo
                     try
                     {
                         line = 1;
+                        int parentId = -1;
                         if (linearReplyBottom.Visibility == ViewStates.Visible && ReplyTo != null)
                         {
-                            line = 2;
+                            line = 2; parentId = ReplyTo.id;
                         }
                         line = 3;
+                        Done = apiM.Answer(etText.Text, QuestionId, parentId, QuestionsActivity.SelectedQuestion.Type) > 0 ? 1 : 0;
                     }
                     catch (Exception ee)
                     {

@@ -9,13 +9,7 @@ using DraroVo.Models;
 
 namespace DraroVo
 {
-    // Out of the build: QuestionsActivity.cs, PostActivity.cs, ZenvariaService.cs.
-    public class QuestionsActivity : AppCompatActivity
-    {
-        public static int PaperCount = 0, QuestionCount = 0;
-        public static bool AllowQuestionUpdate = true;
-    }
-
+    // Out of the build: PostActivity.cs, ZenvariaService.cs.
     public class PostActivity : AppCompatActivity
     {
         public static int PaperCount;

@@ -638,7 +638,6 @@ namespace DraroVo
                                 var arr = APIMethodes.shared.Get_Question_ByKeyword(QuestionsActivity.SubjectSearching, "id,desc", QuestionsActivity.PaperCount, 10);
                                 return (arr?.ToList()) ?? new List<Question>();
                             });
-                            QuestionsActivity.PaperCount += results.Count;
                             return results;
                         }
 

@@ -3056,7 +3056,7 @@ namespace DraroVo.classes
         /// those for other questions become a notification. Every processed row raises
         /// Database.FromAnswerId to the highest id seen, and later polls start from it.
         /// </summary>
-        public List<Answer> Get_ChatRoom_Start(Context cx, int QuestionId, int FromAnswerId, int UserQuestionerId, out User questioner, bool Synced, bool AllowUpdate)
+        public List<Answer> Get_ChatRoom_Start(Context cx, int QuestionId, int FromAnswerId, int UserQuestionerId, out User questioner, bool Synced, bool AllowUpdate = false)
         {
             try
             {
@@ -3260,7 +3260,7 @@ namespace DraroVo.classes
         /// kinds of rows are never stored. When ThisChatAnswerId is 0, FromAnswerId is sent in its
         /// place.
         /// </summary>
-        public List<Answer> Get_ChatRoom_Notification(Context cx, int QuestionId, int FromAnswerId, int ThisChatAnswerId, bool Synced, bool AllowUpdate)
+        public List<Answer> Get_ChatRoom_Notification(Context cx, int QuestionId, int FromAnswerId, int ThisChatAnswerId, bool Synced, bool AllowUpdate = false)
         {
             try
             {

@@ -111,7 +111,7 @@ namespace DraroVo.classes
                 context.RunOnUiThread(() =>
                 {
                     Android.Content.Intent i = new Android.Content.Intent(context, typeof(SetBackgroundActivity));
-                    i.PutExtra("temp", tempAddress);
+                    i.PutExtra("ImagePath", tempAddress);
                     context.StartActivity(i);
                     dialog.Dismiss();
                 });

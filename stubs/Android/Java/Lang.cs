@@ -62,6 +62,15 @@ namespace Java.Lang
 		public static explicit operator float (Object value) => value is Float f ? f.Value : Convert.ToSingle (value?.ToString (), System.Globalization.CultureInfo.InvariantCulture);
 		public static explicit operator double (Object value) => value is Double d ? d.Value : Convert.ToDouble (value?.ToString (), System.Globalization.CultureInfo.InvariantCulture);
 		public static explicit operator bool (Object value) => value is Boolean b ? b.Value : bool.Parse (value?.ToString () ?? "false");
+		public static implicit operator Object (string[] value) => value == null ? null : new ArrayOf<string> (value);
+		/// <summary>The items of a Java array (made here from a C# array).</summary>
+		public T[] ToArray<T> () => this is ArrayOf<T> a ? (T[]) a.Items.Clone () : throw new InvalidCastException (GetType () + " is not an array of " + typeof (T));
+		sealed class ArrayOf<T> : Object
+		{
+			internal readonly T[] Items;
+			internal ArrayOf (T[] items) { Items = items; }
+			public override string ToString () => "[" + string.Join (", ", Items) + "]";
+		}
 	}
 
 	public interface ICharSequence : IJavaObject, System.Collections.Generic.IEnumerable<char>
