@@ -59,12 +59,9 @@ namespace DraroVo
         void Done()
         {
             SetResult(Result.Ok);
-            if (CallingActivity == null)
-            {
-                var intent = new Intent(this, typeof(QuestionsActivity));
-                intent.AddFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
-                StartActivity(intent);
-            }
+            var intent = new Intent(this, typeof(QuestionsActivity));
+            intent.AddFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
+            StartActivity(intent);
             Finish();
         }
     }
