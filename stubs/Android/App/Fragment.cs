@@ -83,7 +83,8 @@ namespace Android.App
 				f.Create ();
 				var container = s.ContainerId == 0 ? null : root ()?.FindViewById (s.ContainerId) as ViewGroup
 					?? throw new Java.Lang.IllegalArgumentException ($"No view found for id 0x{s.ContainerId:x} ({Activity.Resources.Lookup (s.ContainerId)?.name}) for fragment {f}");
-				s.Dialog = f.MakeDialog (); // before the view, as Android makes it (OnCreateView may use Dialog)
+				// as onGetLayoutInflater does, the dialog exists before the view (OnCreateView may use Dialog.Window)
+				s.Dialog = f.MakeDialog ();
 				s.View = f.CreateView (LayoutInflater.From (Activity), container);
 				if (s.Dialog != null) {
 					s.Dialog.SetCancelable (s.Cancelable);
