@@ -104,9 +104,11 @@ namespace DraroVo.Tests
 			Tap (Resource.Id.btSendCode);
 		}
 
-		/// <summary>The hub, with the entrance, login and code screens gone from below it.</summary>
+		/// <summary>The hub (or, for a profile without a status, the first-time profile that the hub opens in its place),
+		/// with the entrance, login and code screens gone from below it.</summary>
 		static void AssertHubAlone ()
-			=> Until (() => ActivityThread.Stack.Where (a => !a.IsFinishing).Select (a => a.GetType ()).SequenceEqual (new [] { typeof (MainActivity) }));
+			=> Until (() => ActivityThread.Stack.Where (a => !a.IsFinishing).Select (a => a.GetType ())
+				.SequenceEqual (new [] { MainActivity.PInfo?.Status == null ? typeof (InfoActivity) : typeof (MainActivity) }));
 
 		// ---- J11 entrance ----
 
@@ -461,8 +463,9 @@ namespace DraroVo.Tests
 			MainActivity.PInfo = null;
 			Database.CloseAllConnections ();
 			ActivityThread.Configure (data, Path.Combine (bin, "Assets"), Path.Combine (bin, "Resources"), typeof (Resource), AppAssembly);
-			Assert.IsType<MainActivity> (Launch ());
+			var shown = Launch ();
 			Assert.Equal (user, MainActivity.PInfo.UserName);
+			Assert.IsType (MainActivity.PInfo.Status == null ? typeof (InfoActivity) : typeof (MainActivity), shown);
 		}
 	}
 }
