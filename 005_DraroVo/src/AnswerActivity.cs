@@ -266,7 +266,7 @@ namespace DraroVo
                 }
                 if (!string.IsNullOrEmpty(Questioner.Avatar))
                 {
-                    bt = GM.GetImageBitmapFromUrl("https://media.example/img/?w=90&h=90&path=" + Questioner.Avatar.Substring(9, Questioner.Avatar.Length - 9));
+                    bt = GM.GetImageBitmapFromUrl(GeneralMethods.ZenvariaCDN + "/img/?w=90&h=90&path=" + Questioner.Avatar.Substring(9, Questioner.Avatar.Length - 9));
                 }
                 if (resultAnswers != null)
                 {
@@ -310,7 +310,7 @@ namespace DraroVo
                             {
                                 imgphoto.SetImageResource(Resource.Drawable.Noimageround);
                             }
-                            imgphoto.Tag = "https://media.example" + Questioner.Avatar;
+                            imgphoto.Tag = GeneralMethods.ZenvariaCDN + Questioner.Avatar;
 
                             InstantaneuselyChat();
 
