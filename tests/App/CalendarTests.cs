@@ -205,6 +205,22 @@ namespace DraroVo.Tests
 			}
 		}
 
+		[Fact]
+		public void TodayShownOnOpeningExpandsOnItsFirstTap ()
+		{
+			// a day chosen in another month on an earlier visit must not count against today's selection
+			User ();
+			Launch ();
+			Tap (Resource.Id.imgShape);
+			Tap (Resource.Id.btCalNext);
+			Click (ActivityThread.Run (() => Month ().CalendarCellsArray.First (c => c.Date != null)));
+			ActivityThread.Back ();
+			ActivityThread.WaitIdle ();
+			Tap (Resource.Id.imgShape);
+			Click (Cell (DateTime.Today));
+			Assert.True (Shown (Resource.Id.llDayDetails));
+		}
+
 		// ---- J36 record a day and periods ----
 
 		[Fact]

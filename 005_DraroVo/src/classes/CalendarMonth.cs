@@ -734,6 +734,7 @@ namespace DraroVo.classes
                             if (CalendarActivity.loading)
                             {
                                 CellSelected = calendarCell;
+                                SelectedMonthPosition = MonthPosition;
                                 CalendarActivity.loading = false;
                                 CellSelected.IsSelected = true;
                                 OneCalendarCellClick(this.CellSelected, false);
