@@ -123,10 +123,12 @@ namespace DraroVo.Tests
 			Assert.False (cal.Intent.GetBooleanExtra ("OpenMenstrualInfo", true));
 			Assert.True ((cal.Intent.Flags & ActivityFlags.ReorderToFront) != 0);
 			Assert.False (Shown (Resource.Id.llCycleInfo));
-			ActivityThread.Back ();
-			ActivityThread.WaitIdle ();
+			// the toolbar's hub button puts a hub over it; the ring then brings this calendar back, not a second one
+			Tap (Resource.Id.imgMyZenvaria);
+			Assert.IsType<MainActivity> (ActivityThread.Current);
 			Tap (Resource.Id.imgShape);
-			Assert.Equal (1, ActivityThread.Stack.Count (a => a is CalendarActivity && !a.IsFinishing));
+			Assert.Same (cal, ActivityThread.Current);
+			Assert.Single (ActivityThread.Stack.OfType<CalendarActivity> ());
 		}
 
 		// ---- J34 month pager ----
