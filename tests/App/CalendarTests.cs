@@ -188,9 +188,9 @@ namespace DraroVo.Tests
 		public void TappingADayShowsItTwiceExpands ()
 		{
 			User ();
-			var other = DateTime.Today.AddDays (DateTime.Today.Day == 1 ? 1 : -1);
+			var other = DateTime.Today.AddDays (DateTime.Today == First () ? 1 : -1);
 			Start (typeof (CalendarActivity));
-			var cell = ActivityThread.Run (() => Month ().CalendarCellsArray.FirstOrDefault (c => c.Date == other)) ?? Cell (DateTime.Today);
+			var cell = Cell (other);
 			Db.InserToTable (new MenstrualProperty { Id = 2, DateMenstrual = cell.Date.Value, Note = "سردرد" }, Database.dbName);
 			Click (cell);
 			Assert.True (cell.IsSelected);
@@ -199,12 +199,8 @@ namespace DraroVo.Tests
 			Click (cell);
 			Assert.True (Shown (Resource.Id.llDayDetails));
 			// a blank cell outside the month answers nothing
-			var blank = ActivityThread.Run (() => Month ().CalendarCellsArray.FirstOrDefault (c => c.Date == null));
-			if (blank != null)
-			{
-				Click (blank);
-				Assert.True (cell.IsSelected);
-			}
+			Click (ActivityThread.Run (() => Month ().CalendarCellsArray.Last (c => c.Date == null)));
+			Assert.True (cell.IsSelected && Shown (Resource.Id.llDayDetails));
 		}
 
 		[Fact]
