@@ -273,6 +273,26 @@ namespace DraroVo.Tests
 			Assert.Equal ("روز ۳ پریود", Text (Resource.Id.tvDays));
 		}
 
+		[Fact]
+		public void TemperatureSetWithItsTenthAndClearedByTheBlankValue ()
+		{
+			User ();
+			OpenTodayDetails ();
+			Tap (Resource.Id.llTemperature);
+			ActivityThread.Run (() => { ((NumberPicker) InDialog (Resource.Id.numpicker)).Pick (36); ((NumberPicker) InDialog (Resource.Id.numpicker2)).Pick (8); });
+			Click (InDialog (Resource.Id.button1));
+			Assert.Equal (36.8, Today ().Temperature.Value, 3);
+			Assert.Equal ("۳۶.۸ درجه", Text (Resource.Id.tvTemperature));
+			// reopened on 36.8; the first value "----" clears it
+			Tap (Resource.Id.llTemperature);
+			var picker = (NumberPicker) InDialog (Resource.Id.numpicker);
+			Assert.Equal ((36, 8), ActivityThread.Run (() => (picker.Value, ((NumberPicker) InDialog (Resource.Id.numpicker2)).Value)));
+			ActivityThread.Run (() => picker.Pick (34));
+			Click (InDialog (Resource.Id.button1));
+			Assert.Null (Today ().Temperature);
+			Assert.False (Cell (DateTime.Today).TempratureIsVisible);
+		}
+
 		// ---- J37-J39 dialogs ----
 
 		[Fact]
