@@ -335,7 +335,10 @@ namespace DraroVo
                     SubItems = CustomViewItems,
                     TextHeight = 70
                 };
-                editor.ToolbarSettings.ToolbarItems[0] = stickersItem;
+                if (editor.ToolbarSettings.ToolbarItems[0].Name == "sticker")
+                    editor.ToolbarSettings.ToolbarItems[0] = stickersItem;
+                else
+                    editor.ToolbarSettings.ToolbarItems.Insert(0, stickersItem);
             });
         }
 

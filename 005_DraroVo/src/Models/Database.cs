@@ -269,7 +269,7 @@ namespace DraroVo.Models
 					generalMethods.DownloadFile((tbl as StickersCategory).ImageUrl, text, (tbl as StickersCategory).id + ".png", false);
 					sQLiteConnection6.Insert(tbl);
 				}
-				else if (stickersCategory.VersionCode < cat.VersionCode)
+				else if (stickersCategory.VersionCode < cat.VersionCode || cat.Status == "Downloaded")
 				{
 					if (cat.Status != "Downloaded")
 					{

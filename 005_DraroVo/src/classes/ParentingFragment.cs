@@ -105,6 +105,14 @@ namespace DraroVo.classes
                             }
                         });
                     }
+                    else
+                        ((Activity)Activity).RunOnUiThread(() =>
+                        {
+                            // Children fetched from the server: show the active one.
+                            MainActivity.ActiveChild ??= db.GetActiveChild();
+                            if (MainActivity.ActiveChild != null)
+                                Refresh();
+                        });
                 });
             }
 
@@ -147,7 +155,8 @@ namespace DraroVo.classes
                 MainActivity.ActiveChild = db.GetActiveChild();
             if (MainActivity.ActiveChild != null)
                 tvChildAlbum.Text = "آلبوم عکس " + MainActivity.ActiveChild.Name;
-            Refresh();
+            if (MainActivity.ActiveChild != null) // else the warning above leads to ChildInfoActivity
+                Refresh();
             return view;
         }
 
