@@ -379,7 +379,8 @@ namespace DraroVo
                         if (parts.Length == 2)
                             imageUrl = GeneralMethods.ZenvariaCDN + "/" + parts[1];
 
-                        Child child = new Child
+                        if (int.TryParse(parts[0], out int editedId) && editedId > 0) // 0: duplicate name, else a failure
+                        db.InserToTable<Child>(new Child
                         {
                             id = ChildrenActivity.SelectedChild.id,
                             Name = etName.Text,
@@ -388,8 +389,7 @@ namespace DraroVo
                             Active = chbActiv.Checked,
                             UserId = MainActivity.PInfo.ID,
                             Image = imageUrl
-                        };
-                        db.InserToTable<Child>(child, "ZenvariaData.db");
+                        }, "ZenvariaData.db");
                     }
                     else
                     {

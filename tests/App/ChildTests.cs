@@ -274,15 +274,38 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void ASecondChildOfTheSameNameIsRefused ()
+		public void ANameAlreadyGivenIsRefusedOnAddingAndOnRenaming ()
 		{
 			SignIn ();
 			ServerChild ("آرش", 400);
+			ServerChild ("نیلا", 100, boy: false, active: false);
 			OpenChildren ();
 			Tap (Resource.Id.btAddChild);
 			FillChild ("آرش", true, 1, 1, "1403");
 			Tap (Resource.Id.btConfirm);
 			Until (() => ActivityThread.Toasts.Contains ("پیش از این فرزندی با نام آرش وارد کرده اید"));
+			Assert.IsType<ChildInfoActivity> (ActivityThread.Current);
+			Assert.Equal (2, Children.Length);
+
+			ActivityThread.Back ();
+			ActivityThread.WaitIdle ();
+			TapCell (Array.FindIndex (Cells, c => c.ChildName == "نیلا"));
+			Type (Resource.Id.etName, "آرش");
+			Tap (Resource.Id.btConfirm);
+			Until (() => ActivityThread.Toasts.Count (t => t == "پیش از این فرزندی با نام آرش وارد کرده اید") == 2);
+			Assert.Equal (new [] { "آرش", "نیلا" }, Children.Select (c => c.Name));
+		}
+
+		[Fact]
+		public void ADeleteTheServerRefusesKeepsTheChild ()
+		{
+			SignIn ();
+			Db.InserToTable (new Child { id = 900000, Name = "سینا", Birthdate = DateTime.Today.AddDays (-30), Gender = true, Active = true }, Database.dbName);
+			OpenChildren ();
+			TapCell (0);
+			Tap (Resource.Id.btRemove);
+			Press (Android.Resource.Id.Button1);
+			Until (() => ActivityThread.Toasts.Contains ("حذف فرزند ناموفق بود."));
 			Assert.IsType<ChildInfoActivity> (ActivityThread.Current);
 			Assert.Single (Children);
 		}
@@ -438,6 +461,11 @@ namespace DraroVo.Tests
 			ActivityThread.Run (() => row.FindViewById (Resource.Id.imgItem1).PerformClick ());
 			ActivityThread.WaitIdle ();
 			Assert.NotNull (View<ImageView> (Resource.Id.imageView2).Drawable);
+			Tap (Resource.Id.LinearSaveTo);
+			Press (Android.Resource.Id.Button1);
+			var pictures = Android.OS.Environment.GetExternalStoragePublicDirectory (Android.OS.Environment.DirectoryPictures).AbsolutePath;
+			Assert.Equal (200, BitmapFactory.DecodeFile (Directory.GetFiles (pictures, "*.png").Single ()).Width);
+			Assert.Equal ("android.intent.action.MEDIA_SCANNER_SCAN_FILE", ActivityThread.Broadcasts.Last ().Action);
 			Tap (Resource.Id.btDelete);
 			Assert.False (File.Exists (Path.Combine (dir, "birth.png")) || File.Exists (Path.Combine (dir, "birth-min.png")));
 			Assert.IsType<ChildrenGalleryActivity> (ActivityThread.Current);
