@@ -31,6 +31,7 @@ namespace DraroVo.Tests
 		{
 			// A worker of the previous test may have reopened the database of its own data folder.
 			Database.CloseAllConnections ();
+			ChildInfoActivity.ImageChanged = false;
 		}
 
 		// ---- helpers ----
@@ -261,7 +262,10 @@ namespace DraroVo.Tests
 			Tap (Resource.Id.btAddChild);
 			Tap (Resource.Id.btConfirm);
 			Assert.Contains ("لطفا تمامی پارامترها را بصورت صحیح وارد نمایید.", ActivityThread.Toasts);
+			FillChild ("آرش", false, 12, 3, "1402");
+			Assert.Equal (Resource.Drawable.ChildGirlIcon, View<ImageView> (Resource.Id.imgChild).ImageResource);
 			FillChild ("آرش", true, 12, 3, "1402");
+			Assert.Equal (Resource.Drawable.ChildIcon, View<ImageView> (Resource.Id.imgChild).ImageResource);
 			ActivityThread.Run (() => View<CheckBox> (Resource.Id.chbActiv).Checked = true);
 			Tap (Resource.Id.btConfirm);
 			Until (() => ActivityThread.Current is ChildrenActivity);
@@ -326,8 +330,8 @@ namespace DraroVo.Tests
 			Until (() => ActivityThread.Current is ChildInfoActivity);
 			Assert.True (File.Exists (Path.Combine (Files, "childtemp.jpg")));
 			Assert.True (ChildInfoActivity.ImageChanged);
-			Assert.NotNull (View<ImageView> (Resource.Id.imgChild).Drawable);
-			FillChild ("آرش", true, 1, 1, "1403");
+			FillChild ("آرش", false, 1, 1, "1403");
+			Assert.IsType<Android.Graphics.Drawables.BitmapDrawable> (View<ImageView> (Resource.Id.imgChild).Drawable);
 			Tap (Resource.Id.btConfirm);
 			Until (() => ActivityThread.Current is ChildrenActivity);
 			Assert.StartsWith (Server.Url + "/uploads/children/", Children.Single (c => c.Name == "آرش").Image);
@@ -524,7 +528,8 @@ namespace DraroVo.Tests
 		/// <summary>The editor on a picture, with the sticker categories fetched and the "sticker" toolbar rebuilt.</summary>
 		void OpenEditor ()
 		{
-			SignIn (status: 0);
+			if (serial == null)
+				SignIn (status: 0);
 			Launch ();
 			ActivityThread.Start (new Android.Content.Intent (Application.Context, typeof (ImageEditorActivity)).PutExtra ("ImagePath", Picture (300, 300)));
 			ActivityThread.WaitIdle ();
@@ -548,6 +553,20 @@ namespace DraroVo.Tests
 			Assert.Equal (new [] { "sticker", "Text", "Shape" }, ActivityThread.Run (() => Editor.ToolbarSettings.ToolbarItems.Take (3).Select (i => i.Name).ToArray ()));
 			OpenCategory (1);
 			Assert.Equal (ViewStates.Visible, ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById (Resource.Id.btnDownload).Visibility));
+		}
+
+		[Fact]
+		public void AnEditorWithStoredCategoriesReportsAnEmptyCategoryAndCloses ()
+		{
+			SignIn (status: 0);
+			Db.InserToTable (new StickersCategory { id = 13, CategoryText = "خالی", CategoryPath = Server.Url + "/stickers/none", ImageUrl = Server.Url + "/stickers/main/13.png", VersionCode = 1, IsFree = true }, Database.dbName);
+			OpenEditor ();
+			Until (() => Editor.ToolbarSettings.ToolbarItems [0].SubItems.Count == 13);
+			ActivityThread.Run (() => Editor.SelectToolbarItem (Editor.ToolbarSettings.ToolbarItems [0].SubItems.Single (i => ((ImageEditorActivity.CustomToolbarItem) i).CustomName == "13")));
+			Until (() => ActivityThread.Toasts.Contains ("خطا در دریافت استیکرها"));
+			ActivityThread.Run (() => Editor.SelectToolbarItem ("Close"));
+			ActivityThread.WaitIdle ();
+			Assert.IsType<MainActivity> (ActivityThread.Current);
 		}
 
 		[Fact]
