@@ -355,7 +355,7 @@ namespace DraroVo
                         if (childId > 0)
                         {
                             if (parts.Length == 2)
-                                imageUrl = GeneralMethods.ZenvariaCDN + "/" + parts[1];
+                                imageUrl = "/" + parts[1]; // a server path, as GetChildren stores it and ChildCell, SelectImageActivity read it
 
                             Child child = new Child
                             {
@@ -377,7 +377,7 @@ namespace DraroVo
                             .Split('|');
 
                         if (parts.Length == 2)
-                            imageUrl = GeneralMethods.ZenvariaCDN + "/" + parts[1];
+                            imageUrl = "/" + parts[1]; // a server path, as GetChildren stores it and ChildCell, SelectImageActivity read it
 
                         if (int.TryParse(parts[0], out int editedId) && editedId > 0) // 0: duplicate name, else a failure
                         db.InserToTable<Child>(new Child

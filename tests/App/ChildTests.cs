@@ -334,7 +334,10 @@ namespace DraroVo.Tests
 			Assert.IsType<Android.Graphics.Drawables.BitmapDrawable> (View<ImageView> (Resource.Id.imgChild).Drawable);
 			Tap (Resource.Id.btConfirm);
 			Until (() => ActivityThread.Current is ChildrenActivity);
-			Assert.StartsWith (Server.Url + "/uploads/children/", Children.Single (c => c.Name == "آرش").Image);
+			// Stored as the server's path, as GetChildren gives it, for the cell's "/img/?…&path=" (first 9 characters cut).
+			var image = Children.Single (c => c.Name == "آرش").Image;
+			Assert.StartsWith ("/uploads/children/", image);
+			Assert.Contains (JsonConvert.ToString (image), Post (("Action", "GetChildren"), ("SerialNumber", serial), ("AndroidId", AndroidId)));
 		}
 
 		[Fact]
