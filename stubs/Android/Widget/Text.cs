@@ -197,8 +197,8 @@ namespace Android.Webkit
 		}
 		void Loaded (string url)
 		{
-			var c = client;
 			App.ActivityThread.Post (() => {
+				var c = client; // the page loads after the caller's message: the client set by then hears of it
 				c?.OnPageStarted (this, url, null);
 				Progress = 100;
 				chrome?.OnProgressChanged (this, 100);
