@@ -263,7 +263,7 @@ namespace Server
         }
 
         // ---------------------------------------------------------------- access, prices, versions
-        /// <summary>"credit$access" as stored; nothing here raises either.</summary>
+        /// <summary>"credit$access" as stored (access in the format the app's DetectAccess reads: "Banoo:2030-03-01,ZenvariaChat"); nothing here raises either.</summary>
         public static string GetUserAccesAndCredit(Ctx c) =>
             c.Me == null ? "-1" : Math.Round(c.Me.D("UserCredit")).ToString(CultureInfo.InvariantCulture) + "$" + (c.Me.S("Acces") ?? "");
 

@@ -198,6 +198,23 @@ namespace DraroVo.Tests
 			Assert.IsType<ZenvariaStoreActivity> (ActivityThread.Current);
 		}
 
+		[Fact]
+		public void BrowserLoadsNothingWithoutTheServer ()
+		{
+			SignedIn ();
+			Environment.SetEnvironmentVariable ("ZENVARIA_API", "http://127.0.0.1:9/api");
+			DraroVo.ExtraClass.ServerSettings.Reload ();
+			try {
+				ActivityThread.Start (new Intent (Application.Context, typeof (LoadURLActivity)).PutExtra ("URL", Server.Url + "/page/x/").PutExtra ("Title", "صفحه"));
+				ActivityThread.WaitIdle ();
+				Assert.Null (Page);
+				Assert.Contains ("ارتباط با سرور اوما برقرار نیست، اندکی بعد دوباره سعی نمایید.", ActivityThread.Toasts);
+			} finally {
+				Environment.SetEnvironmentVariable ("ZENVARIA_API", Server.Url + "/api");
+				DraroVo.ExtraClass.ServerSettings.Reload ();
+			}
+		}
+
 		// ---- J122 blocked access, private credit, invites ----
 
 		[Fact]
