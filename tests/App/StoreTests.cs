@@ -55,16 +55,20 @@ namespace DraroVo.Tests
 			Assert.IsType<MainActivity> (Launch ());
 		}
 
-		/// <summary>Marks the account paid on the server (test code only).</summary>
-		void Paid (string acces, double credit, int invites = 0)
+		/// <summary>Runs SQL on the server's database (@u = this user); marking an account paid is test code's alone.</summary>
+		object Sql (string sql, params (string name, object value) [] args)
 		{
 			using var cn = new SqliteConnection ("Data Source=" + System.IO.Path.Combine (Server.DataDir, "server", "zenvaria.db") + ";Pooling=False");
 			cn.Open ();
 			using var c = cn.CreateCommand ();
-			c.CommandText = "UPDATE users SET Acces=@a, UserCredit=@c, InviteCount=@i WHERE UserName=@u";
-			c.Parameters.AddWithValue ("@a", acces); c.Parameters.AddWithValue ("@c", credit); c.Parameters.AddWithValue ("@i", invites); c.Parameters.AddWithValue ("@u", user);
-			Assert.Equal (1, c.ExecuteNonQuery ());
+			c.CommandText = sql;
+			c.Parameters.AddWithValue ("@u", user);
+			foreach (var (name, value) in args)
+				c.Parameters.AddWithValue (name, value);
+			return c.ExecuteScalar ();
 		}
+
+		void Paid (string acces, double credit) => Sql ("UPDATE users SET Acces=@a, UserCredit=@c WHERE UserName=@u", ("@a", acces), ("@c", credit));
 
 		static void Until (Func<bool> done)
 		{
@@ -297,6 +301,7 @@ namespace DraroVo.Tests
 				Tap (Resource.Id.llback);
 				Assert.IsType<MainActivity> (ActivityThread.Current);
 			}
+			Assert.Equal ("pass123".CreateMD5 (), Sql ("SELECT group_concat(Pass) FROM partner_users WHERE UserName=@u AND site=@s", ("@s", site.Trim ('/'))));
 		}
 
 		[Fact]
