@@ -298,7 +298,7 @@ namespace DraroVo
                 MainActivity.PInfo.LastSeenPublicMessageId = publicMessage.Id;
                 MainActivity.PInfo.LastSeenPublicMessageDefinition = publicMessage.Body;
                 MainActivity.PInfo.LastSeenPublicMessageTitle =
-                    " پیام" + publicPrefix + publicMessage.Firstname + " " + publicMessage.Lastname + ": " + publicMessage.Title;
+                    " پیام " + publicPrefix + publicMessage.Firstname + " " + publicMessage.Lastname + ": " + publicMessage.Title;
                 new Database().InsertOrUpdateTable(MainActivity.PInfo, "ZenvariaData.db");
                 NewPostFragment.NewPublicMessageReceived = true;
                 return publicMessage;

@@ -225,7 +225,7 @@ namespace DraroVo
                                 if (!string.IsNullOrEmpty(publicMessage.Prefix))
                                     Public_Prefix = publicMessage.Prefix + " ";
 
-                                PInfo.LastSeenPublicMessageTitle = " پیام" + Public_Prefix + publicMessage.Firstname + " " + publicMessage.Lastname + ": " + publicMessage.Title;
+                                PInfo.LastSeenPublicMessageTitle = " پیام " + Public_Prefix + publicMessage.Firstname + " " + publicMessage.Lastname + ": " + publicMessage.Title;
 
                                 db.InsertOrUpdateTable<PersonalInfo>(PInfo, "ZenvariaData.db");
                             }
@@ -276,7 +276,7 @@ namespace DraroVo
                             if (!string.IsNullOrEmpty(publicMessage.Prefix))
                                 Public_Prefix = publicMessage.Prefix + " ";
 
-                            MainActivity.PInfo.LastSeenPublicMessageTitle = " پیام" + Public_Prefix + publicMessage.Firstname + " " + publicMessage.Lastname + ": " + publicMessage.Title;
+                            MainActivity.PInfo.LastSeenPublicMessageTitle = " پیام " + Public_Prefix + publicMessage.Firstname + " " + publicMessage.Lastname + ": " + publicMessage.Title;
 
                             db.InsertOrUpdateTable<PersonalInfo>(MainActivity.PInfo, "ZenvariaData.db");
 
