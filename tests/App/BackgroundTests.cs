@@ -64,7 +64,7 @@ namespace DraroVo.Tests
 		}
 
 		/// <summary>An activated account on the server; with local = true it is also this phone's signed-in profile.</summary>
-		string Account (bool local = false, string acces = "")
+		string Account (bool local = false, string acces = "", int? lastSeenMessage = null)
 		{
 			int n = Interlocked.Increment (ref next);
 			string user = "bg" + n, mobile = "0936" + n.ToString ("D7");
@@ -75,7 +75,7 @@ namespace DraroVo.Tests
 			if (acces != "")   // test code marks the account paid, on the server and in the stored profile
 				ServerValue ("UPDATE users SET Acces=$0 WHERE SerialNumber=$1", acces, serial);
 			if (local)
-				new Database ().InsertOrUpdateTable (new PersonalInfo { ID = 1, UserName = user, SerialNumber = serial, Status = 0, Acces = acces, FirstName = "مینا" }, Database.dbName);
+				new Database ().InsertOrUpdateTable (new PersonalInfo { ID = 1, UserName = user, SerialNumber = serial, Status = 0, Acces = acces, FirstName = "مینا", LastSeenPublicMessageId = lastSeenMessage }, Database.dbName);
 			return serial;
 		}
 
@@ -132,8 +132,7 @@ namespace DraroVo.Tests
 		[Fact]
 		public void ServiceBringsNewAnswersOfFollowedQuestionsIntoANotificationThatOpensTheQuestions ()
 		{
-			string serial = Account (true, "ZenvariaChat");
-			new Database ().InsertOrUpdateTable (new PersonalInfo { ID = 1, UserName = "bg", SerialNumber = serial, Status = 0, Acces = "ZenvariaChat", LastSeenPublicMessageId = NewestMessage }, Database.dbName);
+			string serial = Account (true, "ZenvariaChat", NewestMessage);   // no public message comes
 			int q = AnsweredQuestion (serial, "غذای کمکی");
 
 			Assert.IsType<MainActivity> (Launch ());
@@ -176,7 +175,7 @@ namespace DraroVo.Tests
 		[Fact]
 		public void BootStartsTheServiceUnlessTheLegacyServiceIsOff ()
 		{
-			Account (true);
+			int q = AnsweredQuestion (Account (true, "ZenvariaChat"), "شیر مادر");
 			GeneralMethods.UseLegacyNotificationService = false;
 			ActivityThread.Broadcast (new Intent (Intent.ActionBootCompleted));
 			ActivityThread.Wait (500);
@@ -187,10 +186,11 @@ namespace DraroVo.Tests
 			ActivityThread.Broadcast (new Intent (Intent.ActionBootCompleted));
 			UntilShown (ServiceNotification);
 			Assert.Contains (typeof (ZenvariaService), ActivityThread.Services.Keys);
-			// no screen is open: the service reads the stored profile itself and polls the public messages
-			UntilShown (NewestMessage);
+			// no screen is open: the service reads the stored profile itself, its access, the answers and the public messages
+			Assert.Equal (" در پرسش \"شیر مادر\"", UntilShown (x => x.Title == "1 پیام جدید در اوماچت").Text);
+			Until (() => ZenvariaService.PInfo?.LastSeenPublicMessageId == NewestMessage);
 			Assert.Null (MainActivity.PInfo);
-			Assert.Equal (NewestMessage, ZenvariaService.PInfo.LastSeenPublicMessageId);
+			Assert.Equal (NewestMessage, Stored ().LastSeenPublicMessageId);
 		}
 
 		// ---- J135 question push ----
