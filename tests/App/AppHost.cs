@@ -58,6 +58,9 @@ namespace DraroVo.Tests
 			DraroVo.Models.Database.CloseAllConnections ();
 			ActivityThread.Configure (Path.Combine (server.DataDir, "app-" + Guid.NewGuid ().ToString ("N")), Path.Combine (bin, "Assets"),
 				Path.Combine (bin, "Resources"), typeof (DraroVo.Resource), AppAssembly);
+			// the last test's screens, closed by Configure, may have reopened the old data folder's database
+			DraroVo.Models.Database.CloseAllConnections ();
+			DraroVo.MainActivity.PInfo = null;
 		}
 
 		protected static Activity Launch () => Start (ActivityThread.LauncherType (AppAssembly));
