@@ -133,5 +133,114 @@ namespace DraroVo.Tests
 			Assert.Equal ((byte?) 0, Stored ().Status);
 			Assert.IsType<MenstrualFragment> (Frag<AndroidX.Fragment.App.Fragment> ("StatusCard"));
 		}
+
+		// ---- J22 profile form ----
+
+		[Fact]
+		public void FormIsFilledFromTheProfileAndGuardsTheFixedFields ()
+		{
+			var me = SignedIn (1);
+			new Database ().InsertOrUpdateTable (new Child { id = 5, Name = "نیلا", Birthdate = DateTime.Today.AddDays (-400), Active = true }, Database.dbName);
+			Hub ();
+			Assert.Equal (("سارا", "احمدی", me.UserName, me.Mobile, "نیلا"), (Text (Resource.Id.etName), Text (Resource.Id.etLastName),
+				Text (Resource.Id.tvUsername), Text (Resource.Id.tvMobile), Text (Resource.Id.tvActiveChild)));
+			Assert.Equal (1, View<Spinner> (Resource.Id.spinnerStatus).SelectedItemPosition);
+			ActivityThread.Run (() => View<CheckBox> (Resource.Id.chbShowPass).Checked = true);
+			Assert.Equal (Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword, View<EditText> (Resource.Id.etPassword).InputType);
+			Tap (Resource.Id.tvMobile);
+			Assert.Contains ("نام کاربری و شماره موبایل قابل تغییر نمی باشند.", ActivityThread.Toasts);
+		}
+
+		// ---- J23 status, LMP, week ----
+
+		[Fact]
+		public void PregnantAsksWhetherTheLastPeriodStartsItAndAWeekReplacesIt ()
+		{
+			var me = SignedIn (0);
+			var lmp = DateTime.Today.AddDays (-30);
+			me.LMP = lmp;
+			new Database ().InsertOrUpdateTable (me, Database.dbName);
+			Hub ();
+			Select (Resource.Id.spinnerStatus, 1);
+			Assert.StartsWith ("آیا تاریخ " + GM.MiladiToShamsi (lmp), DialogText);
+			ClickDialog ("بله");
+			Assert.Equal ((lmp, ViewStates.Visible, ViewStates.Visible), (MainActivity.PInfo.PregnancyStartDay, Shown (Resource.Id.LinearLayoutLMP), Shown (Resource.Id.LinearLayoutWeek)));
+
+			Select (Resource.Id.spinnerWeek, 9);
+			Assert.Equal (ViewStates.Gone, Shown (Resource.Id.LinearLayoutLMP));
+			Tap (Resource.Id.btConfirmInfo);
+			var p = Stored ();
+			Assert.Equal (((byte?) 1, null, DateTime.Today.AddDays (-63)), (p.Status, p.LMP, p.PregnancyStartDay));
+			Assert.IsType<PregnancyMainFragment> (Frag<AndroidX.Fragment.App.Fragment> ("StatusCard"));
+		}
+
+		// ---- J24 save ----
+
+		[Fact]
+		public void SaveStoresTheProfileDropsLaterPeriodsAndSyncsWithTheServer ()
+		{
+			var me = SignedIn (0);
+			var db = new Database ();
+			db.InsertOrUpdateTable (new Period { id = 1, StartDate = DateTime.Today.AddDays (-90), EndDate = DateTime.Today.AddDays (-85) }, Database.dbName);
+			db.InsertOrUpdateTable (new Period { id = 2, StartDate = DateTime.Today.AddDays (-20), EndDate = DateTime.Today.AddDays (-15) }, Database.dbName);
+			Hub ();
+			Type (Resource.Id.etName, "مریم");
+			SelectDate (Resource.Id.spinnerDay, Resource.Id.spinnerMonth, Resource.Id.spinnerYear, new DateTime (1992, 3, 30));
+			Select (Resource.Id.spinnerStatus, 1);
+			Tap (Resource.Id.btLMP);
+			SelectDate (Resource.Id.spinnerDayLMP, Resource.Id.spinnerMonthLMP, Resource.Id.spinnerYearLMP, DateTime.Today.AddDays (-60));
+			Tap (Resource.Id.btConfirmInfo);
+
+			Assert.Contains ("اطلاعات با موفقیت ذخیره شد", ActivityThread.Toasts);
+			Until (() => Stored ().PersonalInfoSync == true);
+			var p = Stored ();
+			Assert.Equal (("مریم", new DateTime (1992, 3, 30), DateTime.Today.AddDays (-60), (byte?) 1), (p.FirstName, p.BirthDay, p.PregnancyStartDay, p.Status));
+			Assert.Equal (new [] { 1 }, db.GetTableData<Period> (Database.dbName).Select (x => x.id));
+			var server = JObject.Parse (Post (("Action", "GetPersonalInfo"), ("SerialNumber", me.SerialNumber), ("AndroidId", AndroidId), ("ModifiedDate", "")));
+			Assert.Equal (("مریم", 1), ((string) server ["FirstName"], (int) server ["Status"]));
+			Assert.Equal (p.ModifiedDate, (DateTime) server ["ModifiedDate"]);
+		}
+
+		[Fact]
+		public void SaveRefusesABadEmailAndAFutureLastPeriod ()
+		{
+			SignedIn (1);
+			Hub ();
+			Type (Resource.Id.etEmail, "a@b");
+			Tap (Resource.Id.btConfirmInfo);
+			Assert.Contains ("ایمیل خود را بصورت صحیح وارد نمایید.", ActivityThread.Toasts);
+
+			Type (Resource.Id.etEmail, "");
+			Tap (Resource.Id.btLMP);
+			SelectDate (Resource.Id.spinnerDayLMP, Resource.Id.spinnerMonthLMP, Resource.Id.spinnerYearLMP, DateTime.Today.AddDays (3));
+			Tap (Resource.Id.btConfirmInfo);
+			Assert.Contains ("شما نمی توانید روز آینده را بعنوان شروع پریود خود انتخاب کنید.", ActivityThread.Toasts);
+			Assert.DoesNotContain ("اطلاعات با موفقیت ذخیره شد", ActivityThread.Toasts);
+			Assert.Equal (DateTime.Today.AddDays (-70), Stored ().PregnancyStartDay);
+		}
+
+		// ---- J25 server sync on open ----
+
+		[Fact]
+		public void OpeningTheHubTakesANewerServerProfileAndAvatar ()
+		{
+			var me = SignedIn (0);
+			var img = Path.Combine (Server.DataDir, "face.jpg");
+			using (var bmp = Android.Graphics.Bitmap.CreateBitmap (40, 30, Android.Graphics.Bitmap.Config.Argb8888))
+			using (var f = File.Create (img))
+				bmp.Compress (Android.Graphics.Bitmap.CompressFormat.Jpeg, 90, f);
+			Thread.Sleep (1100);
+			Assert.StartsWith ("/", Post (("Action", "UploadAvatar"), ("SerialNumber", me.SerialNumber), ("CompInfo", AndroidId), ("AvatarBase64String", Convert.ToBase64String (File.ReadAllBytes (img)))));
+			Assert.Equal ("1", Post (("Action", "EditAboutMe"), ("SerialNumber", me.SerialNumber), ("AndroidId", AndroidId), ("AboutME", "از وب")));
+			var json = JObject.Parse (Post (("Action", "GetPersonalInfo"), ("SerialNumber", me.SerialNumber), ("AndroidId", AndroidId), ("ModifiedDate", "")));
+			json ["FirstName"] = "نرگس";
+			Thread.Sleep (1100);
+			Assert.StartsWith ("\"", Post (("Action", "SetPersonalInfo"), ("SerialNumber", me.SerialNumber), ("CompInfo", AndroidId), ("PersonalInfoString", json.ToString ())));
+
+			Hub ();
+			Until (() => Text (Resource.Id.etName) == "نرگس");
+			Assert.Equal (("نرگس", "از وب"), (Stored ().FirstName, Stored ().About_me));
+			Assert.Equal (40, GeneralMethods.ProfilePhoto.Width);
+		}
 	}
 }
