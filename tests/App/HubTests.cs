@@ -242,5 +242,78 @@ namespace DraroVo.Tests
 			Assert.Equal (("نرگس", "از وب"), (Stored ().FirstName, Stored ().About_me));
 			Assert.Equal (40, GeneralMethods.ProfilePhoto.Width);
 		}
+
+		// ---- J26 profile photo ----
+
+		static string Photo (string dir, int w, int h)
+		{
+			var file = Path.Combine (dir, "photo-" + w + ".jpg");
+			using var bmp = Android.Graphics.Bitmap.CreateBitmap (w, h, Android.Graphics.Bitmap.Config.Argb8888);
+			using var f = File.Create (file);
+			bmp.Compress (Android.Graphics.Bitmap.CompressFormat.Jpeg, 90, f);
+			return file;
+		}
+
+		void ChoosePhoto ()
+		{
+			Tap (Resource.Id.imgHomeProfileInfo);
+			Assert.IsType<SelectImageActivity> (ActivityThread.Current);
+			Tap (Resource.Id.btFromGallery);
+			Assert.True (ActivityThread.Pick (Photo (Server.DataDir, 2000, 1500)));
+			ActivityThread.WaitIdle ();
+			Tap (Resource.Id.actLeft);
+			Tap (Resource.Id.btconfirm);
+		}
+
+		[Fact]
+		public void ProfilePhotoIsCroppedSavedAndUploaded ()
+		{
+			SignedIn (0);
+			Hub ();
+			ChoosePhoto ();
+			Assert.IsType<MainActivity> (ActivityThread.Current);
+			Until (() => Stored ().AvatarLink?.StartsWith ("/uploads/avatars/") == true);
+			var saved = GeneralMethods.ProfilePhoto;
+			Assert.Equal ((750, 750), (saved.Width, saved.Height));  // 1000×750 after the resize, turned, cropped to the square frame
+			Assert.True (File.Exists (Path.Combine (Server.DataDir, "server", "files", Stored ().AvatarLink.TrimStart ('/'))));
+			Assert.DoesNotContain ("خطا در ارسال عکس شما ایجاد شده است!", ActivityThread.Toasts);
+		}
+
+		[Fact]
+		public void ProfilePhotoThatTheServerRefusesIsReported ()
+		{
+			var me = SignedIn (0);
+			me.SerialNumber = "unknown";
+			new Database ().InsertOrUpdateTable (me, Database.dbName);
+			Hub ();
+			ChoosePhoto ();
+			Until (() => ActivityThread.Toasts.Contains ("خطا در ارسال عکس شما ایجاد شده است!"));
+			Assert.Null (Stored ().AvatarLink);
+		}
+
+		// ---- J27 about me ----
+
+		[Fact]
+		public void AboutMeIsSentStoredAndShown ()
+		{
+			var me = SignedIn (0);
+			Hub ();
+			Tap (Resource.Id.imgHomeProfileInfo);
+			Assert.Equal ("درباره خود یک نمایه متنی بنویسید.", Text (Resource.Id.btOpenDialogNameTemp));
+			Tap (Resource.Id.btOpenDialogNameTemp);
+			var dialog = ActivityThread.Run (() => ActivityThread.TopDialog);
+			ActivityThread.Run (() => dialog.FindViewById<Button> (Resource.Id.btnSend).PerformClick ());
+			ActivityThread.Wait (300);
+			Assert.Same (dialog, ActivityThread.Run (() => ActivityThread.TopDialog));
+
+			ActivityThread.Run (() => dialog.FindViewById<EditText> (Resource.Id.etText).Text = "مادر دو فرزند");
+			ActivityThread.Run (() => dialog.FindViewById<Button> (Resource.Id.btnSend).PerformClick ());
+			Until (() => ActivityThread.TopDialog == null);
+			Assert.Contains ("اطلاعات با موفقیت ذخیره شد", ActivityThread.Toasts);
+			Assert.Equal ("نمایه متنی من : مادر دو فرزند", Text (Resource.Id.btOpenDialogNameTemp));
+			Assert.Equal ("مادر دو فرزند", Stored ().About_me);
+			var server = JObject.Parse (Post (("Action", "GetPersonalInfo"), ("SerialNumber", me.SerialNumber), ("AndroidId", AndroidId), ("ModifiedDate", "")));
+			Assert.Equal ("مادر دو فرزند", (string) server ["About_me"]);
+		}
 	}
 }
