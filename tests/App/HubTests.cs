@@ -96,9 +96,7 @@ namespace DraroVo.Tests
 		/// <summary>The hub after its first layout (the form's first spinner reports are over).</summary>
 		static MainActivity Hub ()
 		{
-			var shown = Launch ();
-			Assert.True (shown is MainActivity, shown?.GetType () + " " + string.Join (",", ActivityThread.Stack.Select (a => a.GetType ().Name)) + string.Join ("\n", ActivityThread.Errors));
-			var hub = (MainActivity) shown;
+			var hub = Assert.IsType<MainActivity> (Launch ());
 			ActivityThread.Wait (700);
 			ActivityThread.WaitIdle ();
 			return hub;
@@ -314,6 +312,173 @@ namespace DraroVo.Tests
 			Assert.Equal ("مادر دو فرزند", Stored ().About_me);
 			var server = JObject.Parse (Post (("Action", "GetPersonalInfo"), ("SerialNumber", me.SerialNumber), ("AndroidId", AndroidId), ("ModifiedDate", "")));
 			Assert.Equal ("مادر دو فرزند", (string) server ["About_me"]);
+		}
+
+		// ---- J28 about-us dialog ----
+
+		/// <summary>Nothing in the app creates SetAboutUsFragment; this shows it as its own NewInstance allows.</summary>
+		[Fact]
+		public void AboutUsDialogClosesOnlyWithTextAndKeepsNothing ()
+		{
+			var me = SignedIn (0);
+			Hub ();
+			var df = ActivityThread.Run (() => {
+				var f = SetAboutUsFragment.NewInstance (ActivityThread.Current, null, "درباره ما");
+				f.Show (ActivityThread.Current.FragmentManager, "aboutus");
+				return f;
+			});
+			ActivityThread.WaitIdle ();
+			var dialog = ActivityThread.Run (() => ActivityThread.TopDialog);
+			Assert.Equal ("درباره ما", ActivityThread.Run (() => dialog.FindViewById<TextView> (Resource.Id.tvTitleSnackBar).Text));
+			ActivityThread.Run (() => dialog.FindViewById<Button> (Resource.Id.btnSendAnswer).PerformClick ());
+			Assert.True (ActivityThread.Run (() => dialog.IsShowing));
+			ActivityThread.Run (() => dialog.FindViewById<EditText> (Resource.Id.txtAnswer).Text = "متن");
+			ActivityThread.Run (() => dialog.FindViewById<Button> (Resource.Id.btnSendAnswer).PerformClick ());
+			ActivityThread.WaitIdle ();
+			Assert.False (ActivityThread.Run (() => dialog.IsShowing));
+			Assert.Null (Stored ().About_me);
+		}
+
+		// ---- J29 bottom tabs ----
+
+		[Fact]
+		public void BottomTabsOpenEachScreenAndMarkTheirOwn ()
+		{
+			SignedIn (1);
+			Hub ();
+			var purple = Android.Graphics.Color.Rgb (126, 59, 127);
+			Assert.Equal (purple, View<TextView> (Resource.Id.tvMyZenvaria).CurrentTextColor);
+			foreach (var (tab, screen) in new [] { (Resource.Id.ll_Ask, typeof (QuestionsActivity)), (Resource.Id.ll_HealthTools, typeof (HealthToolsActivity)),
+				(Resource.Id.ll_Post, typeof (PostActivity)), (Resource.Id.ll_Calendar, typeof (CalendarActivity)), (Resource.Id.tvAsk, typeof (QuestionsActivity)) }) {
+				Tap (tab);
+				Assert.IsType (screen, ActivityThread.Current);
+				if (screen != typeof (HealthToolsActivity))
+					Assert.Equal (purple, View<TextView> (tab == Resource.Id.ll_Post ? Resource.Id.tvPost : tab == Resource.Id.ll_Calendar ? Resource.Id.tvCalendar : Resource.Id.tvAsk).CurrentTextColor);
+				ActivityThread.Back ();
+				ActivityThread.WaitIdle ();
+			}
+			Tap (Resource.Id.ll_Post);
+			Tap (Resource.Id.ll_MyZenvaria);
+			Assert.IsType<MainActivity> (ActivityThread.Current);
+			Assert.Empty (ActivityThread.Errors);
+		}
+
+		// ---- J30 visiting a profile ----
+
+		[Fact]
+		public void VisitedProfileShowsThePublicFields ()
+		{
+			SignedIn (0, "other-phone");
+			var other = new Database ().GetTableData<PersonalInfo> (Database.dbName).Single ();
+			Assert.Equal ("1", Post (("Action", "EditAboutMe"), ("SerialNumber", other.SerialNumber), ("AndroidId", "other-phone"), ("AboutME", "مادر نیلا")));
+			SignedIn (0);
+			Hub ();
+			ActivityThread.Start (new Intent (Application.Context, typeof (ProfileVisitActivity)).PutExtra ("UserId", other.ID));
+			Until (() => Shown (Resource.Id.prgProfileVisit) == ViewStates.Gone);
+			Assert.Equal (("سارا احمدی", other.UserName, "مادر نیلا"), (Text (Resource.Id.tvProfileVisitName), Text (Resource.Id.tvProfileVisitUsername), Text (Resource.Id.tvProfileVisitAbout)));
+			Assert.StartsWith ("عضو اوما از ", Text (Resource.Id.tvProfileVisitDate));
+
+			ActivityThread.Start (new Intent (Application.Context, typeof (ProfileVisitActivity)).PutExtra ("UserId", 999999));
+			Until (() => ActivityThread.Toasts.Contains ("اطلاعات این کاربر دریافت نشد."));
+		}
+
+		// ---- J128 update prompt on the hub ----
+
+		void Version (int code, int necessary)
+		{
+			using var store = new global::Server.Store (Path.Combine (Server.DataDir, "server"));
+			store.X ("DELETE FROM versions WHERE VersionCode<>1");
+			if (code > 1)
+				store.X ("INSERT INTO versions VALUES(?,?,?,?,?)", code, "2.0", necessary, "/landingpage/oomaappforapp", "market://details?id=org.example.mobileapp");
+		}
+
+		[Fact]
+		public void HubOffersANewerVersionAndForcesANecessaryOne ()
+		{
+			SignedIn (0);
+			try {
+				Version (120, 90);
+				Hub ();
+				Until (() => ActivityThread.TopDialog?.MessageText?.Contains ("نسخه جدید اپلیکیشن اوما آماده دانلود") == true);
+				ClickDialog ("سایت اوما");
+				Assert.Equal (Server.Url + "/landingpage/oomaappforapp", ActivityThread.Intents.Last ().Data.ToString ());
+
+				Version (120, 110);
+				ActivityThread.Back ();
+				ActivityThread.WaitIdle ();
+				Hub ();
+				Until (() => ActivityThread.TopDialog?.MessageText?.Contains ("شما باید نسخه جدید اپلیکیشن اوما را دانلود نمایید") == true);
+				ClickDialog ("خروج");
+				Until (() => ActivityThread.Current == null);
+			} finally {
+				Version (1, 0);
+				typeof (InfoFragment).GetField ("forceExit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue (null, false);  // the process is gone
+			}
+		}
+
+		// ---- J129 contact us, J130 update check ----
+
+		[Fact]
+		public void ContactUsShowsTheVersionAndOpensMailAndLinks ()
+		{
+			SignedIn (0);
+			Start (typeof (ContactUsActivity));
+			Assert.Equal ("نسخه ۱.۰.۰", Text (Resource.Id.tvVersion));
+			Tap (Resource.Id.imgbtEmail);
+			var mail = ActivityThread.Intents.Last ();
+			Assert.Equal ((Intent.ActionSend, "support@mail.example", "پشتیبانی"), (mail.Action, mail.GetStringArrayExtra (Intent.ExtraEmail).Single (), mail.GetStringExtra (Intent.ExtraSubject)));
+			Tap (Resource.Id.imgbtTelegram);
+			Assert.Equal ("https://telegram.me/sampleapp", ActivityThread.Intents.Last ().Data.ToString ());
+			Tap (Resource.Id.tvZenvariaWebsite);
+			Assert.Equal ((Intent.ActionView, Server.Url), (ActivityThread.Intents.Last ().Action, ActivityThread.Intents.Last ().Data.ToString ()));
+			Tap (Resource.Id.Layout_gmback);
+			Assert.Null (ActivityThread.Current);
+		}
+
+		[Fact]
+		public void UpdateCheckTellsCurrentNewerOrFailed ()
+		{
+			SignedIn (0);
+			try {
+				Start (typeof (ContactUsActivity));
+				Tap (Resource.Id.btUpdate);
+				Until (() => DialogText?.Contains ("مشکلی در چک کردن به روز رسانی") == true);  // "Updated": the server knows no later build
+				ClickDialog ("فهمیدم!");
+
+				Version (100, 0);
+				Tap (Resource.Id.btUpdate);
+				Until (() => DialogText?.Contains ("اپلیکیشن اومای شما کاملا به روز می باشد.") == true);
+				ClickDialog ("فهمیدم!");
+
+				Version (120, 0);
+				Tap (Resource.Id.btUpdate);
+				Until (() => DialogText?.Contains ("هم اکنون نسخه ۲.۰ اپلیکیشن اوما آماده به روزرسانی") == true);
+				ClickDialog ("گوگل پلی");
+				Assert.Equal ("market://details?id=org.example.mobileapp", ActivityThread.Intents.Last ().Data.ToString ());
+			} finally {
+				Version (1, 0);
+			}
+		}
+
+		// ---- J131 settings refresh, J132 connectivity notice ----
+
+		[Fact]
+		public void ChangedServerSettingIsTakenAndAnUnreachableServerIsReported ()
+		{
+			SignedIn (1);
+			Hub ();
+			try {
+				Environment.SetEnvironmentVariable ("ZENVARIA_API", "http://127.0.0.1:9/api");
+				Start (typeof (ContactUsActivity));
+				Until (() => ActivityThread.Toasts.Contains ("تنظیمات ارتباط با سرور اوما به‌روز شد."));
+				ActivityThread.Back ();
+				ActivityThread.WaitIdle ();
+				Tap (Resource.Id.ll_Post);
+				Until (() => ActivityThread.Toasts.Any (t => t == "ارتباط با سرور اوما برقرار نیست، اندکی بعد دوباره سعی نمایید." || t == "ارتباط با اینترنتِ گوشی همراه خود را بررسی نمایید"));
+			} finally {
+				Environment.SetEnvironmentVariable ("ZENVARIA_API", Server.Url + "/api");
+				GeneralMethods.UpdateConfigFromServer ();
+			}
 		}
 	}
 }

@@ -107,7 +107,16 @@ namespace Android.Content.PM
 		public PackageInfo GetPackageInfo (string packageName, PackageInfoFlags flags)
 		{
 			var v = Android.App.ActivityThread.AppAssembly?.GetName ().Version;
-			return new PackageInfo { PackageName = packageName, VersionCode = v == null ? 1 : Math.Max (1, v.Major * 100 + v.Minor), VersionName = v == null ? "1.0" : $"{v.Major}.{v.Minor}" };
+			var info = new PackageInfo { PackageName = packageName, VersionCode = v == null ? 1 : Math.Max (1, v.Major * 100 + v.Minor), VersionName = v == null ? "1.0" : $"{v.Major}.{v.Minor}" };
+			// The installed package's version is the one its manifest declares (Properties/AndroidManifest.xml beside the app).
+			var manifest = System.IO.Path.Combine (System.IO.Path.GetDirectoryName (Android.App.ActivityThread.AppAssembly?.Location ?? "") ?? "", "Properties", "AndroidManifest.xml");
+			if (System.IO.File.Exists (manifest)) {
+				var root = System.Xml.Linq.XDocument.Load (manifest).Root;
+				System.Xml.Linq.XNamespace android = "http://schemas.android.com/apk/res/android";
+				if (int.TryParse ((string) root.Attribute (android + "versionCode"), out int code)) info.VersionCode = code;
+				info.VersionName = (string) root.Attribute (android + "versionName") ?? info.VersionName;
+			}
+			return info;
 		}
 		public Intent GetLaunchIntentForPackage (string packageName)
 			=> Android.App.ActivityThread.LauncherType (Android.App.ActivityThread.AppAssembly) is Type t ? new Intent (Android.App.Application.Context, t) : null;
