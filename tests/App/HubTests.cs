@@ -273,6 +273,8 @@ namespace DraroVo.Tests
 			Until (() => Stored ().AvatarLink?.StartsWith ("/uploads/avatars/") == true);
 			var saved = GeneralMethods.ProfilePhoto;
 			Assert.Equal ((750, 750), (saved.Width, saved.Height));  // 1000×750 after the resize, turned, cropped to the square frame
+			var shown = (Android.Graphics.Drawables.BitmapDrawable) View<ImageView> (Resource.Id.imgHomeProfileInfo).Drawable;
+			Assert.Equal (750, shown.Bitmap.Width);  // result 101 on the hub
 			Assert.True (File.Exists (Path.Combine (Server.DataDir, "server", "files", Stored ().AvatarLink.TrimStart ('/'))));
 			Assert.DoesNotContain ("خطا در ارسال عکس شما ایجاد شده است!", ActivityThread.Toasts);
 		}
