@@ -213,8 +213,13 @@ namespace DraroVo.Tests
 			SelectDate (Resource.Id.spinnerDayLMP, Resource.Id.spinnerMonthLMP, Resource.Id.spinnerYearLMP, DateTime.Today.AddDays (3));
 			Tap (Resource.Id.btConfirmInfo);
 			Assert.Contains ("شما نمی توانید روز آینده را بعنوان شروع پریود خود انتخاب کنید.", ActivityThread.Toasts);
+
+			// Parenting needs a child first.
+			Select (Resource.Id.spinnerStatus, 2);
+			Tap (Resource.Id.btConfirmInfo);
+			Assert.Contains ("انتخاب فرزند را بزنید.", ActivityThread.Toasts);
 			Assert.DoesNotContain ("اطلاعات با موفقیت ذخیره شد", ActivityThread.Toasts);
-			Assert.Equal (DateTime.Today.AddDays (-70), Stored ().PregnancyStartDay);
+			Assert.Equal (((byte?) 1, DateTime.Today.AddDays (-70)), (Stored ().Status, Stored ().PregnancyStartDay));
 		}
 
 		// ---- J25 server sync on open ----
