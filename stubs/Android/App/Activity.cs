@@ -105,7 +105,23 @@ namespace Android.App
 		public virtual LayoutInflater LayoutInflater => LayoutInflater.From (this);
 		public virtual MenuInflater MenuInflater => new MenuInflater (this);
 		public virtual View CurrentFocus => null;
-		public ScreenOrientation RequestedOrientation { get; set; }
+		ScreenOrientation requestedOrientation;
+		/// <summary>A landscape/portrait request turns the screen; an activity that handles orientation changes itself
+		/// (ConfigurationChanges) gets OnConfigurationChanged.</summary>
+		public ScreenOrientation RequestedOrientation
+		{
+			get => requestedOrientation;
+			set {
+				requestedOrientation = value;
+				var turned = value is ScreenOrientation.Landscape or ScreenOrientation.SensorLandscape ? Content.Res.Orientation.Landscape
+					: value is ScreenOrientation.Portrait or ScreenOrientation.SensorPortrait ? Content.Res.Orientation.Portrait : (Content.Res.Orientation?) null;
+				var attr = (ActivityAttribute) Attribute.GetCustomAttribute (GetType (), typeof (ActivityAttribute));
+				if (turned is { } o && o != Resources.Configuration.Orientation && attr != null && attr.ConfigurationChanges.HasFlag (ConfigChanges.Orientation)) {
+					Resources.Configuration.Orientation = o;
+					ActivityThread.Post (() => OnConfigurationChanged (Resources.Configuration), 0);
+				}
+			}
+		}
 		public IWindowManager WindowManager => (IWindowManager) GetSystemService (WindowService);
 		public ActionBar ActionBar => null;
 		public FragmentManager FragmentManager => fragmentManager ??= new FragmentManager (new FragmentHost (this, null, () => Window.DecorView));
