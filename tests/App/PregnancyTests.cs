@@ -133,9 +133,12 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void ChecklistTickIsSavedAndTheCardCountDrops ()
+		public void PaidAccountOpensTheBirthCalendarAndTicksTheWeeksChecklist ()
 		{
 			PaidHub ();
+			Tap (Resource.Id.linear_birth);
+			Assert.IsType<CalendarActivity> (ActivityThread.Current);
+			Back ();
 			Tap (Resource.Id.linear_checklist);
 			Assert.IsType<CheckListActivity> (ActivityThread.Current);
 			var list = View<ListView> (Resource.Id.lvCheckList);
@@ -145,6 +148,11 @@ namespace DraroVo.Tests
 			Assert.Equal (1, new Database ().GetCheckListBYNum (21).Count (c => c.Checked));
 			Back ();
 			Assert.Contains ("4 مورد", Text (Resource.Id.pregnancy_txt_checklist_Baby));
+			ActivityThread.Run (() => View<SeekBar> (Resource.Id.seekbar_week).Drag (29));
+			ActivityThread.WaitIdle ();
+			Tap (Resource.Id.linear_checklist);
+			list = View<ListView> (Resource.Id.lvCheckList);
+			Assert.False (ActivityThread.Run (() => list.Adapter.GetView (0, null, list).FindViewById<CheckBox> (Resource.Id.cb_checklist).Enabled));
 		}
 
 		// ---- J46 fruits, J47 sono, J48 video, J49 birth ----
@@ -168,6 +176,10 @@ namespace DraroVo.Tests
 			Assert.IsType<SonoAndImageActivity> (ActivityThread.Current);
 			Assert.Equal ("۲۱", Text (Resource.Id.tvSonoWeekNum));
 			Assert.Equal (20, View<SeekBar> (Resource.Id.seekbarSono).Progress);
+			ActivityThread.Run (() => View<SeekBar> (Resource.Id.seekbarSono).Drag (30));
+			ActivityThread.WaitIdle ();
+			Assert.Equal ("۳۱", Text (Resource.Id.tvSonoWeekNum));
+			Assert.Equal (30, View<AndroidX.ViewPager2.Widget.ViewPager2> (Resource.Id.view_pager).CurrentItem);
 			Tap (Resource.Id.toggleButton3D);
 			Assert.True (View<ToggleButton> (Resource.Id.toggleButton3D).Checked);
 			Tap (Resource.Id.toggleButton3D);
@@ -186,10 +198,17 @@ namespace DraroVo.Tests
 			Assert.Equal (ViewStates.Gone, View<View> (Resource.Id.btnBack).Visibility);
 			Tap (Resource.Id.btnFullscreen);
 			Assert.Equal (ViewStates.Visible, View<View> (Resource.Id.btnBack).Visibility);
+			Tap (Resource.Id.btnFullscreen);
+			Back ();
+			Back ();
+			Assert.IsType<VideoSingleActivity> (ActivityThread.Current);
+			Assert.Equal (ViewStates.Visible, View<View> (Resource.Id.btnBack).Visibility);
+			Back ();
+			Assert.IsType<MainActivity> (ActivityThread.Current);
 		}
 
 		[Fact]
-		public void BirthDateIsBlockedForAnUnpaidAccountAndOpensTheCalendarWhenPaid ()
+		public void BirthDateIsBlockedForAnUnpaidAccount ()
 		{
 			Hub ();
 			Tap (Resource.Id.linear_birth);
@@ -234,6 +253,8 @@ namespace DraroVo.Tests
 			Tap (Resource.Id.btUndo);
 			Assert.Equal ("هنوز هیچ لگدی را ثبت نکرده اید!", ActivityThread.Toasts.Last ());
 			Tap (Resource.Id.imgKick);
+			Back ();
+			Start (typeof (KickCounterActivity));
 			Assert.StartsWith ("شروع در ", Text (Resource.Id.tvTimeStart));
 			Tap (Resource.Id.imgKick);
 			Tap (Resource.Id.imgKick);
