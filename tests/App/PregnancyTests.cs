@@ -315,6 +315,9 @@ namespace DraroVo.Tests
 			ActivityThread.Run (() => DialogView<NumberPicker> (Resource.Id.numpicker2).Pick (5));
 			DialogTap (Resource.Id.button1);
 			Assert.Equal (64.5, new Database ().GetLastWeight ().Single ().Weight);
+			Measure (Resource.Id.btHeight, 165);
+			Measure (Resource.Id.btPreWeight, 60);
+			Assert.Equal ("وزن گیری شما در محدوده مناسب قرار دارد", Text (Resource.Id.txtGainWeightStatus));
 			Tap (Resource.Id.btGainWeightList);
 			Assert.IsType<GainWeightListActivity> (ActivityThread.Current);
 			var list = View<ListView> (Resource.Id.lvGainWeight);
@@ -324,7 +327,7 @@ namespace DraroVo.Tests
 			ActivityThread.WaitIdle ();
 			DialogTap (Android.Resource.Id.Button1);
 			Assert.True (GainWeightListActivity.DeletedDone);
-			Assert.Empty (new Database ().GetLastWeight ());
+			Assert.Equal (DateTime.Today.AddDays (-140), new Database ().GetLastWeight ().Single ().DateMenstrual.Date);
 		}
 
 		[Fact]
@@ -362,9 +365,8 @@ namespace DraroVo.Tests
 			Assert.Equal ((165.0, 70.0, 80.0, 100.0), (row.Height, row.Weight, row.waist, row.heap));
 			Tap (Resource.Id.btAnalyze);
 			Assert.IsType<BodyAnalyzeActivity> (ActivityThread.Current);
-			Assert.Contains ("25.7", Text (Resource.Id.txtBodyInfo));
-			Assert.NotEqual ("", Text (Resource.Id.txtFatMass));
-			Assert.NotEqual ("", Text (Resource.Id.txtBodyShape));
+			Assert.StartsWith ("فاکتور BMI شما 25.7 است", Text (Resource.Id.txtBodyInfo));
+			Assert.StartsWith ("چربی بدن شما 31.4 درصد", Text (Resource.Id.txtFatMass));
 			Assert.Empty (ActivityThread.Errors);
 		}
 
