@@ -119,6 +119,11 @@ namespace DraroVo.Tests
 			Assert.Equal ("اومای من", Text (Resource.Id.tvBackTitle));
 			var recycler = View<RecyclerView> (Resource.Id.recyclerWeekSections);
 			Assert.True (ActivityThread.Run (() => recycler.GetAdapter ().ItemCount) > 1);
+			ViewStates Body (int row) => ActivityThread.Run (() => recycler.GetChildAt (row).FindViewById (Resource.Id.section_body).Visibility);
+			Assert.Equal ((ViewStates.Visible, ViewStates.Gone), (Body (0), Body (1)));
+			ActivityThread.Run (() => recycler.GetChildAt (1).PerformClick ());
+			ActivityThread.WaitIdle ();
+			Assert.Equal ((ViewStates.Gone, ViewStates.Visible), (Body (0), Body (1)));
 			Assert.Empty (ActivityThread.Errors);
 		}
 
@@ -318,6 +323,13 @@ namespace DraroVo.Tests
 			Measure (Resource.Id.btHeight, 165);
 			Measure (Resource.Id.btPreWeight, 60);
 			Assert.Equal ("وزن گیری شما در محدوده مناسب قرار دارد", Text (Resource.Id.txtGainWeightStatus));
+			var tip = ActivityThread.Run (() => {
+				var behavior = View<Com.Syncfusion.Charts.SfChart> (Resource.Id.chartGainWeight).Behaviors.OfType<Com.Syncfusion.Charts.ChartTooltipBehavior> ().Single ();
+				behavior.Show (20, 64.5f, false);
+				var lines = (ViewGroup) ((ViewGroup) behavior.Shown).GetChildAt (0);
+				return ((TextView) lines.GetChildAt (0)).Text + "|" + ((TextView) lines.GetChildAt (1)).Text;
+			});
+			Assert.Equal (new GeneralMethods ().FindWeekAndDayShort (141) + "|وزن: ۶۴.۵ کیلوگرم", tip);
 			Tap (Resource.Id.btGainWeightList);
 			Assert.IsType<GainWeightListActivity> (ActivityThread.Current);
 			var list = View<ListView> (Resource.Id.lvGainWeight);
