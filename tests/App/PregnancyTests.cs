@@ -96,6 +96,13 @@ namespace DraroVo.Tests
 			Assert.Equal ("سه ماهه سوم", Text (Resource.Id.pregnancy_txt_terimester));
 			Assert.Equal ("مشاهده فیلم هفته سی ام بارداری", Text (Resource.Id.pregnancy_txt_video));
 			Assert.Empty (ActivityThread.ShownDialogs);
+			// every week of the bar has its content
+			var bar = View<SeekBar> (Resource.Id.seekbar_week);
+			for (int w = 0; w <= bar.Max; w++) {
+				ActivityThread.Run (() => bar.Drag (w));
+				ActivityThread.WaitIdle ();
+				Assert.StartsWith ("روز ", Text (Resource.Id.pregnancy_txt_day));
+			}
 			Assert.Empty (ActivityThread.Errors);
 		}
 
