@@ -64,6 +64,7 @@ namespace DraroVo
             builder.SetView(Resource.Layout.WaitingDialog);
             dialog = builder.Create();
             PaperCount = 0;
+            JustStoredPost = false;
             SetContentView(Resource.Layout.PostLayout);
 
             var toolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.ToolbarMainPost);

@@ -762,7 +762,7 @@ namespace DraroVo
                 url = url.ToLower();
                 offline = false;
 
-                if (url.Contains("zenvaria.org"))
+                if (url.Contains(new System.Uri(Models.API.PartnerSites.Zenvaria).Host))
                 {
                     if (url.Contains("/postplain/"))
                     {

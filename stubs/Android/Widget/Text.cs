@@ -181,13 +181,13 @@ namespace Android.Webkit
 		public void SetWebChromeClient (WebChromeClient c) => chrome = c;
 		public void LoadUrl (string url)
 		{
-			if (client != null && url != null && history.Count > 0 && client.ShouldOverrideUrlLoading (this, url))
-				return;
 			history.Add (url);
 			Data = null;
 			Loaded (url);
 		}
 		public void LoadUrl (string url, IDictionary<string, string> additionalHttpHeaders) => LoadUrl (url);
+		/// <summary>The user taps a link of the page: the client may take it over (as on Android, LoadUrl itself does not ask it).</summary>
+		public void ClickLink (string url) { if (client == null || !client.ShouldOverrideUrlLoading (this, url)) LoadUrl (url); }
 		public void LoadData (string data, string mimeType, string encoding) => LoadDataWithBaseURL (null, data, mimeType, encoding, null);
 		public void LoadDataWithBaseURL (string baseUrl, string data, string mimeType, string encoding, string historyUrl)
 		{

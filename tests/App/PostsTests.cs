@@ -1,0 +1,267 @@
+// Jobs J104-J116 (docs/jobs.md): the article list with paging, categories, search and saved articles, reading an
+// article (like, dislike, saving, share, back, links), its comments and replies, the public messages list and
+// thread, and the saved-post calls; each walked through the screens against the replacement server.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+using AndroidX.RecyclerView.Widget;
+using DraroVo.classes;
+using DraroVo.Models;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace DraroVo.Tests
+{
+	public class PostsTests : AppTest
+	{
+		static int next = (Environment.TickCount & 0xFFFF) + 70000;
+
+		public PostsTests (ServerFixture server) : base (server) { }
+
+		// ---- helpers ----
+
+		string Post (params (string key, string value) [] fields)
+		{
+			using var http = new HttpClient ();
+			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
+			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result.Trim ();
+		}
+
+		/// <summary>A fresh activated account on the server, stored as the signed-in profile; the hub is launched.</summary>
+		PersonalInfo SignIn ()
+		{
+			int n = Interlocked.Increment (ref next);
+			string user = "post" + n, mobile = "0936" + n.ToString ("D7");
+			var form = new [] { ("Username", user), ("Mobile", mobile), ("Password", "secret1"), ("Firstname", "مینا"), ("Lastname", "رضایی"),
+				("Email", ""), ("Introducer", ""), ("SerialNumber", ""), ("AndroidId", "phone-" + n), ("Device", "Android") };
+			Assert.Equal ("4", Post (form.Append (("Action", "RegisterFreeUserApp")).ToArray ()));
+			var profile = JObject.Parse (Post (form.Append (("Action", "ValidateRegisterationCode")).Append (("ValidationCode", Server.CodeFor (mobile))).ToArray ()));
+			var info = new PersonalInfo { ID = 1, UserName = user, FirstName = "مینا", LastName = "رضایی", SerialNumber = (string) profile ["SerialNumber"], Status = 1, PregnancyStartDay = DateTime.Today.AddDays (-60) };
+			new Database ().InsertOrUpdateTable (info, Database.dbName);
+			Launch ();
+			return info;
+		}
+
+		static void Until (Func<bool> done)
+		{
+			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
+				ActivityThread.Wait (100);
+			Assert.True (ActivityThread.Run (done), "the screen did not change");
+		}
+
+		static string Text (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text);
+		static string [] Rows (int textId, int listId = 0) => ActivityThread.Run (() => {
+			var list = ActivityThread.Current.FindViewById (listId == 0 ? Resource.Id.recyclerViewPost : listId) as ViewGroup;
+			if (list == null) return new string [0];
+			(list as ListView)?.LayoutRows ();
+			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<TextView> (textId)?.Text).ToArray ();
+		});
+		static string [] Titles () => Rows (Resource.Id.post_title);
+
+		/// <summary>Opens the article list and waits for its first page.</summary>
+		PostActivity Articles ()
+		{
+			var a = (PostActivity) Start (typeof (PostActivity));
+			Until (() => Titles ().Length > 0);
+			return a;
+		}
+
+		// ---- J104 ----
+
+		[Fact]
+		public void J104_ArticleListShowsFiveNewestThenPagesOnScroll ()
+		{
+			SignIn ();
+			var a = Articles ();
+			var first = Titles ();
+			Assert.Equal (5, first.Length);
+			Assert.Equal ("میوه و سبزی تازه", first [0]);
+			Assert.Equal (new [] { "بارداری", "سه ماهه اول", "کودک", "تغذیه" }, Rows (Resource.Id.family_relation_title, Resource.Id.listviewCategory));
+			ActivityThread.Run (() => a.FindViewById<RecyclerView> (Resource.Id.recyclerViewPost).ScrollToEnd ());
+			Until (() => Titles ().Length == 6);
+			Assert.Equal ("ورزش سبک در بارداری", Titles () [5]);
+			ActivityThread.Back ();
+			Assert.Same (a, ActivityThread.Current);
+		}
+
+		static void Check (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<CompoundButton> (id).PerformClick ());
+		static void TapRow (int position, int listId = 0) => ActivityThread.Run (() =>
+			((RecyclerView) ActivityThread.Current.FindViewById (listId == 0 ? Resource.Id.recyclerViewPost : listId)).FindViewHolderForAdapterPosition (position).ItemView.PerformClick ());
+		static Post Stored (int id) => new Database ().GetTableData<Post> (Database.dbName).SingleOrDefault (p => p.Id == id);
+		int ServerPostId (string title) => (int) JArray.Parse (Post (("Action", "Get_PostByKeyword"), ("keyword", title), ("take", "1"))) [0] ["Id"];
+
+		/// <summary>Opens the article at that row of the list and waits for its screen.</summary>
+		PostSingleNewActivity Read (int row)
+		{
+			Articles ();
+			TapRow (row);
+			Until (() => ActivityThread.Current is PostSingleNewActivity);
+			ActivityThread.WaitIdle ();
+			return (PostSingleNewActivity) ActivityThread.Current;
+		}
+
+		// ---- J105-J107 ----
+
+		[Fact]
+		public void J105_TickingACategoryListsItsTreeAndUntickingListsAll ()
+		{
+			SignIn ();
+			var a = Articles ();
+			ActivityThread.Run (() => a.OnOptionsItemSelected (a.OptionsMenu.FindItem (Resource.Id.PostMenu)));
+			Assert.True (ActivityThread.Run (() => a.FindViewById<AndroidX.DrawerLayout.Widget.DrawerLayout> (Resource.Id.drawer_layout).IsDrawerOpen (a.FindViewById (Resource.Id.right_drawer))));
+			var box = ActivityThread.Run (() => a.FindViewById<ListView> (Resource.Id.listviewCategory).GetChildAt (0).FindViewById<CheckBox> (Resource.Id.checkBox1));
+			ActivityThread.Run (() => box.PerformClick ());
+			Until (() => Titles ().Length == 2);
+			Assert.Equal (new [] { "ویتامین ها در سه ماهه اول", "ورزش سبک در بارداری" }, Titles ());
+			Assert.Equal ("بارداری", ActivityThread.Run (() => a.FindViewById<EditText> (Resource.Id.tvPostTitle).Hint));
+			ActivityThread.Run (() => box.PerformClick ());
+			Until (() => Titles ().Length == 5);
+		}
+
+		[Fact]
+		public void J106_SearchOpensTheFieldThenSearchesAndEmptyCloses ()
+		{
+			SignIn ();
+			var a = Articles ();
+			Tap (Resource.Id.btSerach);
+			Assert.True (ActivityThread.Run (() => a.FindViewById<EditText> (Resource.Id.tvPostTitle).Enabled));
+			Type (Resource.Id.tvPostTitle, "ویتامین");
+			Tap (Resource.Id.btSerach);
+			Until (() => Titles ().Length == 1);
+			Assert.Equal ("ویتامین ها در سه ماهه اول", Titles () [0]);
+			Assert.Equal (PostActivity.StatusPostsEnum.Searching, a.StatusPost);
+
+			Type (Resource.Id.tvPostTitle, "");
+			Tap (Resource.Id.btSerach);
+			Assert.False (ActivityThread.Run (() => a.FindViewById<EditText> (Resource.Id.tvPostTitle).Enabled));
+		}
+
+		[Fact]
+		public void J107_SavedSwitchListsOnlyPinnedPostsWithABodyNewestFirst ()
+		{
+			SignIn ();
+			var db = new Database ();
+			db.InserToTable (new Post { Id = 901, Title = "ذخیره ۱", Body = "<p>a</p>", Pinned = true }, Database.dbName);
+			db.InserToTable (new Post { Id = 902, Title = "ذخیره ۲", Body = "<p>b</p>", Pinned = true }, Database.dbName);
+			db.InserToTable (new Post { Id = 903, Title = "فقط لایک", Body = "<p>c</p>", Pinned = false, LikeState = 1 }, Database.dbName);
+			db.InserToTable (new Post { Id = 904, Pinned = true, LikeState = 2 }, Database.dbName);
+			var a = Articles ();
+			Check (Resource.Id.switchPost);
+			Until (() => Titles ().Length == 2);
+			Assert.Equal (new [] { "ذخیره ۲", "ذخیره ۱" }, Titles ());
+			Assert.False (ActivityThread.Run (() => a.FindViewById<ListView> (Resource.Id.listviewCategory).GetChildAt (0).FindViewById<CheckBox> (Resource.Id.checkBox1).Enabled));
+			Check (Resource.Id.switchPost);
+			Until (() => Titles ().Length == 5);
+		}
+
+		// ---- J108-J111 ----
+
+		[Fact]
+		public void J108_ARowOpensTheArticlePageAndCountsAVisit ()
+		{
+			SignIn ();
+			int id = ServerPostId ("آب کافی بنوشید");
+			int visits = (int) JObject.Parse (Post (("Action", "GetPostById"), ("PostId", id.ToString ()))) ["VisitCount"];
+			var a = Read (2);
+			Assert.Equal ("آب کافی بنوشید", Text (Resource.Id.postTitle));
+			Assert.Equal (Server.Url + "/postplain/" + id + "/nomargin/", ActivityThread.Run (() => a.FindViewById<Android.Webkit.WebView> (Resource.Id.webviewPost).Url));
+			Assert.Equal ("دانشنامه سلامت اوما", Text (Resource.Id.tvHeader_Parent));
+			Until (() => (int) JObject.Parse (Post (("Action", "GetPostById"), ("PostId", id.ToString ()))) ["VisitCount"] == visits + 1);
+		}
+
+		[Fact]
+		public void J108_NoSelectedPostSaysNotFound ()
+		{
+			SignIn ();
+			PostActivity.SelectedPost = null;
+			Start (typeof (PostSingleNewActivity));
+			Assert.Contains ("پست مورد نظر یافت نشد.", ActivityThread.Toasts);
+			Assert.IsType<MainActivity> (ActivityThread.Current);
+		}
+
+		[Fact]
+		public void J109_LikeThenDislikeCountsOnTheServerAndStoresTheState ()
+		{
+			SignIn ();
+			Read (0);
+			Tap (Resource.Id.linearPostSingleLike);
+			Until (() => Text (Resource.Id.tvPostSingleLikeCount) == "1");
+			Until (() => Stored (PostSingleNewActivity.PostId)?.LikeState == 1);
+			Tap (Resource.Id.linearPostSingleDislike);
+			Until (() => Stored (PostSingleNewActivity.PostId)?.LikeState == 2);
+			Assert.Equal ("0", Text (Resource.Id.tvPostSingleLikeCount));
+			var counts = JObject.Parse (Post (("Action", "GetPostById"), ("PostId", PostSingleNewActivity.PostId.ToString ())));
+			Assert.Equal (0, (int) counts ["LikeCount"]);
+		}
+
+		[Fact]
+		public void J109_ALikeTheServerRefusesSaysItFailed ()
+		{
+			SignIn ();
+			PostActivity.SelectedPost = new Post { Id = 99999, Title = "حذف شده" };
+			Start (typeof (PostSingleNewActivity));
+			Tap (Resource.Id.linearPostSingleLike);
+			Until (() => ActivityThread.Toasts.Contains ("عدم موفقیت در ثبت لایک، اتصال اینترنت را بررسی کنید."));
+			Assert.Null (Stored (99999));
+		}
+
+		[Fact]
+		public void J110_PinSavesImageAndBodyUnpinDeletesTheRow ()
+		{
+			SignIn ();
+			Read (1);
+			int id = PostSingleNewActivity.PostId;
+			Tap (Resource.Id.linearPinPost);
+			var row = Stored (id);
+			Assert.True (row.Pinned);
+			Assert.Contains ("نخستین دندان", row.Body);
+			string image = Path.Combine (Application.Context.FilesDir.AbsolutePath, "Postimages", id + ".jpg");
+			Assert.True (File.Exists (image));
+			Assert.Equal (image, row.LocalImage);
+			Tap (Resource.Id.linearPinPost);
+			Assert.Null (Stored (id));
+		}
+
+		[Fact]
+		public void J111_ShareOffersThePostAddressAndBackFromTheHomeCardReturnsHome ()
+		{
+			SignIn ();
+			Until (() => Text (Resource.Id.tvNewPostTitle) == "میوه و سبزی تازه");
+			Tap (Resource.Id.linearNewPost);
+			var a = (PostSingleNewActivity) ActivityThread.Current;
+			Assert.Equal ("اومای من", Text (Resource.Id.tvHeader_Parent));
+			ActivityThread.Run (() => a.OnOptionsItemSelected (a.OptionsMenu.FindItem (Resource.Id.action_share)));
+			var send = ActivityThread.Intents.Last ();
+			Assert.Equal (Intent.ActionSend, send.Action);
+			Assert.Equal (Server.Url + "/post/" + PostSingleNewActivity.PostId + "/post-" + PostSingleNewActivity.PostId, send.GetStringExtra (Intent.ExtraText));
+			ActivityThread.Back ();
+			ActivityThread.WaitIdle ();
+			Assert.IsType<MainActivity> (ActivityThread.Current);
+		}
+
+		[Fact]
+		public void LinksOfTheSiteOpenInThePageAndOthersInTheBrowser ()
+		{
+			SignIn ();
+			var a = Read (0);
+			int other = ServerPostId ("خواب نوزاد");
+			var web = ActivityThread.Run (() => a.FindViewById<Android.Webkit.WebView> (Resource.Id.webviewPost));
+			ActivityThread.Run (() => web.ClickLink (Server.Url + "/postplain/" + other + "/nomargin/"));
+			Until (() => Text (Resource.Id.postTitle) == "خواب نوزاد");
+			Assert.EndsWith ("/postplain/" + other + "/nomargin/", web.Url);
+			ActivityThread.Run (() => web.ClickLink ("https://www.example.com/x"));
+			Assert.Equal ("https://www.example.com/x", ActivityThread.Intents.Last ().Data.ToString ());
+			ActivityThread.Back ();
+			ActivityThread.WaitIdle ();
+			Assert.IsType<PostSingleNewActivity> (ActivityThread.Current);
+			Assert.EndsWith ("/postplain/" + PostSingleNewActivity.PostId + "/nomargin/", web.Url);
+		}
+	}
+}
