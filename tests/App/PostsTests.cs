@@ -263,5 +263,124 @@ namespace DraroVo.Tests
 			Assert.IsType<PostSingleNewActivity> (ActivityThread.Current);
 			Assert.EndsWith ("/postplain/" + PostSingleNewActivity.PostId + "/nomargin/", web.Url);
 		}
+
+		[Fact]
+		public void ReopenedListLetsCategoriesBeTickedAfterTheSavedView ()
+		{
+			SignIn ();
+			Articles ();
+			Check (Resource.Id.switchPost);
+			ActivityThread.WaitIdle ();
+			var a = Articles ();
+			Assert.True (ActivityThread.Run (() => a.FindViewById<ListView> (Resource.Id.listviewCategory).GetChildAt (0).FindViewById<CheckBox> (Resource.Id.checkBox1).Enabled));
+		}
+
+		// ---- J112-J113, J115: comments ----
+
+		static TextView InDialog (int id) => ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById<TextView> (id));
+		static void Send (string text)
+		{
+			var field = InDialog (Resource.Id.etText);
+			ActivityThread.Run (() => field.Text = text);
+			ActivityThread.Run (() => InDialog (Resource.Id.btnSend).PerformClick ());
+			ActivityThread.WaitIdle ();
+		}
+		static string [] Comments () => Rows (Resource.Id._published_comment, Resource.Id.commentslist);
+		string Comment (PersonalInfo me, int post, int parent, string text) => Post (("Action", "Post_Comment"), ("SerialNumber", me.SerialNumber),
+			("Comment", text), ("Parent_id", parent.ToString ()), ("Post_id", post.ToString ()), ("Status", "تایید شد"));
+
+		[Fact]
+		public void J112_CommentsShowTopLevelNewestFirstWithRepliesOldestFirst ()
+		{
+			var me = SignIn ();
+			int id = ServerPostId ("خواب نوزاد");
+			int c1 = int.Parse (Comment (me, id, 0, "اول"));
+			Comment (me, id, 0, "دوم");
+			Comment (me, id, c1, "پاسخ ۱");
+			Comment (me, id, c1, "پاسخ ۲");
+			Read (3);
+			Tap (Resource.Id.linearPostsSingleComment);
+			Assert.IsType<CommentsActivity> (ActivityThread.Current);
+			Assert.Equal ("دیدگاه کاربران در\"خواب نوزاد\"", Text (Resource.Id.txtTitle));
+			Until (() => Comments ().Length == 4);
+			Assert.Equal (new [] { "دوم", "اول", "پاسخ ۱", "پاسخ ۲" }, Comments ());
+			Assert.Equal ("مینا رضایی", Rows (Resource.Id._tvUsername, Resource.Id.commentslist) [0]);
+			ActivityThread.Run (() => ((ListView) ActivityThread.Current.FindViewById (Resource.Id.commentslist)).GetChildAt (0).FindViewById (Resource.Id._roundedImg).PerformClick ());
+			ActivityThread.WaitIdle ();
+			Assert.IsType<ProfileVisitActivity> (ActivityThread.Current);
+		}
+
+		[Fact]
+		public void J113_CommentAndReplyAreSentAndTheListRefreshes ()
+		{
+			SignIn ();
+			Read (4);
+			Tap (Resource.Id.linearPostsSingleComment);
+			Tap (Resource.Id.btComment);
+			Assert.Equal ("ارسال دیدگاه در \"ویتامین ها در سه ماهه اول\"", InDialog (Resource.Id.txtSickQuestion).Text);
+			Send ("");
+			Assert.NotNull (ActivityThread.TopDialog);
+			Send ("مفید بود");
+			Until (() => ActivityThread.Toasts.Contains ("پیام ارسال شد") && Comments ().Length == 1);
+			Assert.Null (ActivityThread.TopDialog);
+
+			ActivityThread.Run (() => ((ListView) ActivityThread.Current.FindViewById (Resource.Id.commentslist)).GetChildAt (0).FindViewById (Resource.Id._replyBt).PerformClick ());
+			ActivityThread.WaitIdle ();
+			Assert.Equal ("پاسخ به دیدگاه \"مینا رضایی\"", InDialog (Resource.Id.txtSickQuestion).Text);
+			Send ("ممنون");
+			Until (() => Comments ().Length == 2);
+			var stored = JArray.Parse (Post (("Action", "Select_Comments_By_PostID"), ("PostId", PostSingleNewActivity.PostId.ToString ())));
+			Assert.Equal ((int) stored [0] ["id"], (int) stored [1] ["Parent_id"]);
+		}
+
+		[Fact]
+		public void J113_ACommentTheServerRefusesSaysSendingFailed ()
+		{
+			SignIn ();
+			PostActivity.SelectedPost = new Post { Id = 99999, Title = "حذف شده" };
+			Start (typeof (PostSingleNewActivity));
+			Tap (Resource.Id.linearPostsSingleComment);
+			Tap (Resource.Id.btComment);
+			Send ("سلام");
+			Until (() => ActivityThread.Toasts.Contains ("خطا در ارسال پیام"));
+			Assert.Equal ("ارسال", InDialog (Resource.Id.btnSend).Text);
+		}
+
+		[Fact]
+		public void J114_J115_PublicMessagesFromTheHomeCardOpenAThreadThatTakesComments ()
+		{
+			SignIn ();
+			Until (() => Text (Resource.Id.tvPublicMessageTitle).EndsWith ("کارشناس پشتیبانی اپ: مقاله های تازه"));
+			Tap (Resource.Id.linearNewPublicMessage);
+			Assert.IsType<PostListMessageActivity> (ActivityThread.Current);
+			Until (() => Rows (Resource.Id.publicmessage_title).Length == 2);
+			Assert.Equal (new [] { "کارشناس پشتیبانی اپ: مقاله های تازه", "کارشناس پشتیبانی اپ: به برنامه خوش آمدید" }, Rows (Resource.Id.publicmessage_title));
+			Assert.Equal ("مقاله های تازه درباره تغذیه منتشر شد.", Rows (Resource.Id.publicmessage_Definition) [0]);
+			TapRow (1);
+			Until (() => ActivityThread.Current is PublicMessagesActivity);
+			Assert.Equal ("پیام اومایی", ActivityThread.Current.Title);
+			Assert.Equal ("کارشناس پشتیبانی اپ: به برنامه خوش آمدید", Text (Resource.Id.publicmessage_title));
+			Tap (Resource.Id.btComment);
+			Send ("سپاس");
+			Until (() => Comments ().SequenceEqual (new [] { "سپاس" }));
+			ActivityThread.Run (() => ((ListView) ActivityThread.Current.FindViewById (Resource.Id.commentslist)).GetChildAt (0).FindViewById (Resource.Id._replyBt).PerformClick ());
+			ActivityThread.WaitIdle ();
+			Send ("پاسخ");
+			Until (() => Comments ().SequenceEqual (new [] { "سپاس", "پاسخ" }));
+		}
+
+		// ---- J116 ----
+
+		[Fact]
+		public void J116_SavedPostCallsAddListAndRemove ()
+		{
+			SignIn ();
+			int id = ServerPostId ("آب کافی بنوشید");
+			Assert.True (APIMethodes.shared.AddPostSaved (id));
+			Assert.Equal (new [] { id }, APIMethodes.shared.Get_PostsSaveUser (0, 10).Select (p => p.Id));
+			Assert.True (APIMethodes.shared.RemovePostSaved (id));
+			Assert.Null (APIMethodes.shared.Get_PostsSaveUser (0, 10));
+			Assert.False (APIMethodes.shared.AddPostSaved (99999));
+		}
 	}
 }
