@@ -589,7 +589,7 @@ namespace DraroVo
                     }
 
                     // DB update only after successful HTTP (either branch)
-                    if (DislikeCount >= 0)
+                    if (DislikeCount >= 0) RunOnUiThread(() => // on the UI thread, after the like's own update, so the stored state is the last one
                     {
                         postdisliked = !postdisliked;
 
@@ -608,7 +608,7 @@ namespace DraroVo
                             };
                             db.InserToTable<Models.Post>(NewPost, "ZenvariaData.db");
                         }
-                    }
+                    });
                 });
             }
         }
