@@ -282,8 +282,8 @@ namespace DraroVo
             if (offline)
             {
                 GeneralMethods.ConnectToZenvariaServer connection = new GeneralMethods.ConnectToZenvariaServer(this);
-                connection.Execute("");
                 connection.InternetChecked += ConnectZenvaria_InternetChecked;
+                connection.Execute("");
             }
         }
 
