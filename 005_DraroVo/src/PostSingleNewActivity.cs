@@ -282,8 +282,8 @@ namespace DraroVo
             if (offline)
             {
                 GeneralMethods.ConnectToZenvariaServer connection = new GeneralMethods.ConnectToZenvariaServer(this);
-                connection.Execute("");
                 connection.InternetChecked += ConnectZenvaria_InternetChecked;
+                connection.Execute("");
             }
         }
 
@@ -589,7 +589,7 @@ namespace DraroVo
                     }
 
                     // DB update only after successful HTTP (either branch)
-                    if (DislikeCount >= 0)
+                    if (DislikeCount >= 0) RunOnUiThread(() => // on the UI thread, after the like's own update, so the stored state is the last one
                     {
                         postdisliked = !postdisliked;
 
@@ -608,7 +608,7 @@ namespace DraroVo
                             };
                             db.InserToTable<Models.Post>(NewPost, "ZenvariaData.db");
                         }
-                    }
+                    });
                 });
             }
         }
@@ -762,7 +762,7 @@ namespace DraroVo
                 url = url.ToLower();
                 offline = false;
 
-                if (url.Contains("zenvaria.org"))
+                if (url.Contains(new System.Uri(Models.API.PartnerSites.Zenvaria).Host))
                 {
                     if (url.Contains("/postplain/"))
                     {
