@@ -446,6 +446,7 @@ namespace DraroVo.Tests
 		public void UpdateCheckTellsCurrentNewerOrFailed ()
 		{
 			SignedIn (0);
+			Launch ();
 			try {
 				Start (typeof (ContactUsActivity));
 				Tap (Resource.Id.btUpdate);
