@@ -22,7 +22,7 @@ namespace DraroVo.Models
         public int? ParentId { get; set; }
         public int Type { get; set; }
         public string Status { get; set; }
-        public int VoiceStatus { get; set; } = -1;
+        public int VoiceStatus { get; set; }
         public int SeekBarValue { get; set; }
         public int SeekBarMax { get; set; } = 100;
     }

@@ -1,0 +1,128 @@
+// Questions and the question chat (jobs J77–J103), driven through QuestionsActivity and the chat screen against the server.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading;
+using Android.App;
+using Android.Widget;
+using DraroVo.Models;
+using Microsoft.Data.Sqlite;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace DraroVo.Tests
+{
+	public class ChatTests : AppTest
+	{
+		static int next = (Environment.TickCount & 0xFFFF) + 70000;
+
+		public ChatTests (ServerFixture server) : base (server) { }
+
+		// ---- helpers ----
+
+		string Post (params (string key, string value) [] fields)
+		{
+			using var http = new HttpClient ();
+			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
+			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result.Trim ();
+		}
+
+		/// <summary>A new activated account on the server; paid (level ZenvariaChat) only by writing the server's table.</summary>
+		PersonalInfo Account (bool paid)
+		{
+			int n = Interlocked.Increment (ref next);
+			string mobile = "0936" + n.ToString ("D7");
+			var form = new [] { ("Username", "chat" + n), ("Mobile", mobile), ("Password", "pass123"), ("Firstname", "مریم"), ("Lastname", "کاظمی"),
+				("Email", ""), ("Introducer", ""), ("SerialNumber", ""), ("AndroidId", "phone" + n), ("Device", "Android") };
+			Assert.Equal ("4", Post (form.Append (("Action", "RegisterFreeUserApp")).ToArray ()));
+			var p = JObject.Parse (Post (form.Append (("Action", "ValidateRegisterationCode")).Append (("ValidationCode", Server.CodeFor (mobile))).ToArray ()));
+			var info = new PersonalInfo { ID = (int) p ["ID"], UserName = "chat" + n, FirstName = "مریم", SerialNumber = (string) p ["SerialNumber"], Status = 1,
+				PregnancyStartDay = DateTime.Today.AddDays (-90), Acces = paid ? "ZenvariaChat" : "" };
+			if (paid)
+				Sql ("UPDATE users SET Acces='ZenvariaChat' WHERE id=$0", info.ID);
+			return info;
+		}
+
+		object Sql (string sql, params object [] args)
+		{
+			using var cn = new SqliteConnection ("Data Source=" + Path.Combine (Server.DataDir, "server", "zenvaria.db") + ";Pooling=False");
+			cn.Open ();
+			var cmd = cn.CreateCommand ();
+			cmd.CommandText = sql;
+			for (int i = 0; i < args.Length; i++)
+				cmd.Parameters.AddWithValue ("$" + i, args [i]);
+			return cmd.ExecuteScalar ();
+		}
+
+		/// <summary>The account's profile on this device, then the questions screen.</summary>
+		static QuestionsActivity OpenQuestions (PersonalInfo me)
+		{
+			new Database ().InsertOrUpdateTable (me, Database.dbName);
+			MainActivity.PInfo = me;
+			return (QuestionsActivity) Start (typeof (QuestionsActivity));
+		}
+
+		string AskOnServer (PersonalInfo who, string title, string type = "common", string category = "بارداری")
+			=> Post (("Action", "AddQuestion"), ("SerialNumber", who.SerialNumber), ("Title", title), ("Body", "متن کامل سوال برای آزمون"),
+				("Tags", "کمردرد"), ("Type", type), ("Category", category), ("BlockUsers", "no"));
+
+		static void Until (Func<bool> done)
+		{
+			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
+				ActivityThread.Wait (100);
+			Assert.True (ActivityThread.Run (done), "the screen did not change");
+		}
+
+		static string Text (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text);
+		static bool Toasted (string text) => ActivityThread.Toasts.Any (t => t.Contains (text));
+
+		static void FillAsk (string title, string body, params string [] keywords)
+		{
+			Tap (Resource.Id.btAskQuestion);
+			ActivityThread.Run (() => {
+				var a = ActivityThread.Current;
+				a.FindViewById<RadioButton> (Resource.Id.rbMedical).Checked = true;
+				a.FindViewById<Spinner> (Resource.Id.spinnerCategory).SetSelection (0);
+				a.FindViewById<TextView> (Resource.Id.EtAskTitle).Text = title;
+				a.FindViewById<TextView> (Resource.Id.etAskDefinition).Text = body;
+			});
+			foreach (var k in keywords) {
+				Type (Resource.Id.etKeyword, k);
+				Tap (Resource.Id.btKeyword);
+			}
+		}
+
+		// ---- J83 asking ----
+
+		[Fact]
+		public void AskingUnpaidLeadsToTheBlockPage ()
+		{
+			OpenQuestions (Account (false));
+			FillAsk ("درد کمر در هفته بیستم بارداری", "از هفته گذشته کمرم درد می‌کند", "کمردرد");
+			Tap (Resource.Id.btQuestion);
+			Until (() => ActivityThread.Current is BlockAccesActivity);
+			Assert.True (ActivityThread.Current.Intent.GetBooleanExtra ("ZenvariaChat", false));
+		}
+
+		[Fact]
+		public void AskingChecksTheFormThenSendsAndKeepsTheWeeklyLimit ()
+		{
+			var me = Account (true);
+			OpenQuestions (me);
+			FillAsk ("سلام", "کوتاه");
+			Tap (Resource.Id.btQuestion);
+			Until (() => ActivityThread.TopDialog != null);
+			Assert.Equal (0L, Sql ("SELECT COUNT(*) FROM questions WHERE user_id=$0", me.ID));
+			ActivityThread.Dialogs.Clear ();
+			for (int i = 1; i <= 4; i++) {
+				FillAsk ("درد کمر در هفته بیستم بارداری " + i, "از هفته گذشته کمرم درد می‌کند", "کمردرد");
+				Tap (Resource.Id.btQuestion);
+				Until (() => Toasted (i < 4 ? "پرسش شما با موفقیت ثبت گردید" : "تنها مجاز به ارسال 3 پرسش تخصصی"));
+				ActivityThread.Toasts.Clear ();
+			}
+			Assert.Equal (3L, Sql ("SELECT COUNT(*) FROM questions WHERE user_id=$0 AND Type='medical'", me.ID));
+		}
+	}
+}
