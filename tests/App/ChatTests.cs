@@ -56,12 +56,15 @@ namespace DraroVo.Tests
 			return cmd.ExecuteScalar ();
 		}
 
-		/// <summary>The account's profile on this device, then the questions screen.</summary>
+		/// <summary>The account's profile on this device, then the hub's Ask tab.</summary>
 		static QuestionsActivity OpenQuestions (PersonalInfo me)
 		{
 			new Database ().InsertOrUpdateTable (me, Database.dbName);
-			MainActivity.PInfo = me;
-			return (QuestionsActivity) Start (typeof (QuestionsActivity));
+			MainActivity.PInfo = null;
+			Launch ();
+			Tap (Resource.Id.ll_Ask);
+			Until (() => ActivityThread.Current is QuestionsActivity);
+			return (QuestionsActivity) ActivityThread.Current;
 		}
 
 		string AskOnServer (PersonalInfo who, string title, string type = "common", string category = "بارداری")
@@ -123,6 +126,42 @@ namespace DraroVo.Tests
 				ActivityThread.Toasts.Clear ();
 			}
 			Assert.Equal (3L, Sql ("SELECT COUNT(*) FROM questions WHERE user_id=$0 AND Type='medical'", me.ID));
+		}
+
+		// ---- J77–J79 lists, J90/J91 opening the chat, J93 sending text ----
+
+		static List<string> Rows () => ActivityThread.Run (() => {
+			var list = ActivityThread.Current.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView> (Resource.Id.recycleViewQuestion);
+			list.LayoutRows ();
+			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<TextView> (Resource.Id.txtTitleQuestion)?.Text).Where (t => t != null).ToList ();
+		});
+
+		static void OpenRow (string title) => ActivityThread.Run (() => {
+			var list = ActivityThread.Current.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView> (Resource.Id.recycleViewQuestion);
+			Enumerable.Range (0, list.ChildCount).Select (list.GetChildAt).First (v => v.FindViewById<TextView> (Resource.Id.txtTitleQuestion)?.Text == title).PerformClick ();
+		});
+
+		[Fact]
+		public void ListsShowLatestAndMineAndARowOpensItsChatWhereTextIsSent ()
+		{
+			var other = Account (false);
+			var me = Account (true);
+			string theirs = "سوال دیگری درباره خواب نوزاد " + other.ID, mine = "سوال من درباره درد کمر " + me.ID;
+			AskOnServer (other, theirs);
+			AskOnServer (me, mine);
+			OpenQuestions (me);
+			for (int k = 0; k < 50 && !Rows ().Contains (mine); k++) ActivityThread.Wait (100);
+			Assert.Equal (new [] { mine, theirs }, Rows ().Take (2));
+			Tap (Resource.Id.btMyQuestions);
+			Until (() => Rows ().Contains (mine) && !Rows ().Contains (theirs));
+			Tap (Resource.Id.btHotQuestions);
+			Until (() => Rows ().Contains (theirs));
+			OpenRow (theirs);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity);
+			Until (() => Text (Resource.Id.tvtitle) == theirs);
+			Type (Resource.Id.etText, "سلام، ممنون");
+			Tap (Resource.Id.imgSend);
+			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0 AND Body='سلام، ممنون'", me.ID) == 1);
 		}
 	}
 }
