@@ -163,5 +163,36 @@ namespace DraroVo.Tests
 			Tap (Resource.Id.imgSend);
 			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0 AND Body='سلام، ممنون'", me.ID) == 1);
 		}
+
+		// ---- J96 another user's voice, J99 likes ----
+
+		/// <summary>The first shown view of that id in the chat's rows (each row is a child of the list).</summary>
+		static T InRows<T> (int id) where T : Android.Views.View => ActivityThread.Run (() => {
+			var list = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listviewQuestions);
+			list.LayoutRows ();
+			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<T> (id))
+				.FirstOrDefault (v => v != null && v.Visibility == Android.Views.ViewStates.Visible && (v.Parent as Android.Views.View)?.Visibility != Android.Views.ViewStates.Gone);
+		});
+
+		[Fact]
+		public void AnotherUsersVoiceDownloadsOnPlayAndTheirAnswerIsLiked ()
+		{
+			var other = Account (false);
+			var me = Account (true);
+			string title = "سوال درباره صدای قلب جنین " + me.ID;
+			int qid = int.Parse (AskOnServer (me, title));
+			string name = "v" + other.ID;
+			Assert.NotEqual ("0", Post (("Action", "SendVoice"), ("SerialNumber", other.SerialNumber), ("QuestionId", qid.ToString ()), ("FileName", name),
+				("VoiceBase64String", Convert.ToBase64String (new byte [] { 0, 0, 0, 24, 102, 116, 121, 112 })), ("Time", "0:03"), ("QuestionType", "common")));
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			OpenRow (title);
+			Until (() => InRows<ImageButton> (Resource.Id.imgPlay) != null);
+			ActivityThread.Run (() => InRows<ImageButton> (Resource.Id.imgPlay).PerformClick ());
+			string file = Path.Combine (Application.Context.FilesDir.AbsolutePath, DateTime.Now.Year + "-" + DateTime.Now.Month, name + ".m4a");
+			Until (() => File.Exists (file));
+			ActivityThread.Run (() => InRows<ImageView> (Resource.Id.ChatTheirLike).PerformClick ());
+			Until (() => (long) Sql ("SELECT COUNT(*) FROM answer_likes WHERE user_id=$0", me.ID) == 1);
+		}
 	}
 }
