@@ -100,9 +100,12 @@ namespace DraroVo.Tests
 		// ---- J83 asking ----
 
 		[Fact]
-		public void AskingUnpaidLeadsToTheBlockPage ()
+		public void UnpaidAskingLeadsToTheBlockPageAndSearchingToADialog ()
 		{
 			OpenQuestions (Account (false));
+			Tap (Resource.Id.btSearchQuestions);
+			Until (() => ActivityThread.TopDialog != null);
+			Assert.Null (ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (Resource.Id.etQuestionTitle).Enabled ? "" : null));
 			FillAsk ("درد کمر در هفته بیستم بارداری", "از هفته گذشته کمرم درد می‌کند", "کمردرد");
 			Tap (Resource.Id.btQuestion);
 			Until (() => ActivityThread.Current is BlockAccesActivity);
@@ -193,6 +196,47 @@ namespace DraroVo.Tests
 			Until (() => File.Exists (file));
 			ActivityThread.Run (() => InRows<ImageView> (Resource.Id.ChatTheirLike).PerformClick ());
 			Until (() => (long) Sql ("SELECT COUNT(*) FROM answer_likes WHERE user_id=$0", me.ID) == 1);
+		}
+
+		// ---- J82 search, J100 following, J81 followed questions ----
+
+		[Fact]
+		public void SearchFindsByKeyword ()
+		{
+			var me = Account (true);
+			string hit = "سوال درباره ویار شدید " + me.ID, miss = "سوال درباره خرید کالسکه " + me.ID;
+			AskOnServer (me, hit);
+			AskOnServer (me, miss);
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (miss));
+			Tap (Resource.Id.btSearchQuestions);
+			Type (Resource.Id.etQuestionTitle, "ویار شدید " + me.ID);
+			Tap (Resource.Id.btSearchQuestions);
+			Until (() => Rows ().SequenceEqual (new [] { hit }));
+		}
+
+		[Fact]
+		public void FollowingStoresTheQuestionForTheFollowedListAndUnfollowingDropsIt ()
+		{
+			var me = Account (true);
+			string title = "سوال درباره حرکت جنین " + me.ID;
+			int qid = int.Parse (AskOnServer (Account (false), title));
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity);
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<CompoundButton> (Resource.Id.switchActiveNotification).Checked = true);
+			Until (() => new Database ().GetTableData<Question> (Database.dbName).Any (q => q.id == qid));
+			Assert.Equal (1L, Sql ("SELECT COUNT(*) FROM follows WHERE user_id=$0 AND question_id=$1", me.ID, qid));
+			ActivityThread.Back ();
+			Until (() => ActivityThread.Current is QuestionsActivity);
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<CompoundButton> (Resource.Id.switchNotofication).Checked = true);
+			Until (() => Rows ().SequenceEqual (new [] { title }));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity);
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<CompoundButton> (Resource.Id.switchActiveNotification).Checked = false);
+			Until (() => !new Database ().GetTableData<Question> (Database.dbName).Any (q => q.id == qid));
+			Assert.Equal (0L, Sql ("SELECT COUNT(*) FROM follows WHERE user_id=$0", me.ID));
 		}
 	}
 }
