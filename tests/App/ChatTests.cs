@@ -238,5 +238,31 @@ namespace DraroVo.Tests
 			Until (() => !new Database ().GetTableData<Question> (Database.dbName).Any (q => q.id == qid));
 			Assert.Equal (0L, Sql ("SELECT COUNT(*) FROM follows WHERE user_id=$0", me.ID));
 		}
+
+		// ---- J92 live updates, J98 deleting ----
+
+		static List<string> Messages () => ActivityThread.Run (() => {
+			var list = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listviewQuestions);
+			list.LayoutRows ();
+			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<TextView> (Resource.Id.LinMaintxtmessage))
+				.Where (t => t != null && t.Visibility == Android.Views.ViewStates.Visible).Select (t => t.Text).ToList ();
+		});
+
+		[Fact]
+		public void AnOpenChatShowsAnotherUsersNewAnswerAndDropsItWhenDeleted ()
+		{
+			var other = Account (false);
+			var me = Account (true);
+			string title = "سوال درباره تغذیه در بارداری " + me.ID;
+			string qid = AskOnServer (me, title);
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity);
+			string aid = Post (("Action", "AddAnswerWithReply"), ("SerialNumber", other.SerialNumber), ("Question_id", qid), ("Body", "شیر بیشتری بنوشید"), ("QuestionType", "common"));
+			Until (() => Messages ().Contains ("شیر بیشتری بنوشید"));
+			Assert.Equal ("1", Post (("Action", "DeleteAnswer"), ("SerialNumber", other.SerialNumber), ("AnswerId", aid), ("QuestionId", qid), ("UserId", other.ID.ToString ())));
+			Until (() => !Messages ().Contains ("شیر بیشتری بنوشید"));
+		}
 	}
 }
