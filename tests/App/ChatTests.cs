@@ -264,5 +264,29 @@ namespace DraroVo.Tests
 			Assert.Equal ("1", Post (("Action", "DeleteAnswer"), ("SerialNumber", other.SerialNumber), ("AnswerId", aid), ("QuestionId", qid), ("UserId", other.ID.ToString ())));
 			Until (() => !Messages ().Contains ("شیر بیشتری بنوشید"));
 		}
+
+		// ---- J86 editing a question ----
+
+		[Fact]
+		public void TheAskerEditsHerNewQuestionFromItsChatAndTheStoredCopyKeepsItsCategory ()
+		{
+			var me = Account (true);
+			string title = "درد کمر در هفته بیستم بارداری " + me.ID;
+			OpenQuestions (me);
+			FillAsk (title, "از هفته گذشته کمرم درد می‌کند", "کمردرد");
+			Tap (Resource.Id.btQuestion);
+			Until (() => Rows ().Contains (title));
+			string category = new Database ().GetTableData<Question> (Database.dbName).Single ().Category;
+			Assert.False (string.IsNullOrEmpty (category));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity);
+			Tap (Resource.Id.btEdit);
+			Until (() => ActivityThread.Current is QuestionsActivity && Text (Resource.Id.EtAskTitle) == title);
+			Type (Resource.Id.etAskDefinition, "از دو هفته پیش کمرم درد می‌کند");
+			Tap (Resource.Id.btQuestion);
+			Until (() => (string) Sql ("SELECT Body FROM questions WHERE user_id=$0", me.ID) == "از دو هفته پیش کمرم درد می‌کند");
+			Until (() => new Database ().GetTableData<Question> (Database.dbName).Single ().Body == "از دو هفته پیش کمرم درد می‌کند");
+			Assert.Equal (category, new Database ().GetTableData<Question> (Database.dbName).Single ().Category);
+		}
 	}
 }

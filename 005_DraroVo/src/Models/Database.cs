@@ -438,7 +438,6 @@ namespace DraroVo.Models
 			if (question2 != null)
 			{
 				question2.Title = question.Title;
-				question2.Type = question.Type;
 				question2.Category = question.Category;
 				question2.Body = question.Body;
 				sQLiteConnection.Update(question2);

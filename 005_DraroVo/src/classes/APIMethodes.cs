@@ -2950,7 +2950,7 @@ namespace DraroVo.classes
                 }
                 if (QI > 0)
                 {
-                    Question q = new Question { Title = title, Body = Definition, id = QI, Status = "منتشر شد", ModifiedDate = DateTime.Now, Permlink = GM.Get_permlink(title) };
+                    Question q = new Question { Title = title, Body = Definition, id = QI, Status = "منتشر شد", ModifiedDate = DateTime.Now, Permlink = GM.Get_permlink(title), Category = Category };
                     db.EditQuestion(q);
                     return QI;
                 }
