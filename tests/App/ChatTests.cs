@@ -288,5 +288,29 @@ namespace DraroVo.Tests
 			Until (() => new Database ().GetTableData<Question> (Database.dbName).Single ().Body == "از دو هفته پیش کمرم درد می‌کند");
 			Assert.Equal (category, new Database ().GetTableData<Question> (Database.dbName).Single ().Category);
 		}
+
+		// ---- J101 removing from my questions ----
+
+		[Fact]
+		public void TheAskerRemovesHerQuestionFromMyQuestions ()
+		{
+			var me = Account (true);
+			string title = "سوال درباره سونوگرافی هفته دوازدهم " + me.ID;
+			AskOnServer (me, title);
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			Tap (Resource.Id.btMyQuestions);
+			Until (() => Rows ().Contains (title));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity);
+			Tap (Resource.Id.imgRemove);
+			Until (() => ActivityThread.TopDialog != null);
+			ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById<Button> (Android.Resource.Id.Button1).PerformClick ());
+			Until (() => (long) Sql ("SELECT RemoveMine FROM questions WHERE user_id=$0", me.ID) == 1);
+			ActivityThread.Back ();
+			Until (() => ActivityThread.Current is QuestionsActivity);
+			Tap (Resource.Id.btMyQuestions);
+			Until (() => !Rows ().Contains (title));
+		}
 	}
 }
