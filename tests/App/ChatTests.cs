@@ -312,5 +312,25 @@ namespace DraroVo.Tests
 			Tap (Resource.Id.btMyQuestions);
 			Until (() => !Rows ().Contains (title));
 		}
+
+		// ---- J85 keyword chips ----
+
+		[Fact]
+		public void KeywordChipsAreAddedForTextOnlyAndCloseOneByOne ()
+		{
+			OpenQuestions (Account (false));
+			Tap (Resource.Id.btAskQuestion);
+			foreach (var k in new [] { "کمردرد", "", "تهوع" }) {
+				Type (Resource.Id.etKeyword, k);
+				Tap (Resource.Id.btKeyword);
+			}
+			Func<List<string>> chips = () => ActivityThread.Run (() => {
+				var box = ActivityThread.Current.FindViewById<LinearLayout> (Resource.Id.linearkeywords);
+				return Enumerable.Range (0, box.ChildCount).Select (box.GetChildAt).OfType<DraroVo.classes.TextviewWithCloseButton> ().Select (c => c.Text).ToList ();
+			});
+			Assert.Equal (new [] { "کمردرد", "تهوع" }, chips ());
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<LinearLayout> (Resource.Id.linearkeywords).GetChildAt (0).FindViewById (Resource.Id.btDeleteAttachment).PerformClick ());
+			Assert.Equal (new [] { "تهوع" }, chips ());
+		}
 	}
 }
