@@ -332,5 +332,21 @@ namespace DraroVo.Tests
 			ActivityThread.Run (() => ActivityThread.Current.FindViewById<LinearLayout> (Resource.Id.linearkeywords).GetChildAt (0).FindViewById (Resource.Id.btDeleteAttachment).PerformClick ());
 			Assert.Equal (new [] { "تهوع" }, chips ());
 		}
+
+		// ---- J87 category filters, J80 refresh ----
+
+		[Fact]
+		public void UntickingACategoryIsStoredAndThePulledListLeavesItOut ()
+		{
+			var me = Account (false);
+			string title = "سوال درباره روزه در بارداری " + me.ID;
+			AskOnServer (me, title, category: "احکام شرعی");
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<CheckBox> (Resource.Id.chbReligious).Checked = false);
+			Assert.True (new Database ().GetTableData<PersonalInfo> (Database.dbName).Single ().BlockReligious);
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout> (Resource.Id.SwipRefresh).Pull ());
+			Until (() => Rows ().Count > 0 && !Rows ().Contains (title));
+		}
 	}
 }
