@@ -348,5 +348,31 @@ namespace DraroVo.Tests
 			ActivityThread.Run (() => ActivityThread.Current.FindViewById<AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout> (Resource.Id.SwipRefresh).Pull ());
 			Until (() => Rows ().Count > 0 && !Rows ().Contains (title));
 		}
+
+		// ---- J93 sending: the closed paths ----
+
+		[Fact]
+		public void UnpaidSendingLeadsToTheBlockPageAndASpecialistOnlyQuestionHasNoInput ()
+		{
+			var asker = Account (false);
+			var me = Account (false);
+			string open = "سوال باز درباره ورزش " + me.ID, closed = "سوال ویژه متخصصین " + me.ID;
+			AskOnServer (asker, open);
+			Post (("Action", "AddQuestion"), ("SerialNumber", asker.SerialNumber), ("Title", closed), ("Body", "متن کامل سوال برای آزمون"),
+				("Tags", "ورزش"), ("Type", "common"), ("Category", "بارداری"), ("BlockUsers", "yes"));
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (closed));
+			OpenRow (closed);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity && Text (Resource.Id.etText) == "امکان پاسخگویی تنها توسط متخصصین");
+			Assert.False (View<EditText> (Resource.Id.etText).Enabled);
+			ActivityThread.Back ();
+			Until (() => ActivityThread.Current is QuestionsActivity);
+			OpenRow (open);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity && Text (Resource.Id.tvtitle) == open);
+			Type (Resource.Id.etText, "سلام، ممنون");
+			Tap (Resource.Id.imgSend);
+			Until (() => ActivityThread.Current is BlockAccesActivity);
+			Assert.Equal (0L, Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0", me.ID));
+		}
 	}
 }
