@@ -77,7 +77,7 @@ namespace DraroVo.Models
 		static void EnsureSchema_Main(SQLiteConnection db)
 		{
 			int v = 0; try { v = db.ExecuteScalar<int>("PRAGMA user_version"); } catch { }
-			if (v < 1) { try { if (TableExists(db, "Answer")) { if (db.ExecuteScalar<int>("SELECT COUNT(*) FROM pragma_table_info('Answer') WHERE name='VoiceStatus'") <= 0) db.Execute("ALTER TABLE Answer ADD COLUMN VoiceStatus INTEGER DEFAULT -1"); if (db.ExecuteScalar<int>("SELECT COUNT(*) FROM pragma_table_info('Answer') WHERE name='SeekBarValue'") <= 0) db.Execute("ALTER TABLE Answer ADD COLUMN SeekBarValue INTEGER DEFAULT 0"); if (db.ExecuteScalar<int>("SELECT COUNT(*) FROM pragma_table_info('Answer') WHERE name='SeekBarMax'") <= 0) db.Execute("ALTER TABLE Answer ADD COLUMN SeekBarMax INTEGER DEFAULT 100"); } } catch (Exception e) { LogDb("v0->v1 migration failed", e); throw; } db.Execute("PRAGMA user_version=1"); v = 1; }
+			if (v < 1) { try { if (TableExists(db, "Answer")) { if (db.ExecuteScalar<int>("SELECT COUNT(*) FROM pragma_table_info('Answer') WHERE name='VoiceStatus'") <= 0) db.Execute("ALTER TABLE Answer ADD COLUMN VoiceStatus INTEGER DEFAULT 0"); if (db.ExecuteScalar<int>("SELECT COUNT(*) FROM pragma_table_info('Answer') WHERE name='SeekBarValue'") <= 0) db.Execute("ALTER TABLE Answer ADD COLUMN SeekBarValue INTEGER DEFAULT 0"); if (db.ExecuteScalar<int>("SELECT COUNT(*) FROM pragma_table_info('Answer') WHERE name='SeekBarMax'") <= 0) db.Execute("ALTER TABLE Answer ADD COLUMN SeekBarMax INTEGER DEFAULT 100"); } } catch (Exception e) { LogDb("v0->v1 migration failed", e); throw; } db.Execute("PRAGMA user_version=1"); v = 1; }
 			if (v < 2) { try { if (TableExists(db, "Post") && db.ExecuteScalar<int>("SELECT COUNT(*) FROM pragma_table_info('Post') WHERE name='Pinned'") <= 0) db.Execute("ALTER TABLE Post ADD COLUMN Pinned INTEGER NOT NULL DEFAULT 0"); } catch (Exception e) { LogDb("v1->v2 migration failed", e); throw; } db.Execute("PRAGMA user_version=2"); v = 2; }
 			if (v < 3) { try { if (TableExists(db, "Sticker") && db.ExecuteScalar<int>("SELECT COUNT(*) FROM pragma_table_info('Sticker') WHERE name='LastUsed'") <= 0) db.Execute("ALTER TABLE Sticker ADD COLUMN LastUsed DATETIME"); } catch (Exception e) { LogDb("v2->v3 migration failed", e); throw; } db.Execute("PRAGMA user_version=3"); v = 3; }
 		}
@@ -438,7 +438,6 @@ namespace DraroVo.Models
 			if (question2 != null)
 			{
 				question2.Title = question.Title;
-				question2.Type = question.Type;
 				question2.Category = question.Category;
 				question2.Body = question.Body;
 				sQLiteConnection.Update(question2);

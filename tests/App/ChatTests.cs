@@ -1,0 +1,378 @@
+// Questions and the question chat (jobs J77–J103), driven through QuestionsActivity and the chat screen against the server.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading;
+using Android.App;
+using Android.Widget;
+using DraroVo.Models;
+using Microsoft.Data.Sqlite;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace DraroVo.Tests
+{
+	public class ChatTests : AppTest
+	{
+		static int next = (Environment.TickCount & 0xFFFF) + 70000;
+
+		public ChatTests (ServerFixture server) : base (server) { }
+
+		// ---- helpers ----
+
+		string Post (params (string key, string value) [] fields)
+		{
+			using var http = new HttpClient ();
+			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
+			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result.Trim ();
+		}
+
+		/// <summary>A new activated account on the server; paid (level ZenvariaChat) only by writing the server's table.</summary>
+		PersonalInfo Account (bool paid)
+		{
+			int n = Interlocked.Increment (ref next);
+			string mobile = "0936" + n.ToString ("D7");
+			var form = new [] { ("Username", "chat" + n), ("Mobile", mobile), ("Password", "pass123"), ("Firstname", "مریم"), ("Lastname", "کاظمی"),
+				("Email", ""), ("Introducer", ""), ("SerialNumber", ""), ("AndroidId", "phone" + n), ("Device", "Android") };
+			Assert.Equal ("4", Post (form.Append (("Action", "RegisterFreeUserApp")).ToArray ()));
+			var p = JObject.Parse (Post (form.Append (("Action", "ValidateRegisterationCode")).Append (("ValidationCode", Server.CodeFor (mobile))).ToArray ()));
+			var info = new PersonalInfo { ID = (int) p ["ID"], UserName = "chat" + n, FirstName = "مریم", SerialNumber = (string) p ["SerialNumber"], Status = 1,
+				PregnancyStartDay = DateTime.Today.AddDays (-90), Acces = paid ? "ZenvariaChat" : "" };
+			if (paid)
+				Sql ("UPDATE users SET Acces='ZenvariaChat' WHERE id=$0", info.ID);
+			return info;
+		}
+
+		object Sql (string sql, params object [] args)
+		{
+			using var cn = new SqliteConnection ("Data Source=" + Path.Combine (Server.DataDir, "server", "zenvaria.db") + ";Pooling=False");
+			cn.Open ();
+			var cmd = cn.CreateCommand ();
+			cmd.CommandText = sql;
+			for (int i = 0; i < args.Length; i++)
+				cmd.Parameters.AddWithValue ("$" + i, args [i]);
+			return cmd.ExecuteScalar ();
+		}
+
+		/// <summary>The account's profile on this device, then the hub's Ask tab.</summary>
+		static QuestionsActivity OpenQuestions (PersonalInfo me)
+		{
+			new Database ().InsertOrUpdateTable (me, Database.dbName);
+			MainActivity.PInfo = null;
+			Launch ();
+			Tap (Resource.Id.ll_Ask);
+			Until (() => ActivityThread.Current is QuestionsActivity);
+			return (QuestionsActivity) ActivityThread.Current;
+		}
+
+		string AskOnServer (PersonalInfo who, string title, string type = "common", string category = "بارداری")
+			=> Post (("Action", "AddQuestion"), ("SerialNumber", who.SerialNumber), ("Title", title), ("Body", "متن کامل سوال برای آزمون"),
+				("Tags", "کمردرد"), ("Type", type), ("Category", category), ("BlockUsers", "no"));
+
+		static void Until (Func<bool> done)
+		{
+			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
+				ActivityThread.Wait (100);
+			Assert.True (ActivityThread.Run (done), "the screen did not change");
+		}
+
+		static string Text (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text);
+		static bool Toasted (string text) => ActivityThread.Toasts.Any (t => t.Contains (text));
+
+		static void FillAsk (string title, string body, params string [] keywords)
+		{
+			Tap (Resource.Id.btAskQuestion);
+			ActivityThread.Run (() => {
+				var a = ActivityThread.Current;
+				a.FindViewById<RadioButton> (Resource.Id.rbMedical).Checked = true;
+				a.FindViewById<Spinner> (Resource.Id.spinnerCategory).SetSelection (0);
+				a.FindViewById<TextView> (Resource.Id.EtAskTitle).Text = title;
+				a.FindViewById<TextView> (Resource.Id.etAskDefinition).Text = body;
+			});
+			foreach (var k in keywords) {
+				Type (Resource.Id.etKeyword, k);
+				Tap (Resource.Id.btKeyword);
+			}
+		}
+
+		// ---- J83 asking ----
+
+		[Fact]
+		public void UnpaidAskingLeadsToTheBlockPageAndSearchingToADialog ()
+		{
+			OpenQuestions (Account (false));
+			Tap (Resource.Id.btSearchQuestions);
+			Until (() => ActivityThread.TopDialog != null);
+			Assert.Null (ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (Resource.Id.etQuestionTitle).Enabled ? "" : null));
+			FillAsk ("درد کمر در هفته بیستم بارداری", "از هفته گذشته کمرم درد می‌کند", "کمردرد");
+			Tap (Resource.Id.btQuestion);
+			Until (() => ActivityThread.Current is BlockAccesActivity);
+			Assert.True (ActivityThread.Current.Intent.GetBooleanExtra ("ZenvariaChat", false));
+		}
+
+		[Fact]
+		public void AskingChecksTheFormThenSendsAndKeepsTheWeeklyLimit ()
+		{
+			var me = Account (true);
+			OpenQuestions (me);
+			FillAsk ("سلام", "کوتاه");
+			Tap (Resource.Id.btQuestion);
+			Until (() => ActivityThread.TopDialog != null);
+			Assert.Equal (0L, Sql ("SELECT COUNT(*) FROM questions WHERE user_id=$0", me.ID));
+			ActivityThread.Dialogs.Clear ();
+			for (int i = 1; i <= 4; i++) {
+				FillAsk ("درد کمر در هفته بیستم بارداری " + i, "از هفته گذشته کمرم درد می‌کند", "کمردرد");
+				Tap (Resource.Id.btQuestion);
+				Until (() => Toasted (i < 4 ? "پرسش شما با موفقیت ثبت گردید" : "تنها مجاز به ارسال 3 پرسش تخصصی"));
+				ActivityThread.Toasts.Clear ();
+			}
+			Assert.Equal (3L, Sql ("SELECT COUNT(*) FROM questions WHERE user_id=$0 AND Type='medical'", me.ID));
+		}
+
+		// ---- J77–J79 lists, J90/J91 opening the chat, J93 sending text ----
+
+		static List<string> Rows () => ActivityThread.Run (() => {
+			var list = ActivityThread.Current.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView> (Resource.Id.recycleViewQuestion);
+			list.LayoutRows ();
+			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<TextView> (Resource.Id.txtTitleQuestion)?.Text).Where (t => t != null).ToList ();
+		});
+
+		static void OpenRow (string title) => ActivityThread.Run (() => {
+			var list = ActivityThread.Current.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView> (Resource.Id.recycleViewQuestion);
+			Enumerable.Range (0, list.ChildCount).Select (list.GetChildAt).First (v => v.FindViewById<TextView> (Resource.Id.txtTitleQuestion)?.Text == title).PerformClick ();
+		});
+
+		[Fact]
+		public void ListsShowLatestAndMineAndARowOpensItsChatWhereTextIsSent ()
+		{
+			var other = Account (false);
+			var me = Account (true);
+			string theirs = "سوال دیگری درباره خواب نوزاد " + other.ID, mine = "سوال من درباره درد کمر " + me.ID;
+			AskOnServer (other, theirs);
+			AskOnServer (me, mine);
+			OpenQuestions (me);
+			for (int k = 0; k < 50 && !Rows ().Contains (mine); k++) ActivityThread.Wait (100);
+			Assert.Equal (new [] { mine, theirs }, Rows ().Take (2));
+			Tap (Resource.Id.btMyQuestions);
+			Until (() => Rows ().Contains (mine) && !Rows ().Contains (theirs));
+			Tap (Resource.Id.btHotQuestions);
+			Until (() => Rows ().Contains (theirs));
+			OpenRow (theirs);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity);
+			Until (() => Text (Resource.Id.tvtitle) == theirs);
+			Type (Resource.Id.etText, "سلام، ممنون");
+			Tap (Resource.Id.imgSend);
+			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0 AND Body='سلام، ممنون'", me.ID) == 1);
+		}
+
+		// ---- J96 another user's voice, J99 likes ----
+
+		/// <summary>The first shown view of that id in the chat's rows (each row is a child of the list).</summary>
+		static T InRows<T> (int id) where T : Android.Views.View => ActivityThread.Run (() => {
+			var list = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listviewQuestions);
+			list.LayoutRows ();
+			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<T> (id))
+				.FirstOrDefault (v => v != null && v.Visibility == Android.Views.ViewStates.Visible && (v.Parent as Android.Views.View)?.Visibility != Android.Views.ViewStates.Gone);
+		});
+
+		[Fact]
+		public void AnotherUsersVoiceDownloadsOnPlayAndTheirAnswerIsLiked ()
+		{
+			var other = Account (false);
+			var me = Account (true);
+			string title = "سوال درباره صدای قلب جنین " + me.ID;
+			int qid = int.Parse (AskOnServer (me, title));
+			string name = "v" + other.ID;
+			Assert.NotEqual ("0", Post (("Action", "SendVoice"), ("SerialNumber", other.SerialNumber), ("QuestionId", qid.ToString ()), ("FileName", name),
+				("VoiceBase64String", Convert.ToBase64String (new byte [] { 0, 0, 0, 24, 102, 116, 121, 112 })), ("Time", "0:03"), ("QuestionType", "common")));
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			OpenRow (title);
+			Until (() => InRows<ImageButton> (Resource.Id.imgPlay) != null);
+			ActivityThread.Run (() => InRows<ImageButton> (Resource.Id.imgPlay).PerformClick ());
+			string file = Path.Combine (Application.Context.FilesDir.AbsolutePath, DateTime.Now.Year + "-" + DateTime.Now.Month, name + ".m4a");
+			Until (() => File.Exists (file));
+			ActivityThread.Run (() => InRows<ImageView> (Resource.Id.ChatTheirLike).PerformClick ());
+			Until (() => (long) Sql ("SELECT COUNT(*) FROM answer_likes WHERE user_id=$0", me.ID) == 1);
+		}
+
+		// ---- J82 search, J100 following, J81 followed questions ----
+
+		[Fact]
+		public void SearchFindsByKeyword ()
+		{
+			var me = Account (true);
+			string hit = "سوال درباره ویار شدید " + me.ID, miss = "سوال درباره خرید کالسکه " + me.ID;
+			AskOnServer (me, hit);
+			AskOnServer (me, miss);
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (miss));
+			Tap (Resource.Id.btSearchQuestions);
+			Type (Resource.Id.etQuestionTitle, "ویار شدید " + me.ID);
+			Tap (Resource.Id.btSearchQuestions);
+			Until (() => Rows ().SequenceEqual (new [] { hit }));
+		}
+
+		[Fact]
+		public void FollowingStoresTheQuestionForTheFollowedListAndUnfollowingDropsIt ()
+		{
+			var me = Account (true);
+			string title = "سوال درباره حرکت جنین " + me.ID;
+			int qid = int.Parse (AskOnServer (Account (false), title));
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity);
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<CompoundButton> (Resource.Id.switchActiveNotification).Checked = true);
+			Until (() => new Database ().GetTableData<Question> (Database.dbName).Any (q => q.id == qid));
+			Assert.Equal (1L, Sql ("SELECT COUNT(*) FROM follows WHERE user_id=$0 AND question_id=$1", me.ID, qid));
+			ActivityThread.Back ();
+			Until (() => ActivityThread.Current is QuestionsActivity);
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<CompoundButton> (Resource.Id.switchNotofication).Checked = true);
+			Until (() => Rows ().SequenceEqual (new [] { title }));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity);
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<CompoundButton> (Resource.Id.switchActiveNotification).Checked = false);
+			Until (() => !new Database ().GetTableData<Question> (Database.dbName).Any (q => q.id == qid));
+			Assert.Equal (0L, Sql ("SELECT COUNT(*) FROM follows WHERE user_id=$0", me.ID));
+		}
+
+		// ---- J92 live updates, J98 deleting ----
+
+		static List<string> Messages () => ActivityThread.Run (() => {
+			var list = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listviewQuestions);
+			list.LayoutRows ();
+			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<TextView> (Resource.Id.LinMaintxtmessage))
+				.Where (t => t != null && t.Visibility == Android.Views.ViewStates.Visible).Select (t => t.Text).ToList ();
+		});
+
+		[Fact]
+		public void AnOpenChatShowsAnotherUsersNewAnswerAndDropsItWhenDeleted ()
+		{
+			var other = Account (false);
+			var me = Account (true);
+			string title = "سوال درباره تغذیه در بارداری " + me.ID;
+			string qid = AskOnServer (me, title);
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity);
+			string aid = Post (("Action", "AddAnswerWithReply"), ("SerialNumber", other.SerialNumber), ("Question_id", qid), ("Body", "شیر بیشتری بنوشید"), ("QuestionType", "common"));
+			Until (() => Messages ().Contains ("شیر بیشتری بنوشید"));
+			Assert.Equal ("1", Post (("Action", "DeleteAnswer"), ("SerialNumber", other.SerialNumber), ("AnswerId", aid), ("QuestionId", qid), ("UserId", other.ID.ToString ())));
+			Until (() => !Messages ().Contains ("شیر بیشتری بنوشید"));
+		}
+
+		// ---- J86 editing a question ----
+
+		[Fact]
+		public void TheAskerEditsHerNewQuestionFromItsChatAndTheStoredCopyKeepsItsCategory ()
+		{
+			var me = Account (true);
+			string title = "درد کمر در هفته بیستم بارداری " + me.ID;
+			OpenQuestions (me);
+			FillAsk (title, "از هفته گذشته کمرم درد می‌کند", "کمردرد");
+			Tap (Resource.Id.btQuestion);
+			Until (() => Rows ().Contains (title));
+			string category = new Database ().GetTableData<Question> (Database.dbName).Single ().Category;
+			Assert.False (string.IsNullOrEmpty (category));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity);
+			Tap (Resource.Id.btEdit);
+			Until (() => ActivityThread.Current is QuestionsActivity && Text (Resource.Id.EtAskTitle) == title);
+			Type (Resource.Id.etAskDefinition, "از دو هفته پیش کمرم درد می‌کند");
+			Tap (Resource.Id.btQuestion);
+			Until (() => (string) Sql ("SELECT Body FROM questions WHERE user_id=$0", me.ID) == "از دو هفته پیش کمرم درد می‌کند");
+			Until (() => new Database ().GetTableData<Question> (Database.dbName).Single ().Body == "از دو هفته پیش کمرم درد می‌کند");
+			Assert.Equal (category, new Database ().GetTableData<Question> (Database.dbName).Single ().Category);
+		}
+
+		// ---- J101 removing from my questions ----
+
+		[Fact]
+		public void TheAskerRemovesHerQuestionFromMyQuestions ()
+		{
+			var me = Account (true);
+			string title = "سوال درباره سونوگرافی هفته دوازدهم " + me.ID;
+			AskOnServer (me, title);
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			Tap (Resource.Id.btMyQuestions);
+			Until (() => Rows ().Contains (title));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity);
+			Tap (Resource.Id.imgRemove);
+			Until (() => ActivityThread.TopDialog != null);
+			ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById<Button> (Android.Resource.Id.Button1).PerformClick ());
+			Until (() => (long) Sql ("SELECT RemoveMine FROM questions WHERE user_id=$0", me.ID) == 1);
+			ActivityThread.Back ();
+			Until (() => ActivityThread.Current is QuestionsActivity);
+			Tap (Resource.Id.btMyQuestions);
+			Until (() => !Rows ().Contains (title));
+		}
+
+		// ---- J85 keyword chips ----
+
+		[Fact]
+		public void KeywordChipsAreAddedForTextOnlyAndCloseOneByOne ()
+		{
+			OpenQuestions (Account (false));
+			Tap (Resource.Id.btAskQuestion);
+			foreach (var k in new [] { "کمردرد", "", "تهوع" }) {
+				Type (Resource.Id.etKeyword, k);
+				Tap (Resource.Id.btKeyword);
+			}
+			Func<List<string>> chips = () => ActivityThread.Run (() => {
+				var box = ActivityThread.Current.FindViewById<LinearLayout> (Resource.Id.linearkeywords);
+				return Enumerable.Range (0, box.ChildCount).Select (box.GetChildAt).OfType<DraroVo.classes.TextviewWithCloseButton> ().Select (c => c.Text).ToList ();
+			});
+			Assert.Equal (new [] { "کمردرد", "تهوع" }, chips ());
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<LinearLayout> (Resource.Id.linearkeywords).GetChildAt (0).FindViewById (Resource.Id.btDeleteAttachment).PerformClick ());
+			Assert.Equal (new [] { "تهوع" }, chips ());
+		}
+
+		// ---- J87 category filters, J80 refresh ----
+
+		[Fact]
+		public void UntickingACategoryIsStoredAndThePulledListLeavesItOut ()
+		{
+			var me = Account (false);
+			string title = "سوال درباره روزه در بارداری " + me.ID;
+			AskOnServer (me, title, category: "احکام شرعی");
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<CheckBox> (Resource.Id.chbReligious).Checked = false);
+			Assert.True (new Database ().GetTableData<PersonalInfo> (Database.dbName).Single ().BlockReligious);
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout> (Resource.Id.SwipRefresh).Pull ());
+			Until (() => Rows ().Count > 0 && !Rows ().Contains (title));
+		}
+
+		// ---- J93 sending: the closed paths ----
+
+		[Fact]
+		public void UnpaidSendingLeadsToTheBlockPageAndASpecialistOnlyQuestionHasNoInput ()
+		{
+			var asker = Account (false);
+			var me = Account (false);
+			string open = "سوال باز درباره ورزش " + me.ID, closed = "سوال ویژه متخصصین " + me.ID;
+			AskOnServer (asker, open);
+			Post (("Action", "AddQuestion"), ("SerialNumber", asker.SerialNumber), ("Title", closed), ("Body", "متن کامل سوال برای آزمون"),
+				("Tags", "ورزش"), ("Type", "common"), ("Category", "بارداری"), ("BlockUsers", "yes"));
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (closed));
+			OpenRow (closed);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity && Text (Resource.Id.etText) == "امکان پاسخگویی تنها توسط متخصصین");
+			Assert.False (View<EditText> (Resource.Id.etText).Enabled);
+			ActivityThread.Back ();
+			Until (() => ActivityThread.Current is QuestionsActivity);
+			OpenRow (open);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity && Text (Resource.Id.tvtitle) == open);
+			Type (Resource.Id.etText, "سلام، ممنون");
+			Tap (Resource.Id.imgSend);
+			Until (() => ActivityThread.Current is BlockAccesActivity);
+			Assert.Equal (0L, Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0", me.ID));
+		}
+	}
+}
