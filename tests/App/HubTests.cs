@@ -488,5 +488,26 @@ namespace DraroVo.Tests
 				GeneralMethods.UpdateConfigFromServer ();
 			}
 		}
+
+		// ---- J31 expandable text (a view that layouts place) ----
+
+		[Fact]
+		public void ExpandableTextShowsThreeLinesAndItsButtonExpandsAndCollapses ()
+		{
+			var (text, button, view) = ActivityThread.Run (() => {
+				var v = new ExpandableTextView (Application.Context) { Text = "۱\n۲\n۳\n۴\n۵\n۶" };
+				return (v.GetChildAt (0) as TextView, v.GetChildAt (1) as ImageButton, v);
+			});
+			int Lines () => ActivityThread.Run (() => text.MaxLines);
+			Assert.Equal (3, Lines ());
+			ActivityThread.Run (() => button.PerformClick ());
+			ActivityThread.WaitIdle ();
+			Assert.Equal (6, Lines ());
+			Assert.Equal (Resource.Drawable.sample_up, ActivityThread.Run (() => button.ImageResource));
+			ActivityThread.Run (() => button.PerformClick ());
+			ActivityThread.WaitIdle ();
+			Assert.Equal (3, Lines ());
+			Assert.Equal ("۱\n۲\n۳\n۴\n۵\n۶", ActivityThread.Run (() => view.Text));
+		}
 	}
 }
