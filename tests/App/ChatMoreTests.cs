@@ -1,0 +1,159 @@
+// The question chat's other jobs (J84–J103 not in ChatTests): voice, pictures, the bubble menu, background, likes, profile.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading;
+using Android.App;
+using Android.Widget;
+using DraroVo.Models;
+using Microsoft.Data.Sqlite;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace DraroVo.Tests
+{
+	public class ChatMoreTests : AppTest
+	{
+		static int next = (Environment.TickCount & 0xFFFF) + 170000;
+
+		public ChatMoreTests (ServerFixture server) : base (server) { }
+
+		// ---- helpers (as in ChatTests) ----
+
+		string Post (params (string key, string value) [] fields)
+		{
+			using var http = new HttpClient ();
+			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
+			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result.Trim ();
+		}
+
+		/// <summary>A new activated account on the server; paid (level ZenvariaChat) only by writing the server's table.</summary>
+		PersonalInfo Account (bool paid)
+		{
+			int n = Interlocked.Increment (ref next);
+			string mobile = "0936" + n.ToString ("D7");
+			var form = new [] { ("Username", "chat" + n), ("Mobile", mobile), ("Password", "pass123"), ("Firstname", "مریم"), ("Lastname", "کاظمی"),
+				("Email", ""), ("Introducer", ""), ("SerialNumber", ""), ("AndroidId", "phone" + n), ("Device", "Android") };
+			Assert.Equal ("4", Post (form.Append (("Action", "RegisterFreeUserApp")).ToArray ()));
+			var p = JObject.Parse (Post (form.Append (("Action", "ValidateRegisterationCode")).Append (("ValidationCode", Server.CodeFor (mobile))).ToArray ()));
+			var info = new PersonalInfo { ID = (int) p ["ID"], UserName = "chat" + n, FirstName = "مریم", SerialNumber = (string) p ["SerialNumber"], Status = 1,
+				PregnancyStartDay = DateTime.Today.AddDays (-90), Acces = paid ? "ZenvariaChat" : "" };
+			if (paid)
+				Sql ("UPDATE users SET Acces='ZenvariaChat' WHERE id=$0", info.ID);
+			return info;
+		}
+
+		object Sql (string sql, params object [] args)
+		{
+			using var cn = new SqliteConnection ("Data Source=" + Path.Combine (Server.DataDir, "server", "zenvaria.db") + ";Pooling=False");
+			cn.Open ();
+			var cmd = cn.CreateCommand ();
+			cmd.CommandText = sql;
+			for (int i = 0; i < args.Length; i++)
+				cmd.Parameters.AddWithValue ("$" + i, args [i]);
+			return cmd.ExecuteScalar ();
+		}
+
+		/// <summary>The account's profile on this device, then the hub's Ask tab.</summary>
+		static QuestionsActivity OpenQuestions (PersonalInfo me)
+		{
+			new Database ().InsertOrUpdateTable (me, Database.dbName);
+			MainActivity.PInfo = null;
+			Launch ();
+			Tap (Resource.Id.ll_Ask);
+			Until (() => ActivityThread.Current is QuestionsActivity);
+			return (QuestionsActivity) ActivityThread.Current;
+		}
+
+		string AskOnServer (PersonalInfo who, string title, string type = "common", string category = "بارداری")
+			=> Post (("Action", "AddQuestion"), ("SerialNumber", who.SerialNumber), ("Title", title), ("Body", "متن کامل سوال برای آزمون"),
+				("Tags", "کمردرد"), ("Type", type), ("Category", category), ("BlockUsers", "no"));
+
+		static void Until (Func<bool> done)
+		{
+			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
+				ActivityThread.Wait (100);
+			Assert.True (ActivityThread.Run (done), "the screen did not change");
+		}
+
+		static string Text (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text);
+		static bool Toasted (string text) => ActivityThread.Toasts.Any (t => t.Contains (text));
+
+		static void FillAsk (string title, string body, params string [] keywords)
+		{
+			Tap (Resource.Id.btAskQuestion);
+			ActivityThread.Run (() => {
+				var a = ActivityThread.Current;
+				a.FindViewById<RadioButton> (Resource.Id.rbMedical).Checked = true;
+				a.FindViewById<Spinner> (Resource.Id.spinnerCategory).SetSelection (0);
+				a.FindViewById<TextView> (Resource.Id.EtAskTitle).Text = title;
+				a.FindViewById<TextView> (Resource.Id.etAskDefinition).Text = body;
+			});
+			foreach (var k in keywords) {
+				Type (Resource.Id.etKeyword, k);
+				Tap (Resource.Id.btKeyword);
+			}
+		}
+
+		static List<string> Rows () => ActivityThread.Run (() => {
+			var list = ActivityThread.Current.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView> (Resource.Id.recycleViewQuestion);
+			list.LayoutRows ();
+			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<TextView> (Resource.Id.txtTitleQuestion)?.Text).Where (t => t != null).ToList ();
+		});
+
+		static void OpenRow (string title) => ActivityThread.Run (() => {
+			var list = ActivityThread.Current.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView> (Resource.Id.recycleViewQuestion);
+			Enumerable.Range (0, list.ChildCount).Select (list.GetChildAt).First (v => v.FindViewById<TextView> (Resource.Id.txtTitleQuestion)?.Text == title).PerformClick ();
+		});
+
+		/// <summary>The first shown view of that id in the chat's rows (each row is a child of the list).</summary>
+		static T InRows<T> (int id) where T : Android.Views.View => ActivityThread.Run (() => {
+			var list = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listviewQuestions);
+			list.LayoutRows ();
+			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<T> (id))
+				.FirstOrDefault (v => v != null && v.Visibility == Android.Views.ViewStates.Visible && (v.Parent as Android.Views.View)?.Visibility != Android.Views.ViewStates.Gone);
+		});
+
+		static List<string> Messages () => ActivityThread.Run (() => {
+			var list = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listviewQuestions);
+			list.LayoutRows ();
+			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<TextView> (Resource.Id.LinMaintxtmessage))
+				.Where (t => t != null && t.Visibility == Android.Views.ViewStates.Visible).Select (t => t.Text).ToList ();
+		});
+
+		/// <summary>A paid account's own common question, opened in its chat.</summary>
+		(PersonalInfo me, int qid) OpenOwnChat (string about)
+		{
+			var me = Account (true);
+			string title = about + " " + me.ID;
+			int qid = int.Parse (AskOnServer (me, title));
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity && Text (Resource.Id.tvtitle) == title);
+			return (me, qid);
+		}
+
+		static void Touch (Android.Views.MotionEventActions action, float x) => ActivityThread.Run (() =>
+			ActivityThread.Current.FindViewById<Com.Devlomi.RecordViewLib.RecordButton> (Resource.Id.recordButton).OnTouchEvent (Android.Views.MotionEvent.Obtain (0, 0, action, x, 0, 0)));
+
+		// ---- J95 voice ----
+
+		[Fact]
+		public void AHeldRecordButtonSendsAVoiceAndAShortPressSendsNothing ()
+		{
+			var (me, qid) = OpenOwnChat ("سوال درباره لگد زدن جنین");
+			Touch (Android.Views.MotionEventActions.Down, 500);
+			ActivityThread.Wait (300);
+			Touch (Android.Views.MotionEventActions.Up, 500);
+			ActivityThread.Wait (500);
+			Touch (Android.Views.MotionEventActions.Down, 500);
+			ActivityThread.Wait (1300);
+			Touch (Android.Views.MotionEventActions.Up, 500);
+			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0 AND Body LIKE 'voice:%'", me.ID) == 1);
+			Assert.EndsWith ("0:01", (string) Sql ("SELECT Body FROM answers WHERE user_id=$0", me.ID));
+		}
+	}
+}
