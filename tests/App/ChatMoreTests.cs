@@ -155,5 +155,25 @@ namespace DraroVo.Tests
 			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0 AND Body LIKE 'voice:%'", me.ID) == 1);
 			Assert.EndsWith ("0:01", (string) Sql ("SELECT Body FROM answers WHERE user_id=$0", me.ID));
 		}
+
+		// ---- J97 pictures ----
+
+		[Fact]
+		public void APickedPictureWithACaptionIsSentToTheChat ()
+		{
+			var (me, qid) = OpenOwnChat ("سوال درباره لک پوستی");
+			string jpg = Path.Combine (Server.DataDir, "pic" + me.ID + ".jpg");
+			using (var bmp = Android.Graphics.Bitmap.CreateBitmap (1600, 800, Android.Graphics.Bitmap.Config.Argb8888))
+			using (var s = File.Create (jpg))
+				bmp.Compress (Android.Graphics.Bitmap.CompressFormat.Jpeg, 90, s);
+			Tap (Resource.Id.imgAttach);
+			Until (() => ActivityThread.Current is SendImageActivity);
+			Assert.True (ActivityThread.Pick (jpg));
+			Type (Resource.Id.etText, "این لک روی گونه است");
+			Tap (Resource.Id.btSend);
+			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0 AND Body LIKE 'imgSource:%'", me.ID) == 1);
+			Assert.EndsWith ("|~|این لک روی گونه است", (string) Sql ("SELECT Body FROM answers WHERE user_id=$0", me.ID));
+			Until (() => ActivityThread.Current is AnswerVoiceActivity);
+		}
 	}
 }
