@@ -175,5 +175,40 @@ namespace DraroVo.Tests
 			Assert.EndsWith ("|~|این لک روی گونه است", (string) Sql ("SELECT Body FROM answers WHERE user_id=$0", me.ID));
 			Until (() => ActivityThread.Current is AnswerVoiceActivity);
 		}
+
+		// ---- J98 the bubble menu ----
+
+		static void Menu (string bubble, int item)
+		{
+			ActivityThread.Run (() => {
+				var list = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listviewQuestions);
+				list.LayoutRows ();
+				Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<TextView> (Resource.Id.LinMaintxtmessage))
+					.Last (t => t != null && t.Visibility == Android.Views.ViewStates.Visible && t.Text == bubble).PerformLongClick ();
+			});
+			Until (() => ActivityThread.TopDialog?.FindViewById (item) != null);
+			ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById (item).PerformClick ());
+		}
+
+		[Fact]
+		public void TheBubbleMenuCopiesRepliesAndDeletes ()
+		{
+			var (me, qid) = OpenOwnChat ("سوال درباره سرگیجه صبحگاهی");
+			Type (Resource.Id.etText, "پیام اول");
+			Tap (Resource.Id.imgSend);
+			Until (() => Messages ().Contains ("پیام اول"));
+			Menu ("پیام اول", Resource.Id.tvCopy);
+			Until (() => Toasted ("پاسخ کپی شد"));
+			Menu ("پیام اول", Resource.Id.tvreply);
+			Type (Resource.Id.etText, "پیام دوم");
+			Tap (Resource.Id.imgSend);
+			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE Body='پیام دوم' AND ParentId=(SELECT id FROM answers WHERE Body='پیام اول' AND user_id=$0)", me.ID) == 1);
+			Until (() => Messages ().Contains ("پیام دوم"));
+			Menu ("پیام دوم", Resource.Id.tvdelete);
+			Until (() => ActivityThread.TopDialog?.FindViewById<Button> (Android.Resource.Id.Button1) != null);
+			ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById<Button> (Android.Resource.Id.Button1).PerformClick ());
+			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0", me.ID) == 1);
+			Until (() => !Messages ().Contains ("پیام دوم"));
+		}
 	}
 }
