@@ -210,5 +210,25 @@ namespace DraroVo.Tests
 			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0", me.ID) == 1);
 			Until (() => !Messages ().Contains ("پیام دوم"));
 		}
+
+		// ---- J89 chat background ----
+
+		[Fact]
+		public void AChosenWallpaperBecomesTheChatBackgroundAndTheButtonThenOpensIt ()
+		{
+			OpenQuestions (Account (false));
+			Tap (Resource.Id.BtBackground);
+			Until (() => ActivityThread.Current is WallpapersActivity);
+			Until (() => ActivityThread.Run (() => { var l = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listview1); l.LayoutRows (); return l.ChildCount > 0; }));
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<ListView> (Resource.Id.listview1).GetChildAt (0).FindViewById (Resource.Id.imageview1).PerformClick ());
+			Until (() => ActivityThread.Current is SetBackgroundActivity);
+			string files = Application.Context.FilesDir.AbsolutePath;
+			Assert.Equal (Path.Combine (files, "temp.jpg"), ActivityThread.Current.Intent.GetStringExtra ("ImagePath"));
+			Tap (Resource.Id.btConfirm);
+			Until (() => ActivityThread.Current is QuestionsActivity && Toasted ("پس زمینه گفتگوها تنظیم شد"));
+			Assert.True (File.Exists (Path.Combine (files, "oomabackground.jpg")));
+			Tap (Resource.Id.BtBackground);
+			Until (() => ActivityThread.Current is SetBackgroundActivity);
+		}
 	}
 }
