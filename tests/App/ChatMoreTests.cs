@@ -230,5 +230,27 @@ namespace DraroVo.Tests
 			Tap (Resource.Id.BtBackground);
 			Until (() => ActivityThread.Current is SetBackgroundActivity);
 		}
+
+		// ---- J99 who liked ----
+
+		[Fact]
+		public void WhoLikedAnAnswerIsListedInADialogThatCloses ()
+		{
+			var other = Account (false);
+			var me = Account (true);
+			string title = "سوال درباره ویتامین بارداری " + me.ID, qid = AskOnServer (me, title);
+			string aid = Post (("Action", "AddAnswerWithReply"), ("SerialNumber", other.SerialNumber), ("Question_id", qid), ("Body", "اسید فولیک"), ("QuestionType", "common"));
+			foreach (var who in new [] { me, other, me })
+				Post (("Action", "IncreaseLikeAnswer"), ("SerialNumber", who.SerialNumber), ("AnswerId", aid));
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			OpenRow (title);
+			Until (() => InRows<ImageView> (Resource.Id.btnfindLikeChatThier) != null);
+			ActivityThread.Run (() => InRows<ImageView> (Resource.Id.btnfindLikeChatThier).PerformClick ());
+			Until (() => ActivityThread.TopDialog?.FindViewById<TextView> (Resource.Id.textView1)?.Text == "اومایی هایی که پسندیدند!");
+			Until (() => ActivityThread.Run (() => { var l = ActivityThread.TopDialog.FindViewById<ListView> (Resource.Id._listview); l.LayoutRows (); return l.ChildCount == 1; }));
+			ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById<Button> (Resource.Id.bt1).PerformClick ());
+			Until (() => ActivityThread.TopDialog == null);
+		}
 	}
 }
