@@ -252,5 +252,25 @@ namespace DraroVo.Tests
 			ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById<Button> (Resource.Id.bt1).PerformClick ());
 			Until (() => ActivityThread.TopDialog == null);
 		}
+
+		// ---- J102 the questioner's profile ----
+
+		[Fact]
+		public void TheQuestionersPhotoOpensHerProfile ()
+		{
+			var asker = Account (false);
+			var me = Account (true);
+			string title = "سوال درباره خواب در بارداری " + me.ID;
+			AskOnServer (asker, title);
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity && Text (Resource.Id.tvtitle) == title);
+			Until (() => Text (Resource.Id.tvname).Contains ("مریم"));
+			Tap (Resource.Id.chatroomimgphoto);
+			Until (() => ActivityThread.Current is ProfileVisitActivity);
+			Assert.Equal (asker.ID, ActivityThread.Current.Intent.GetIntExtra ("UserId", 0));
+			Until (() => Text (Resource.Id.tvProfileVisitUsername) == asker.UserName);
+		}
 	}
 }
