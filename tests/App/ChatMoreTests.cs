@@ -30,7 +30,7 @@ namespace DraroVo.Tests
 		}
 
 		/// <summary>A new activated account on the server; paid (level ZenvariaChat) only by writing the server's table.</summary>
-		PersonalInfo Account (bool paid)
+		PersonalInfo Account (bool paid, string acces = "ZenvariaChat")
 		{
 			int n = Interlocked.Increment (ref next);
 			string mobile = "0936" + n.ToString ("D7");
@@ -39,9 +39,9 @@ namespace DraroVo.Tests
 			Assert.Equal ("4", Post (form.Append (("Action", "RegisterFreeUserApp")).ToArray ()));
 			var p = JObject.Parse (Post (form.Append (("Action", "ValidateRegisterationCode")).Append (("ValidationCode", Server.CodeFor (mobile))).ToArray ()));
 			var info = new PersonalInfo { ID = (int) p ["ID"], UserName = "chat" + n, FirstName = "مریم", SerialNumber = (string) p ["SerialNumber"], Status = 1,
-				PregnancyStartDay = DateTime.Today.AddDays (-90), Acces = paid ? "ZenvariaChat" : "" };
+				PregnancyStartDay = DateTime.Today.AddDays (-90), Acces = paid ? acces : "" };
 			if (paid)
-				Sql ("UPDATE users SET Acces='ZenvariaChat' WHERE id=$0", info.ID);
+				Sql ("UPDATE users SET Acces=$1 WHERE id=$0", info.ID, acces);
 			return info;
 		}
 
@@ -220,7 +220,7 @@ namespace DraroVo.Tests
 			Tap (Resource.Id.BtBackground);
 			Until (() => ActivityThread.Current is WallpapersActivity);
 			Until (() => ActivityThread.Run (() => { var l = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listview1); l.LayoutRows (); return l.ChildCount > 0; }));
-			ActivityThread.Run (() => ActivityThread.Current.FindViewById<ListView> (Resource.Id.listview1).GetChildAt (0).FindViewById (Resource.Id.imageview1).PerformClick ());
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<ListView> (Resource.Id.listview1).GetChildAt (0).FindViewById (Resource.Id.imv1).PerformClick ());
 			Until (() => ActivityThread.Current is SetBackgroundActivity);
 			string files = Application.Context.FilesDir.AbsolutePath;
 			Assert.Equal (Path.Combine (files, "temp.jpg"), ActivityThread.Current.Intent.GetStringExtra ("ImagePath"));
@@ -271,6 +271,33 @@ namespace DraroVo.Tests
 			Until (() => ActivityThread.Current is ProfileVisitActivity);
 			Assert.Equal (asker.ID, ActivityThread.Current.Intent.GetIntExtra ("UserId", 0));
 			Until (() => Text (Resource.Id.tvProfileVisitUsername) == asker.UserName);
+		}
+
+		// ---- J94 stickers ----
+
+		[Fact]
+		public void ADownloadedStickerIsSentWithADoubleTap ()
+		{
+			var me = Account (true, "ZenvariaChat,Banoo");
+			string title = "سوال درباره استیکر " + me.ID;
+			AskOnServer (me, title);
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity && Text (Resource.Id.tvtitle) == title);
+			Tap (Resource.Id.imgsticker);
+			Until (() => View<LinearLayout> (Resource.Id.linearstickerCat).ChildCount > 1);
+			ActivityThread.Run (() => View<LinearLayout> (Resource.Id.linearstickerCat).GetChildAt (1).PerformClick ());
+			Tap (Resource.Id.btDownload);
+			Until (() => Toasted ("استیکرها با موفقیت از سرور اوما بارگذاری شد"));
+			Tap (Resource.Id.imgsticker);
+			Until (() => View<LinearLayout> (Resource.Id.linearstickerCat).ChildCount > 1);
+			ActivityThread.Run (() => View<LinearLayout> (Resource.Id.linearstickerCat).GetChildAt (1).PerformClick ());
+			Until (() => ActivityThread.Run (() => { var l = View<ListView> (Resource.Id.lvstickers); l.LayoutRows (); return l.ChildCount > 0; }));
+			for (int i = 0; i < 2; i++)
+				ActivityThread.Run (() => View<ListView> (Resource.Id.lvstickers).GetChildAt (0).FindViewById (Resource.Id.imv1).PerformClick ());
+			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0 AND Body LIKE 'stk:%'", me.ID) == 1);
+			Until (() => new Database ().GetTableData<Sticker> (Database.dbName).Count (k => k.LastUsed > DateTime.Today) == 1);
 		}
 	}
 }
