@@ -219,8 +219,13 @@ namespace DraroVo.Tests
 			OpenQuestions (Account (false));
 			Tap (Resource.Id.BtBackground);
 			Until (() => ActivityThread.Current is WallpapersActivity);
-			Until (() => ActivityThread.Run (() => { var l = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listview1); l.LayoutRows (); return l.ChildCount > 0; }));
-			ActivityThread.Run (() => ActivityThread.Current.FindViewById<ListView> (Resource.Id.listview1).GetChildAt (0).FindViewById (Resource.Id.imv1).PerformClick ());
+			Func<Android.Views.View> first = () => ActivityThread.Run (() => {
+				var l = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listview1);
+				l?.LayoutRows ();
+				return l?.ChildCount > 0 ? l.GetChildAt (0).FindViewById (Resource.Id.imageview1) : null;
+			});
+			Until (() => first () != null);
+			ActivityThread.Run (() => first ().PerformClick ());
 			Until (() => ActivityThread.Current is SetBackgroundActivity);
 			string files = Application.Context.FilesDir.AbsolutePath;
 			Assert.Equal (Path.Combine (files, "temp.jpg"), ActivityThread.Current.Intent.GetStringExtra ("ImagePath"));
