@@ -304,5 +304,15 @@ namespace DraroVo.Tests
 			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0 AND Body LIKE 'stk:%'", me.ID) == 1);
 			Until (() => new Database ().GetTableData<Sticker> (Database.dbName).Count (k => k.LastUsed > DateTime.Today) == 1);
 		}
+
+		// ---- J88 notification permission ----
+
+		[Fact]
+		public void TheNotificationHelperSaysEverythingIsAllowedWhenItIs ()
+		{
+			OpenQuestions (Account (false));
+			Tap (Resource.Id.BtBattry);
+			Until (() => ActivityThread.TopDialog?.FindViewById<TextView> (Android.Resource.Id.Message)?.Text.Contains ("پیش از این اجازه کامل") == true);
+		}
 	}
 }
