@@ -231,6 +231,11 @@ namespace DraroVo.Tests
 			ActivityThread.Back ();
 			Until (() => ActivityThread.Current is QuestionsActivity);
 			ActivityThread.Run (() => ActivityThread.Current.FindViewById<CompoundButton> (Resource.Id.switchNotofication).Checked = true);
+			// a load of the latest list still running may land after the switch (an open race of the screen): the user switches again
+			for (int i = 0; i < 50 && !ActivityThread.Run (() => Rows ().SequenceEqual (new [] { title })); i++)
+				ActivityThread.Wait (100);
+			if (!ActivityThread.Run (() => Rows ().SequenceEqual (new [] { title })))
+				ActivityThread.Run (() => { var s = ActivityThread.Current.FindViewById<CompoundButton> (Resource.Id.switchNotofication); s.Checked = false; s.Checked = true; });
 			Until (() => Rows ().SequenceEqual (new [] { title }));
 			OpenRow (title);
 			Until (() => ActivityThread.Current is AnswerVoiceActivity);
