@@ -57,15 +57,6 @@ namespace DraroVo.Tests
 			return (string) profile ["SerialNumber"];
 		}
 
-		/// <summary>Waits for what a server call changes on the screen (its reply comes on a worker thread).</summary>
-		static void Until (Func<bool> done)
-		{
-			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
-				ActivityThread.Wait (100);
-			Assert.True (ActivityThread.Run (done), "the screen did not change");
-		}
-
-		static string Text (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text);
 		static ViewStates Shown (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById (id).Visibility);
 		static PersonalInfo Stored () => new Database ().GetTableData<PersonalInfo> (Database.dbName).SingleOrDefault ();
 		int Codes (string mobile) => Server.Log.Count (l => l.Contains ("SMS to " + mobile + ":"));

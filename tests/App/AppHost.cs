@@ -61,6 +61,7 @@ namespace DraroVo.Tests
 			// the last test's screens, closed by Configure, may have reopened the old data folder's database
 			DraroVo.Models.Database.CloseAllConnections ();
 			DraroVo.MainActivity.PInfo = null;
+			DraroVo.MainActivity.CheckedStickers = false;
 		}
 
 		protected static Activity Launch () => Start (ActivityThread.LauncherType (AppAssembly));
@@ -81,5 +82,14 @@ namespace DraroVo.Tests
 		}
 
 		protected static void Type (int id, string text) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text = text);
+
+		protected static void Until (Func<bool> done)
+		{
+			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
+				ActivityThread.Wait (100);
+			Assert.True (ActivityThread.Run (done), "the screen did not change");
+		}
+
+		protected static string Text (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text);
 	}
 }

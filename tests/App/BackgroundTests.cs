@@ -96,13 +96,6 @@ namespace DraroVo.Tests
 		int NewestMessage => Convert.ToInt32 (ServerValue ("SELECT MAX(Id) FROM posts WHERE Kind='message'"));
 		string MessageTitle (int id) => (string) ServerValue ("SELECT Title FROM posts WHERE Id=$0", id);
 
-		static void Until (Func<bool> done)
-		{
-			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
-				ActivityThread.Wait (100);
-			Assert.True (ActivityThread.Run (done), "nothing came");
-		}
-
 		static Notification Shown (int id) { lock (ActivityThread.Notifications) return ActivityThread.Notifications.GetValueOrDefault (id); }
 		static int [] ShownIds () { lock (ActivityThread.Notifications) return ActivityThread.Notifications.Keys.ToArray (); }
 		static Notification UntilShown (int id) { Until (() => Shown (id) != null); return Shown (id); }

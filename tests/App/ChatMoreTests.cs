@@ -1,4 +1,5 @@
-// The question chat's other jobs (J84–J103 not in ChatTests): voice, pictures, the bubble menu, background, likes, profile.
+// The question chat's other jobs (J84–J103 not in ChatTests): the private visit, voice, pictures, the bubble menu, background, likes,
+// profile, stickers, the notification helper and the question calls that no screen makes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,6 +8,7 @@ using System.Net.Http;
 using System.Threading;
 using Android.App;
 using Android.Widget;
+using DraroVo.classes;
 using DraroVo.Models;
 using Microsoft.Data.Sqlite;
 using Newtonsoft.Json.Linq;
@@ -14,121 +16,21 @@ using Xunit;
 
 namespace DraroVo.Tests
 {
-	public class ChatMoreTests : AppTest
+	public class ChatMoreTests : QuestionsTest
 	{
-		static int next = (Environment.TickCount & 0xFFFF) + 170000;
-
 		public ChatMoreTests (ServerFixture server) : base (server) { }
 
-		// ---- helpers (as in ChatTests) ----
+		// ---- helpers ----
 
-		string Post (params (string key, string value) [] fields)
-		{
-			using var http = new HttpClient ();
-			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
-			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result.Trim ();
-		}
-
-		/// <summary>A new activated account on the server; paid (level ZenvariaChat) only by writing the server's table.</summary>
-		PersonalInfo Account (bool paid, string acces = "ZenvariaChat")
-		{
-			int n = Interlocked.Increment (ref next);
-			string mobile = "0936" + n.ToString ("D7");
-			var form = new [] { ("Username", "chat" + n), ("Mobile", mobile), ("Password", "pass123"), ("Firstname", "مریم"), ("Lastname", "کاظمی"),
-				("Email", ""), ("Introducer", ""), ("SerialNumber", ""), ("AndroidId", "phone" + n), ("Device", "Android") };
-			Assert.Equal ("4", Post (form.Append (("Action", "RegisterFreeUserApp")).ToArray ()));
-			var p = JObject.Parse (Post (form.Append (("Action", "ValidateRegisterationCode")).Append (("ValidationCode", Server.CodeFor (mobile))).ToArray ()));
-			var info = new PersonalInfo { ID = (int) p ["ID"], UserName = "chat" + n, FirstName = "مریم", SerialNumber = (string) p ["SerialNumber"], Status = 1,
-				PregnancyStartDay = DateTime.Today.AddDays (-90), Acces = paid ? acces : "" };
-			if (paid)
-				Sql ("UPDATE users SET Acces=$1 WHERE id=$0", info.ID, acces);
-			return info;
-		}
-
-		object Sql (string sql, params object [] args)
-		{
-			using var cn = new SqliteConnection ("Data Source=" + Path.Combine (Server.DataDir, "server", "zenvaria.db") + ";Pooling=False");
-			cn.Open ();
-			var cmd = cn.CreateCommand ();
-			cmd.CommandText = sql;
-			for (int i = 0; i < args.Length; i++)
-				cmd.Parameters.AddWithValue ("$" + i, args [i]);
-			return cmd.ExecuteScalar ();
-		}
-
-		/// <summary>The account's profile on this device, then the hub's Ask tab.</summary>
-		static QuestionsActivity OpenQuestions (PersonalInfo me)
-		{
-			new Database ().InsertOrUpdateTable (me, Database.dbName);
-			MainActivity.PInfo = null;
-			Launch ();
-			Tap (Resource.Id.ll_Ask);
-			Until (() => ActivityThread.Current is QuestionsActivity);
-			return (QuestionsActivity) ActivityThread.Current;
-		}
-
-		string AskOnServer (PersonalInfo who, string title, string type = "common", string category = "بارداری")
-			=> Post (("Action", "AddQuestion"), ("SerialNumber", who.SerialNumber), ("Title", title), ("Body", "متن کامل سوال برای آزمون"),
-				("Tags", "کمردرد"), ("Type", type), ("Category", category), ("BlockUsers", "no"));
-
-		static void Until (Func<bool> done)
-		{
-			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
-				ActivityThread.Wait (100);
-			Assert.True (ActivityThread.Run (done), "the screen did not change");
-		}
-
-		static string Text (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text);
-		static bool Toasted (string text) => ActivityThread.Toasts.Any (t => t.Contains (text));
-
-		static void FillAsk (string title, string body, params string [] keywords)
-		{
-			Tap (Resource.Id.btAskQuestion);
-			ActivityThread.Run (() => {
-				var a = ActivityThread.Current;
-				a.FindViewById<RadioButton> (Resource.Id.rbMedical).Checked = true;
-				a.FindViewById<Spinner> (Resource.Id.spinnerCategory).SetSelection (0);
-				a.FindViewById<TextView> (Resource.Id.EtAskTitle).Text = title;
-				a.FindViewById<TextView> (Resource.Id.etAskDefinition).Text = body;
-			});
-			foreach (var k in keywords) {
-				Type (Resource.Id.etKeyword, k);
-				Tap (Resource.Id.btKeyword);
-			}
-		}
-
-		static List<string> Rows () => ActivityThread.Run (() => {
-			var list = ActivityThread.Current.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView> (Resource.Id.recycleViewQuestion);
-			list.LayoutRows ();
-			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<TextView> (Resource.Id.txtTitleQuestion)?.Text).Where (t => t != null).ToList ();
-		});
-
-		static void OpenRow (string title) => ActivityThread.Run (() => {
-			var list = ActivityThread.Current.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView> (Resource.Id.recycleViewQuestion);
-			Enumerable.Range (0, list.ChildCount).Select (list.GetChildAt).First (v => v.FindViewById<TextView> (Resource.Id.txtTitleQuestion)?.Text == title).PerformClick ();
-		});
-
-		/// <summary>The first shown view of that id in the chat's rows (each row is a child of the list).</summary>
-		static T InRows<T> (int id) where T : Android.Views.View => ActivityThread.Run (() => {
-			var list = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listviewQuestions);
-			list.LayoutRows ();
-			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<T> (id))
-				.FirstOrDefault (v => v != null && v.Visibility == Android.Views.ViewStates.Visible && (v.Parent as Android.Views.View)?.Visibility != Android.Views.ViewStates.Gone);
-		});
-
-		static List<string> Messages () => ActivityThread.Run (() => {
-			var list = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listviewQuestions);
-			list.LayoutRows ();
-			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<TextView> (Resource.Id.LinMaintxtmessage))
-				.Where (t => t != null && t.Visibility == Android.Views.ViewStates.Visible).Select (t => t.Text).ToList ();
-		});
-
-		/// <summary>A paid account's own common question, opened in its chat.</summary>
-		(PersonalInfo me, int qid) OpenOwnChat (string about)
+		/// <summary>A paid account's own common question, with her own answer of ten minutes ago if given, opened in its chat.</summary>
+		(PersonalInfo me, int qid) OpenOwnChat (string about, string oldAnswer = null)
 		{
 			var me = Account (true);
 			string title = about + " " + me.ID;
 			int qid = int.Parse (AskOnServer (me, title));
+			if (oldAnswer != null)
+				Sql ("UPDATE answers SET CreatedDate=strftime('%Y-%m-%dT%H:%M:%S','now','localtime','-10 minutes') WHERE id=$0",
+					Post (("Action", "AddAnswerWithReply"), ("SerialNumber", me.SerialNumber), ("Question_id", qid.ToString ()), ("Body", oldAnswer), ("QuestionType", "common")));
 			OpenQuestions (me);
 			Until (() => Rows ().Contains (title));
 			OpenRow (title);
@@ -193,7 +95,10 @@ namespace DraroVo.Tests
 		[Fact]
 		public void TheBubbleMenuCopiesRepliesAndDeletes ()
 		{
-			var (me, qid) = OpenOwnChat ("سوال درباره سرگیجه صبحگاهی");
+			var (me, qid) = OpenOwnChat ("سوال درباره سرگیجه صبحگاهی", "پیام قدیمی");
+			Until (() => Messages ().Contains ("پیام قدیمی"));
+			Menu ("پیام قدیمی", Resource.Id.tvdelete);
+			Until (() => Toasted ("تنها 7 دقیقه فرصت پاک کردن پیام دارید"));
 			Type (Resource.Id.etText, "پیام اول");
 			Tap (Resource.Id.imgSend);
 			Until (() => Messages ().Contains ("پیام اول"));
@@ -207,7 +112,7 @@ namespace DraroVo.Tests
 			Menu ("پیام دوم", Resource.Id.tvdelete);
 			Until (() => ActivityThread.TopDialog?.FindViewById<Button> (Android.Resource.Id.Button1) != null);
 			ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById<Button> (Android.Resource.Id.Button1).PerformClick ());
-			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0", me.ID) == 1);
+			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0", me.ID) == 2);
 			Until (() => !Messages ().Contains ("پیام دوم"));
 		}
 
@@ -305,12 +210,85 @@ namespace DraroVo.Tests
 			Until (() => new Database ().GetTableData<Sticker> (Database.dbName).Count (k => k.LastUsed > DateTime.Today) == 1);
 		}
 
+		[Fact]
+		public void AMedicalQuestionOffersOnlyTheFreeStickerPacks ()
+		{
+			var me = Account (true);
+			string title = "سوال درباره استیکر پزشکی " + me.ID;
+			AskOnServer (me, title, "medical");
+			OpenQuestions (me);
+			Until (() => Rows ().Contains (title));
+			OpenRow (title);
+			Until (() => ActivityThread.Current is AnswerVoiceActivity && Text (Resource.Id.tvtitle) == title);
+			Tap (Resource.Id.imgsticker);
+			Until (() => View<LinearLayout> (Resource.Id.linearstickerCat).ChildCount > 1);
+			Assert.Equal (1 + 4, View<LinearLayout> (Resource.Id.linearstickerCat).ChildCount);
+		}
+
+		// ---- J84 the private visit ----
+
+		[Fact]
+		public void APrivateVisitBeyondTheCreditOpensTheCreditPageOnTickingAndOnSending ()
+		{
+			OpenQuestions (Account (false));
+			_ = ZenvariaStoreActivity.ZenvariaPrices;
+			Until (() => APIMethodes.oomaprices != null);
+			Tap (Resource.Id.btAskQuestion);
+			ActivityThread.Run (() => ActivityThread.Current.FindViewById<RadioButton> (Resource.Id.rbPrivate).Checked = true);
+			Until (() => ActivityThread.Current is AskingPrivateActivity);
+			Until (() => Text (Resource.Id.tvAskingPrivateMessage).Contains ("به اعتبار خود بیفزایید"));
+			ActivityThread.Back ();
+			Until (() => ActivityThread.Current is QuestionsActivity);
+			Assert.False (View<CheckBox> (Resource.Id.chbAllowUsers).Checked);
+			ActivityThread.Run (() => {
+				var a = ActivityThread.Current;
+				a.FindViewById<Spinner> (Resource.Id.spinnerCategory).SetSelection (0);
+				a.FindViewById<TextView> (Resource.Id.EtAskTitle).Text = "درد زیر دل در هفته دهم بارداری";
+				a.FindViewById<TextView> (Resource.Id.etAskDefinition).Text = "از دیروز درد زیر دل دارم";
+			});
+			Tap (Resource.Id.btQuestion);
+			Until (() => ActivityThread.TopDialog?.FindViewById<Button> (Android.Resource.Id.Button1)?.Text == "افزایش اعتبار");
+			ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById<Button> (Android.Resource.Id.Button1).PerformClick ());
+			Until (() => ActivityThread.Current is AskingPrivateActivity);
+		}
+
+		// ---- J103 the question calls that no screen makes ----
+
+		[Fact]
+		public void TheQuestionCallsWithoutAScreenReadAndSetTheQuestion ()
+		{
+			var me = Account (true);
+			int qid = int.Parse (AskOnServer (me, "سوال بدون صفحه " + me.ID));
+			Post (("Action", "AddAnswerWithReply"), ("SerialNumber", Account (false).SerialNumber), ("Question_id", qid.ToString ()), ("Body", "پاسخ"), ("QuestionType", "common"));
+			MainActivity.PInfo = me;
+			var api = APIMethodes.shared;
+			var hot = api.Get_Hot_Questions (0, 100);
+			Assert.NotEmpty (hot);
+			Assert.Equal (hot.OrderByDescending (q => q.AnswerCount).Select (q => q.id), hot.Select (q => q.id));
+			Assert.Equal (1, api.Get_QuestionViewAndAnswerCount (qid) [1]);
+			Assert.Equal (0, api.GetAllowAnswerUnlimited (qid));
+			Assert.Equal (1, api.SetAllowAnswerUnlimited (qid, true));
+			Assert.Equal (1, api.GetAllowAnswerUnlimited (qid));
+			Assert.False (api.SetQuestionNotificationSound (qid, false));
+			Assert.True (api.AddQuestionNotification (qid));
+			Assert.True (api.SetQuestionNotificationSound (qid, false));
+		}
+
 		// ---- J88 notification permission ----
 
 		[Fact]
-		public void TheNotificationHelperSaysEverythingIsAllowedWhenItIs ()
+		public void TheNotificationHelperAsksForThePermissionThenTheBatteryThenSaysAllIsAllowed ()
 		{
 			OpenQuestions (Account (false));
+			ActivityThread.Denied.Add (Android.Manifest.Permission.PostNotifications);
+			ActivityThread.BatteryOptimized = true;
+			Tap (Resource.Id.BtBattry);
+			Assert.Empty (ActivityThread.Denied);
+			Assert.DoesNotContain (ActivityThread.Intents, i => i.Action == Android.Provider.Settings.ActionRequestIgnoreBatteryOptimizations);
+			Tap (Resource.Id.BtBattry);
+			Assert.Contains (ActivityThread.Intents, i => i.Action == Android.Provider.Settings.ActionRequestIgnoreBatteryOptimizations);
+			Assert.Null (ActivityThread.TopDialog);
+			ActivityThread.BatteryOptimized = false;
 			Tap (Resource.Id.BtBattry);
 			Until (() => ActivityThread.TopDialog?.FindViewById<TextView> (Android.Resource.Id.Message)?.Text.Contains ("پیش از این اجازه کامل") == true);
 		}

@@ -14,88 +14,9 @@ using Xunit;
 
 namespace DraroVo.Tests
 {
-	public class ChatTests : AppTest
+	public class ChatTests : QuestionsTest
 	{
-		static int next = (Environment.TickCount & 0xFFFF) + 70000;
-
 		public ChatTests (ServerFixture server) : base (server) { }
-
-		// ---- helpers ----
-
-		string Post (params (string key, string value) [] fields)
-		{
-			using var http = new HttpClient ();
-			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
-			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result.Trim ();
-		}
-
-		/// <summary>A new activated account on the server; paid (level ZenvariaChat) only by writing the server's table.</summary>
-		PersonalInfo Account (bool paid)
-		{
-			int n = Interlocked.Increment (ref next);
-			string mobile = "0936" + n.ToString ("D7");
-			var form = new [] { ("Username", "chat" + n), ("Mobile", mobile), ("Password", "pass123"), ("Firstname", "مریم"), ("Lastname", "کاظمی"),
-				("Email", ""), ("Introducer", ""), ("SerialNumber", ""), ("AndroidId", "phone" + n), ("Device", "Android") };
-			Assert.Equal ("4", Post (form.Append (("Action", "RegisterFreeUserApp")).ToArray ()));
-			var p = JObject.Parse (Post (form.Append (("Action", "ValidateRegisterationCode")).Append (("ValidationCode", Server.CodeFor (mobile))).ToArray ()));
-			var info = new PersonalInfo { ID = (int) p ["ID"], UserName = "chat" + n, FirstName = "مریم", SerialNumber = (string) p ["SerialNumber"], Status = 1,
-				PregnancyStartDay = DateTime.Today.AddDays (-90), Acces = paid ? "ZenvariaChat" : "" };
-			if (paid)
-				Sql ("UPDATE users SET Acces='ZenvariaChat' WHERE id=$0", info.ID);
-			return info;
-		}
-
-		object Sql (string sql, params object [] args)
-		{
-			using var cn = new SqliteConnection ("Data Source=" + Path.Combine (Server.DataDir, "server", "zenvaria.db") + ";Pooling=False");
-			cn.Open ();
-			var cmd = cn.CreateCommand ();
-			cmd.CommandText = sql;
-			for (int i = 0; i < args.Length; i++)
-				cmd.Parameters.AddWithValue ("$" + i, args [i]);
-			return cmd.ExecuteScalar ();
-		}
-
-		/// <summary>The account's profile on this device, then the hub's Ask tab.</summary>
-		static QuestionsActivity OpenQuestions (PersonalInfo me)
-		{
-			new Database ().InsertOrUpdateTable (me, Database.dbName);
-			MainActivity.PInfo = null;
-			Launch ();
-			Tap (Resource.Id.ll_Ask);
-			Until (() => ActivityThread.Current is QuestionsActivity);
-			return (QuestionsActivity) ActivityThread.Current;
-		}
-
-		string AskOnServer (PersonalInfo who, string title, string type = "common", string category = "بارداری")
-			=> Post (("Action", "AddQuestion"), ("SerialNumber", who.SerialNumber), ("Title", title), ("Body", "متن کامل سوال برای آزمون"),
-				("Tags", "کمردرد"), ("Type", type), ("Category", category), ("BlockUsers", "no"));
-
-		static void Until (Func<bool> done)
-		{
-			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
-				ActivityThread.Wait (100);
-			Assert.True (ActivityThread.Run (done), "the screen did not change");
-		}
-
-		static string Text (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text);
-		static bool Toasted (string text) => ActivityThread.Toasts.Any (t => t.Contains (text));
-
-		static void FillAsk (string title, string body, params string [] keywords)
-		{
-			Tap (Resource.Id.btAskQuestion);
-			ActivityThread.Run (() => {
-				var a = ActivityThread.Current;
-				a.FindViewById<RadioButton> (Resource.Id.rbMedical).Checked = true;
-				a.FindViewById<Spinner> (Resource.Id.spinnerCategory).SetSelection (0);
-				a.FindViewById<TextView> (Resource.Id.EtAskTitle).Text = title;
-				a.FindViewById<TextView> (Resource.Id.etAskDefinition).Text = body;
-			});
-			foreach (var k in keywords) {
-				Type (Resource.Id.etKeyword, k);
-				Tap (Resource.Id.btKeyword);
-			}
-		}
 
 		// ---- J83 asking ----
 
@@ -133,17 +54,6 @@ namespace DraroVo.Tests
 
 		// ---- J77–J79 lists, J90/J91 opening the chat, J93 sending text ----
 
-		static List<string> Rows () => ActivityThread.Run (() => {
-			var list = ActivityThread.Current.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView> (Resource.Id.recycleViewQuestion);
-			list.LayoutRows ();
-			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<TextView> (Resource.Id.txtTitleQuestion)?.Text).Where (t => t != null).ToList ();
-		});
-
-		static void OpenRow (string title) => ActivityThread.Run (() => {
-			var list = ActivityThread.Current.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView> (Resource.Id.recycleViewQuestion);
-			Enumerable.Range (0, list.ChildCount).Select (list.GetChildAt).First (v => v.FindViewById<TextView> (Resource.Id.txtTitleQuestion)?.Text == title).PerformClick ();
-		});
-
 		[Fact]
 		public void ListsShowLatestAndMineAndARowOpensItsChatWhereTextIsSent ()
 		{
@@ -168,14 +78,6 @@ namespace DraroVo.Tests
 		}
 
 		// ---- J96 another user's voice, J99 likes ----
-
-		/// <summary>The first shown view of that id in the chat's rows (each row is a child of the list).</summary>
-		static T InRows<T> (int id) where T : Android.Views.View => ActivityThread.Run (() => {
-			var list = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listviewQuestions);
-			list.LayoutRows ();
-			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<T> (id))
-				.FirstOrDefault (v => v != null && v.Visibility == Android.Views.ViewStates.Visible && (v.Parent as Android.Views.View)?.Visibility != Android.Views.ViewStates.Gone);
-		});
 
 		[Fact]
 		public void AnotherUsersVoiceDownloadsOnPlayAndTheirAnswerIsLiked ()
@@ -229,13 +131,9 @@ namespace DraroVo.Tests
 			Until (() => new Database ().GetTableData<Question> (Database.dbName).Any (q => q.id == qid));
 			Assert.Equal (1L, Sql ("SELECT COUNT(*) FROM follows WHERE user_id=$0 AND question_id=$1", me.ID, qid));
 			ActivityThread.Back ();
-			Until (() => ActivityThread.Current is QuestionsActivity);
+			// back on the list, the screen reloads the latest questions behind its loading dialog: the user switches once it is gone
+			Until (() => ActivityThread.Current is QuestionsActivity && ActivityThread.TopDialog == null);
 			ActivityThread.Run (() => ActivityThread.Current.FindViewById<CompoundButton> (Resource.Id.switchNotofication).Checked = true);
-			// a load of the latest list still running may land after the switch (an open race of the screen): the user switches again
-			for (int i = 0; i < 50 && !ActivityThread.Run (() => Rows ().SequenceEqual (new [] { title })); i++)
-				ActivityThread.Wait (100);
-			if (!ActivityThread.Run (() => Rows ().SequenceEqual (new [] { title })))
-				ActivityThread.Run (() => { var s = ActivityThread.Current.FindViewById<CompoundButton> (Resource.Id.switchNotofication); s.Checked = false; s.Checked = true; });
 			Until (() => Rows ().SequenceEqual (new [] { title }));
 			OpenRow (title);
 			Until (() => ActivityThread.Current is AnswerVoiceActivity);
@@ -245,13 +143,6 @@ namespace DraroVo.Tests
 		}
 
 		// ---- J92 live updates, J98 deleting ----
-
-		static List<string> Messages () => ActivityThread.Run (() => {
-			var list = ActivityThread.Current.FindViewById<ListView> (Resource.Id.listviewQuestions);
-			list.LayoutRows ();
-			return Enumerable.Range (0, list.ChildCount).Select (i => list.GetChildAt (i).FindViewById<TextView> (Resource.Id.LinMaintxtmessage))
-				.Where (t => t != null && t.Visibility == Android.Views.ViewStates.Visible).Select (t => t.Text).ToList ();
-		});
 
 		[Fact]
 		public void AnOpenChatShowsAnotherUsersNewAnswerAndDropsItWhenDeleted ()

@@ -94,14 +94,6 @@ namespace DraroVo.Tests
 			return path;
 		}
 
-		static void Until (Func<bool> done)
-		{
-			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
-				ActivityThread.Wait (100);
-			Assert.True (ActivityThread.Run (done), "the screen did not change");
-		}
-
-		static string Text (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text);
 		static ViewStates Shown (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById (id).Visibility);
 		static string DialogMessage => ActivityThread.Run (() => ActivityThread.TopDialog?.MessageText);
 

@@ -53,14 +53,6 @@ namespace DraroVo.Tests
 			return info;
 		}
 
-		static void Until (Func<bool> done)
-		{
-			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
-				ActivityThread.Wait (100);
-			Assert.True (ActivityThread.Run (done), "the screen did not change");
-		}
-
-		static string Text (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text);
 		static ViewStates Shown (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById (id).Visibility);
 		static PersonalInfo Stored () => new Database ().GetTableData<PersonalInfo> (Database.dbName).Single ();
 		static T Frag<T> (string tag) where T : AndroidX.Fragment.App.Fragment

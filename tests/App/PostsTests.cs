@@ -49,14 +49,6 @@ namespace DraroVo.Tests
 			return info;
 		}
 
-		static void Until (Func<bool> done)
-		{
-			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
-				ActivityThread.Wait (100);
-			Assert.True (ActivityThread.Run (done), "the screen did not change");
-		}
-
-		static string Text (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text);
 		static string [] Rows (int textId, int listId = 0) => ActivityThread.Run (() => {
 			var list = ActivityThread.Current.FindViewById (listId == 0 ? Resource.Id.recyclerViewPost : listId) as ViewGroup;
 			if (list == null) return new string [0];

@@ -25,16 +25,9 @@ namespace DraroVo.Tests
 		// A connection that a worker of the previous test opened lies on the former data folder.
 		public PregnancyTests (ServerFixture server) : base (server) { Database.CloseAllConnections (); }
 
-		static string Text (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text);
 		static void Back () { ActivityThread.Back (); ActivityThread.WaitIdle (); }
 		static void DialogTap (int id) { ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById (id).PerformClick ()); ActivityThread.WaitIdle (); }
 		static T DialogView<T> (int id) where T : View => ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById<T> (id));
-		static void Until (Func<bool> done)
-		{
-			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
-				ActivityThread.Wait (100);
-			Assert.True (ActivityThread.Run (done), "the screen did not change");
-		}
 
 		/// <summary>The hub of an unpaid pregnant user whose pregnancy started that many days ago.</summary>
 		static Activity Hub (int days = 140, byte status = 1)

@@ -70,14 +70,6 @@ namespace DraroVo.Tests
 
 		void Paid (string acces, double credit) => Sql ("UPDATE users SET Acces=@a, UserCredit=@c WHERE UserName=@u", ("@a", acces), ("@c", credit));
 
-		static void Until (Func<bool> done)
-		{
-			for (int i = 0; i < 150 && !ActivityThread.Run (done); i++)
-				ActivityThread.Wait (100);
-			Assert.True (ActivityThread.Run (done), "the screen did not change");
-		}
-
-		static string Text (int id) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text);
 		static string Message => ActivityThread.Run (() => ActivityThread.TopDialog?.MessageText);
 		static void Press () => ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById<Button> (Android.Resource.Id.Button1).PerformClick ());
 		static string Browsed => ActivityThread.Run (() => ActivityThread.Intents.LastOrDefault (i => i.Action == Intent.ActionView)?.Data?.ToString ());

@@ -277,7 +277,7 @@ namespace AndroidX.Core.Content
 {
 	public static class ContextCompat
 	{
-		public static Permission CheckSelfPermission (Context context, string permission) => Permission.Granted;
+		public static Permission CheckSelfPermission (Context context, string permission) => context.CheckSelfPermission (permission);
 		public static Android.Graphics.Color GetColor (Context context, int id) => context.Resources.GetColor (id);
 		public static Android.Graphics.Drawables.Drawable GetDrawable (Context context, int id) => context.Resources.GetDrawable (id);
 		public static void StartForegroundService (Context context, Intent intent) => context.StartForegroundService (intent);

@@ -261,7 +261,7 @@ namespace Android.App
 		public bool MoveTaskToBack (bool nonRoot) => true;
 
 		public void RequestPermissions (string[] permissions, int requestCode)
-			=> ActivityThread.Post (() => OnRequestPermissionsResult (requestCode, permissions, Array.ConvertAll (permissions, p => Permission.Granted)));
+			=> ActivityThread.Post (() => { ActivityThread.Denied.ExceptWith (permissions); OnRequestPermissionsResult (requestCode, permissions, Array.ConvertAll (permissions, p => Permission.Granted)); });
 		public bool ShouldShowRequestPermissionRationale (string permission) => false;
 
 		public Android.Database.ICursor ManagedQuery (Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)

@@ -16,6 +16,7 @@
 //   ActivityThread.Pick (path)                    answer the pending image picker (PendingPick) with a file
 //   Records: Toasts, Dialogs (showing, all activities), Notifications (by id), Broadcasts, Intents
 //   (implicit ones started), Errors (exceptions thrown on the UI thread), Services (running).
+//   Device settings: Denied (permissions not granted yet; a request grants them), BatteryOptimized.
 // Everything that touches activities and views runs on one dedicated UI thread whose
 // SynchronizationContext is the queue, so `await` in activities continues there.
 using System;
@@ -49,6 +50,9 @@ namespace Android.App
 		public static readonly List<Intent> Intents = new List<Intent> ();
 		public static readonly List<Exception> Errors = new List<Exception> ();
 		public static readonly Dictionary<Type, Service> Services = new Dictionary<Type, Service> ();
+		/// <summary>The device's settings: permissions the user has not granted (the request dialog grants them), battery optimization of the app.</summary>
+		public static readonly HashSet<string> Denied = new HashSet<string> ();
+		public static bool BatteryOptimized;
 		/// <summary>The picker intent (GET_CONTENT/PICK) waiting for <see cref="Pick"/>, with who asked.</summary>
 		public static (Intent intent, Activity from, object fragment, int requestCode)? PendingPick { get; private set; }
 		public static Assembly AppAssembly { get; private set; }
@@ -85,6 +89,8 @@ namespace Android.App
 				lock (list) list.Clear ();
 			lock (Notifications) Notifications.Clear ();
 			lock (receivers) receivers.Clear ();
+			Denied.Clear ();
+			BatteryOptimized = false;
 			PendingPick = null;
 			Application.Configure (new AndroidHost {
 				DataDir = dataDir, Assets = new Content.Res.AssetManager (assetsDir),

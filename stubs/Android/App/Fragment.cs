@@ -229,7 +229,7 @@ namespace Android.App
 		public void StartActivity (Intent intent) => RequireActivity ().StartActivity (intent);
 		public void StartActivityForResult (Intent intent, int requestCode) => RequireActivity ().StartForFragment (intent, requestCode, this);
 		public void RequestPermissions (string[] permissions, int requestCode)
-			=> ActivityThread.Post (() => OnRequestPermissionsResult (requestCode, permissions, Array.ConvertAll (permissions, p => Content.PM.Permission.Granted)));
+			=> ActivityThread.Post (() => { ActivityThread.Denied.ExceptWith (permissions); OnRequestPermissionsResult (requestCode, permissions, Array.ConvertAll (permissions, p => Content.PM.Permission.Granted)); });
 
 		public virtual void OnAttach (Context context) { }
 		public virtual void OnAttach (Activity activity) { }

@@ -37,7 +37,7 @@ namespace Android.Content
 		public Android.Graphics.Drawables.Drawable GetDrawable (int id) => Resources.GetDrawable (id);
 		public Res.TypedArray ObtainStyledAttributes (Android.Util.IAttributeSet set, int[] attrs) => new Res.TypedArray (Resources, set, attrs);
 		public Res.TypedArray ObtainStyledAttributes (Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => ObtainStyledAttributes (set, attrs);
-		public virtual PM.Permission CheckSelfPermission (string permission) => PM.Permission.Granted;
+		public virtual PM.Permission CheckSelfPermission (string permission) => Android.App.ActivityThread.Denied.Contains (permission) ? PM.Permission.Denied : PM.Permission.Granted;
 		public virtual PM.Permission CheckCallingOrSelfPermission (string permission) => PM.Permission.Granted;
 
 		public virtual void StartActivity (Intent intent) => Android.App.ActivityThread.StartFrom (this, intent, -1, null);

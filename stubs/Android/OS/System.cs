@@ -40,7 +40,7 @@ namespace Android.OS
 	[Register ("android/os/PowerManager", DoNotGenerateAcw = true)]
 	public class PowerManager : Java.Lang.Object
 	{
-		public bool IsIgnoringBatteryOptimizations (string packageName) => true;
+		public bool IsIgnoringBatteryOptimizations (string packageName) => !Android.App.ActivityThread.BatteryOptimized;
 		public bool IsInteractive => true;
 	}
 
