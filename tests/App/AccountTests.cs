@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Threading;
 using Android.App;
 using Android.Content;
@@ -37,13 +36,6 @@ namespace DraroVo.Tests
 		}
 
 		static string AndroidId => Android.Provider.Settings.Secure.GetString (Application.Context.ContentResolver, "android_id");
-
-		string Post (params (string key, string value) [] fields)
-		{
-			using var http = new HttpClient ();
-			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
-			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result.Trim ();
-		}
 
 		/// <summary>Registers an account on the server; activated (on that Android ID) unless androidId is null. Returns its serial.</summary>
 		string Account (string user, string mobile, string password, string androidId, string email = "")

@@ -2,7 +2,9 @@
 // settings pointed at it, a fresh data folder for each test, and the launcher started through the
 // host's activity runtime.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Android.App;
@@ -82,6 +84,14 @@ namespace DraroVo.Tests
 		}
 
 		protected static void Type (int id, string text) => ActivityThread.Run (() => ActivityThread.Current.FindViewById<TextView> (id).Text = text);
+
+		/// <summary>An action posted to the server as the app posts it.</summary>
+		protected string Post (params (string key, string value) [] fields)
+		{
+			using var http = new HttpClient ();
+			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
+			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result.Trim ();
+		}
 
 		protected static void Until (Func<bool> done)
 		{

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Threading;
 using Android.App;
 using Android.Content;
@@ -44,13 +43,6 @@ namespace DraroVo.Tests
 		}
 
 		// ---- helpers ----
-
-		string Post (params (string key, string value) [] fields)
-		{
-			using var http = new HttpClient ();
-			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
-			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result;
-		}
 
 		object ServerValue (string sql, params object [] args)
 		{

@@ -1,17 +1,12 @@
 // The question chat's other jobs (J84–J103 not in ChatTests): the private visit, voice, pictures, the bubble menu, background, likes,
 // profile, stickers, the notification helper and the question calls that no screen makes.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Threading;
 using Android.App;
 using Android.Widget;
 using DraroVo.classes;
 using DraroVo.Models;
-using Microsoft.Data.Sqlite;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace DraroVo.Tests
@@ -22,12 +17,12 @@ namespace DraroVo.Tests
 
 		// ---- helpers ----
 
-		/// <summary>A paid account's own common question, with her own answer of ten minutes ago if given, opened in its chat.</summary>
-		(PersonalInfo me, int qid) OpenOwnChat (string about, string oldAnswer = null)
+		/// <summary>A paid account's own question, with her own answer of ten minutes ago if given, opened in its chat.</summary>
+		(PersonalInfo me, int qid) OpenOwnChat (string about, string oldAnswer = null, string type = "common", string acces = "ZenvariaChat")
 		{
-			var me = Account (true);
+			var me = Account (true, acces);
 			string title = about + " " + me.ID;
-			int qid = int.Parse (AskOnServer (me, title));
+			int qid = int.Parse (AskOnServer (me, title, type));
 			if (oldAnswer != null)
 				Sql ("UPDATE answers SET CreatedDate=strftime('%Y-%m-%dT%H:%M:%S','now','localtime','-10 minutes') WHERE id=$0",
 					Post (("Action", "AddAnswerWithReply"), ("SerialNumber", me.SerialNumber), ("Question_id", qid.ToString ()), ("Body", oldAnswer), ("QuestionType", "common")));
@@ -188,13 +183,7 @@ namespace DraroVo.Tests
 		[Fact]
 		public void ADownloadedStickerIsSentWithADoubleTap ()
 		{
-			var me = Account (true, "ZenvariaChat,Banoo");
-			string title = "سوال درباره استیکر " + me.ID;
-			AskOnServer (me, title);
-			OpenQuestions (me);
-			Until (() => Rows ().Contains (title));
-			OpenRow (title);
-			Until (() => ActivityThread.Current is AnswerVoiceActivity && Text (Resource.Id.tvtitle) == title);
+			var (me, _) = OpenOwnChat ("سوال درباره استیکر", acces: "ZenvariaChat,Banoo");
 			Tap (Resource.Id.imgsticker);
 			Until (() => View<LinearLayout> (Resource.Id.linearstickerCat).ChildCount > 1);
 			ActivityThread.Run (() => View<LinearLayout> (Resource.Id.linearstickerCat).GetChildAt (1).PerformClick ());
@@ -213,13 +202,7 @@ namespace DraroVo.Tests
 		[Fact]
 		public void AMedicalQuestionOffersOnlyTheFreeStickerPacks ()
 		{
-			var me = Account (true);
-			string title = "سوال درباره استیکر پزشکی " + me.ID;
-			AskOnServer (me, title, "medical");
-			OpenQuestions (me);
-			Until (() => Rows ().Contains (title));
-			OpenRow (title);
-			Until (() => ActivityThread.Current is AnswerVoiceActivity && Text (Resource.Id.tvtitle) == title);
+			OpenOwnChat ("سوال درباره استیکر پزشکی", type: "medical");
 			Tap (Resource.Id.imgsticker);
 			Until (() => View<LinearLayout> (Resource.Id.linearstickerCat).ChildCount > 1);
 			Assert.Equal (1 + 4, View<LinearLayout> (Resource.Id.linearstickerCat).ChildCount);

@@ -3,13 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Threading;
 using Android.App;
 using Android.Widget;
 using DraroVo.Models;
-using Microsoft.Data.Sqlite;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace DraroVo.Tests

@@ -4,7 +4,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Collections.Generic;
 using System.Threading;
 using Android.App;
@@ -39,13 +38,6 @@ namespace DraroVo.Tests
 		static string AndroidId => Android.Provider.Settings.Secure.GetString (Application.Context.ContentResolver, "android_id");
 		static string Files => Application.Context.FilesDir.AbsolutePath;
 		static Database Db => new Database ();
-
-		string Post (params (string key, string value) [] fields)
-		{
-			using var http = new HttpClient ();
-			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
-			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result.Trim ();
-		}
 
 		/// <summary>A registered account activated on this device, stored as the signed-in profile (status parenting).
 		/// A paid account gets its levels written into the server's database, as billing would.</summary>

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Threading;
 using Android.App;
 using Android.Content;
@@ -26,13 +25,6 @@ namespace DraroVo.Tests
 		public PostsTests (ServerFixture server) : base (server) { }
 
 		// ---- helpers ----
-
-		string Post (params (string key, string value) [] fields)
-		{
-			using var http = new HttpClient ();
-			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
-			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result.Trim ();
-		}
 
 		/// <summary>A fresh activated account on the server, stored as the signed-in profile; the hub is launched.</summary>
 		PersonalInfo SignIn ()
@@ -230,6 +222,7 @@ namespace DraroVo.Tests
 			var a = (PostSingleNewActivity) ActivityThread.Current;
 			Assert.Equal ("اومای من", Text (Resource.Id.tvHeader_Parent));
 			ActivityThread.Run (() => a.OnOptionsItemSelected (a.OptionsMenu.FindItem (Resource.Id.action_share)));
+			ActivityThread.WaitIdle ();
 			var send = ActivityThread.Intents.Last ();
 			Assert.Equal (Intent.ActionSend, send.Action);
 			Assert.Equal (Server.Url + "/post/" + PostSingleNewActivity.PostId + "/post-" + PostSingleNewActivity.PostId, send.GetStringExtra (Intent.ExtraText));
@@ -249,6 +242,7 @@ namespace DraroVo.Tests
 			Until (() => Text (Resource.Id.postTitle) == "خواب نوزاد");
 			Assert.EndsWith ("/postplain/" + other + "/nomargin/", web.Url);
 			ActivityThread.Run (() => web.ClickLink ("https://www.example.com/x"));
+			ActivityThread.WaitIdle ();
 			Assert.Equal ("https://www.example.com/x", ActivityThread.Intents.Last ().Data.ToString ());
 			ActivityThread.Back ();
 			ActivityThread.WaitIdle ();

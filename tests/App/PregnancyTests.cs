@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Threading;
 using Android.App;
 using Android.Content;
@@ -60,13 +59,6 @@ namespace DraroVo.Tests
 			Type (Resource.Id.password, "pass123");
 			Tap (Resource.Id.btenter);
 			Until (() => ActivityThread.Current is MainActivity && MainActivity.BanooAccess);
-		}
-
-		string Post (params (string key, string value) [] fields)
-		{
-			using var http = new HttpClient ();
-			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
-			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result.Trim ();
 		}
 
 		// ---- J42, J43 the card and browsing weeks ----

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Threading;
 using Android.App;
 using Android.Widget;
@@ -19,13 +18,6 @@ namespace DraroVo.Tests
 		static int next = (Environment.TickCount & 0xFFFF) + 70000;
 
 		protected QuestionsTest (ServerFixture server) : base (server) { }
-
-		protected string Post (params (string key, string value) [] fields)
-		{
-			using var http = new HttpClient ();
-			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
-			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result.Trim ();
-		}
 
 		/// <summary>A new activated account on the server; paid (level ZenvariaChat) only by writing the server's table.</summary>
 		protected PersonalInfo Account (bool paid, string acces = "ZenvariaChat")

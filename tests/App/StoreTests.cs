@@ -29,13 +29,6 @@ namespace DraroVo.Tests
 
 		// ---- helpers ----
 
-		string Post (params (string key, string value) [] fields)
-		{
-			using var http = new HttpClient ();
-			var form = new FormUrlEncodedContent (fields.Select (f => new KeyValuePair<string, string> (f.key, f.value)).Append (new KeyValuePair<string, string> ("api_key", global::Server.ZenvariaServer.ApiKey)));
-			return http.PostAsync (Server.Url + "/api", form).Result.Content.ReadAsStringAsync ().Result.Trim ();
-		}
-
 		JObject Register (string name, string mob, string introducer = "")
 		{
 			var form = new [] { ("Username", name), ("Mobile", mob), ("Password", "pass123"), ("Firstname", "سارا"), ("Lastname", "احمدی"), ("Email", ""),
