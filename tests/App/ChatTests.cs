@@ -123,17 +123,16 @@ namespace DraroVo.Tests
 			Until (() => Rows ().Contains (title));
 			OpenRow (title);
 			Until (() => ActivityThread.Current is AnswerVoiceActivity);
-			ActivityThread.Run (() => ActivityThread.Current.FindViewById<CompoundButton> (Resource.Id.switchActiveNotification).Checked = true);
+			Flip (Resource.Id.switchActiveNotification, true);
 			Until (() => new Database ().GetTableData<Question> (Database.dbName).Any (q => q.id == qid));
 			Assert.Equal (1L, Sql ("SELECT COUNT(*) FROM follows WHERE user_id=$0 AND question_id=$1", me.ID, qid));
 			ActivityThread.Back ();
-			// back on the list, the screen reloads the latest questions behind its loading dialog: the user switches once it is gone
-			Until (() => ActivityThread.Current is QuestionsActivity && ActivityThread.TopDialog == null);
-			ActivityThread.Run (() => ActivityThread.Current.FindViewById<CompoundButton> (Resource.Id.switchNotofication).Checked = true);
+			Until (() => ActivityThread.Current is QuestionsActivity);
+			Flip (Resource.Id.switchNotofication, true);
 			Until (() => Rows ().SequenceEqual (new [] { title }));
 			OpenRow (title);
 			Until (() => ActivityThread.Current is AnswerVoiceActivity);
-			ActivityThread.Run (() => ActivityThread.Current.FindViewById<CompoundButton> (Resource.Id.switchActiveNotification).Checked = false);
+			Flip (Resource.Id.switchActiveNotification, false);
 			Until (() => !new Database ().GetTableData<Question> (Database.dbName).Any (q => q.id == qid));
 			Assert.Equal (0L, Sql ("SELECT COUNT(*) FROM follows WHERE user_id=$0", me.ID));
 		}

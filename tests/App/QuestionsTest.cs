@@ -61,6 +61,15 @@ namespace DraroVo.Tests
 			=> Post (("Action", "AddQuestion"), ("SerialNumber", who.SerialNumber), ("Title", title), ("Body", "متن کامل سوال برای آزمون"),
 				("Tags", "کمردرد"), ("Type", type), ("Category", category), ("BlockUsers", "no"));
 
+		/// <summary>The user flips a switch once no loading dialog covers the screen (a list or chat loading behind it), and again when a busy chat turned it back.</summary>
+		protected static void Flip (int id, bool on) => Until (() => {
+			var s = ActivityThread.Current.FindViewById<CompoundButton> (id);
+			if (ActivityThread.TopDialog != null || s.Checked == on)
+				return ActivityThread.TopDialog == null;
+			s.Checked = on;
+			return false;
+		});
+
 		protected static bool Toasted (string text) => ActivityThread.Toasts.Any (t => t.Contains (text));
 
 		protected static void FillAsk (string title, string body, params string [] keywords)
