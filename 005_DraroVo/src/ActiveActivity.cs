@@ -1,5 +1,5 @@
 /*
- * Registration (docs/missing.md §4, started by EnteranceActivity's btActive). The form takes first and
+ * Registration (started by EnteranceActivity's btActive). The form takes first and
  * last name, username, mobile, password, e-mail and introducer, checks them as the app's other forms do
  * (required fields, an 11-digit mobile starting 09, a password of at least 5 characters, a well-formed
  * e-mail when one is given) and sends them with the device's Android ID to RegisterFreeUserApp. Replies

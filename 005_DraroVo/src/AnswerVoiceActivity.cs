@@ -1,5 +1,5 @@
 /*
- * The chat of a question (docs/missing.md §4, slips 2.1): AnswerActivity's screen (answers, stickers,
+ * The chat of a question: AnswerActivity's screen (answers, stickers,
  * replies, likes, text send) with voice messages. QuestionsActivity opens it; AnswerListAdapter, the
  * sticker adapters and RecordListener talk to it under this name.
  * A voice is recorded while the RecordView records (RecordListener's calls): the recorder is a device,

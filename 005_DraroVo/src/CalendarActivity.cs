@@ -1,5 +1,5 @@
 /*
- * The period calendar (docs/missing.md 4; jobs J33-J41). A ViewPager of CalendarMonths through
+ * The period calendar. A ViewPager of CalendarMonths through
  * CalendarPagerAdapter (1000 pages, 500 = this month) over a Ken Burns picture of the pregnancy week.
  * A tap on a day fills the day pane from its MenstrualProperty row (SetAllCellProperties) and shows
  * the switches that fit the day (SetSwitchVisibility); a second tap expands the pane to the moods,

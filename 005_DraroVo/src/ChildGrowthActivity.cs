@@ -1,5 +1,5 @@
 /*
- * Growth charts of the active child (docs/missing.md §4): weight, height and head circumference by age, and
+ * Growth charts of the active child: weight, height and head circumference by age, and
  * weight for height, each against the WHO normal range (median ± 2 SD, GrowthStandards). A value typed in is
  * stored as today's ChildMeasurement; the list of a type opens ChildGrowthListActivity, where rows are deleted.
  * The chart is a paid tool (C, "اوما چت"): without it the access page opens instead.

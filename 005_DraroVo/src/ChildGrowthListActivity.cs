@@ -1,6 +1,6 @@
 /*
- * The measurements of one type ("Weight", "Height", "Head"; extra "Type") of the active child, newest first
- * (docs/missing.md §4). ChildGrowthListAdapter deletes a row and sets DeletedDone, so that the chart redraws.
+ * The measurements of one type ("Weight", "Height", "Head"; extra "Type") of the active child, newest first.
+ * ChildGrowthListAdapter deletes a row and sets DeletedDone, so that the chart redraws.
  */
 using System;
 using System.Linq;

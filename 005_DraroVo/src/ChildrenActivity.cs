@@ -1,5 +1,5 @@
 /*
- * The user's children (docs/missing.md §4): a ChildCell each (photo, name, age; the active child framed).
+ * The user's children: a ChildCell each (photo, name, age; the active child framed).
  * A tap selects the child (SelectedChild) and opens ChildInfoActivity to edit it (and make it active or
  * delete it); "new child" opens it empty. Started for a result by InfoFragment and SelectImageActivity: a
  * change returns Ok (with ChildInfoActivity's extras, e.g. RemoveParenting) so that the caller refreshes.

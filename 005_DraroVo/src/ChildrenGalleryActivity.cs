@@ -1,5 +1,5 @@
 /*
- * The active child's album (docs/missing.md §4): a picture for each milestone (its name is the file name)
+ * The active child's album: a picture for each milestone (its name is the file name)
  * and the titled daily pictures, three to a row (GalleryChildrenAdapter, AddImageGalleryCell). A cell opens
  * SelectGalleryImageActivity, which stores the picture and its "-min" thumbnail under Folder and comes back
  * here; "new daily picture" asks for a title first (SetImageTitleDialogFragment).

@@ -1,5 +1,5 @@
 /*
- * A chat picture on the whole screen (docs/missing.md §4, jobs J97): the image of the imageURL extra.
+ * A chat picture on the whole screen: the image of the imageURL extra.
  */
 using System.Threading;
 using Android.App;

@@ -1,5 +1,5 @@
 /*
- * The launcher and hub (docs/missing.md 2.1). It loads the single PersonalInfo row into PInfo; with no
+ * The launcher and hub. It loads the single PersonalInfo row into PInfo; with no
  * registered user (no row or no SerialNumber) it opens EnteranceActivity and closes. Otherwise it
  * shows the hub: the card of the user's status (cycle, pregnancy or parenting), the unread answers,
  * new posts, the partner-site cards, the profile form (InfoFragment "MainInfo") and the bottom

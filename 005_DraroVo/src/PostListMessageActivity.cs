@@ -1,5 +1,5 @@
 /*
- * The list of public messages (docs/missing.md 4; jobs J114): the newest ten first, ten more each time
+ * The list of public messages: the newest ten first, ten more each time
  * the list is scrolled to its end (PublicMessageListAdapater pages from CountShow); a pull reloads it.
  * A tap opens the message and its comments in PublicMessagesActivity. Reached from NewPostFragment.
  */

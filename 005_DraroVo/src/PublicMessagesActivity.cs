@@ -1,5 +1,5 @@
 /*
- * One public message and its comments (docs/missing.md 4; jobs J115), as CommentsActivity is for a post:
+ * One public message and its comments, as CommentsActivity is for a post:
  * the sender, title, text and time, then the comments (CommentListAdapterRevised, which knows this
  * screen by its title "پیام اومایی"); a comment or a reply goes through SendTextDialogFragment, which
  * calls refresh() after sending. The message comes from Constructor (the list, or the services before

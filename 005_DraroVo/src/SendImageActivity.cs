@@ -1,5 +1,5 @@
 /*
- * Sends a picture to a question's chat (docs/missing.md §4, jobs J97): picks an image (the gallery),
+ * Sends a picture to a question's chat: picks an image (the gallery),
  * shows it with a caption box and sends it with APIMethodes.SendImageSimple to the QuestionId extra;
  * the chat's poll then shows it.
  */

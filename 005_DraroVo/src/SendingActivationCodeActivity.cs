@@ -1,9 +1,9 @@
 /*
- * Entry of the code sent by SMS (docs/missing.md §4). The extra SendingCodeType says what the code is for:
+ * Entry of the code sent by SMS. The extra SendingCodeType says what the code is for:
  * "LoginActivation" (LoginActivity: username, password, deviceandroidid) → APIMethodes.ActivateLogin, which
  * stores the login bundle as a full login does; RegisterActivation (ActiveActivity: the registration form)
  * → APIMethodes.ValidateRegisterationCode, which stores the new profile. Either way the hub opens in a
- * fresh task. "GoMainActivity" alone (after a full login, slips.md 2.13) goes straight to the hub. The
+ * fresh task. "GoMainActivity" alone (after a full login) goes straight to the hub. The
  * extra Message is the text shown above the code field.
  */
 using System;

@@ -1,5 +1,5 @@
 /*
- * The chat background (docs/missing.md §4, jobs J89): shows the picture of the ImagePath extra (the
+ * The chat background: shows the picture of the ImagePath extra (the
  * current background from QuestionsActivity, or a wallpaper WallpaperListAdapter saved) and sets it as
  * FilesDir/oomabackground.jpg, which the chat draws behind the answers. From the current background
  * it leads to another wallpaper or removes it.

@@ -1,5 +1,5 @@
 /*
- * The wallpapers offered for the chat background (docs/missing.md §4, jobs J89): APIMethodes.GetWallpapers
+ * The wallpapers offered for the chat background: APIMethodes.GetWallpapers
  * in rows of three (WallpaperListAdapter); a tap saves the picture and opens SetBackgroundActivity.
  */
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Jobs J11-J20 (docs/jobs.md §2 and the start's routing): entrance, sign-in with each reply of the
+// Jobs J11-J20: entrance, sign-in with each reply of the
 // server, the password eye and links, password recovery, registration and the activation code, each
 // walked through the screens as the device drives them.
 using System;
@@ -120,7 +120,7 @@ namespace DraroVo.Tests
 
 			Login (mobile, "pass123");
 
-			// Reply "4": MainActivity, then the code screen with GoMainActivity alone (slips.md 2.13) leaves only the hub.
+			// Reply "4": MainActivity, then the code screen with GoMainActivity alone leaves only the hub.
 			AssertHubAlone ();
 			var p = Stored ();
 			Assert.Equal ((user, serial, "pass123"), (p.UserName, p.SerialNumber, p.Password));

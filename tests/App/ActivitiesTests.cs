@@ -13,7 +13,7 @@ namespace DraroVo.Tests
 
 		/// <summary>Every [Activity] opens, for a registered user with a child, with what its starter puts in the Intent.
 		/// AnswerActivity is left out: it is the base of the chat screen AnswerVoiceActivity, nothing starts it, and its
-		/// adapter needs the voice screen (docs: slips 2.1).</summary>
+		/// adapter needs the voice screen.</summary>
 		[Fact]
 		public void EveryActivityOpensForARegisteredUser ()
 		{

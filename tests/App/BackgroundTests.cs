@@ -1,4 +1,4 @@
-// Jobs J133-J140 (docs/jobs.md, background): the polling service, the start at boot, the pushes, the
+// Jobs J133-J140: the polling service, the start at boot, the pushes, the
 // notification channels and what a notification opens, the push token and the local stores. The
 // server's side (a followed question and its answers, the public messages it seeds) is made through
 // its form actions; a notification is opened as the host does, by sending its content intent.

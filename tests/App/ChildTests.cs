@@ -1,4 +1,4 @@
-// Jobs J59-J76 (docs/jobs.md §6): the parenting card, month by month, growth charts, the children and
+// Jobs J59-J76: the parenting card, month by month, growth charts, the children and
 // their photos, leaving parenting, the album cover, the child's gallery, the image editor and its stickers,
 // each walked through the screens from the hub, against the replacement server.
 using System;

@@ -1,4 +1,4 @@
-// Jobs J20-J31 and J128-J132 (docs/jobs.md §3 and the update/contact lines): the hub and its cards,
+// Jobs J20-J31 and J128-J132: the hub and its cards,
 // the profile form and its sync, the profile photo and "about me", the bottom tabs, a visited
 // profile, contact us with the update check, the settings refresh and the connectivity notice.
 using System;

@@ -1,4 +1,4 @@
-// Jobs J104-J116 (docs/jobs.md): the article list with paging, categories, search and saved articles, reading an
+// Jobs J104-J116: the article list with paging, categories, search and saved articles, reading an
 // article (like, dislike, saving, share, back, links), its comments and replies, the public messages list and
 // thread, and the saved-post calls; each walked through the screens against the replacement server.
 using System;

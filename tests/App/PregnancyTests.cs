@@ -1,4 +1,4 @@
-// Jobs J42-J58 (docs/jobs.md): the pregnancy card of the hub and its pages (weeks, checklist, fruits, sono, video,
+// Jobs J42-J58: the pregnancy card of the hub and its pages (weeks, checklist, fruits, sono, video,
 // calendar), the health tools (kick counter and its list, help, weight gain, number picker, body measurements and
 // analysis), driven through the screens. Gated pages: blocked for an unpaid account; open for one made paid in the
 // server's database, then signed in.

@@ -1,4 +1,4 @@
-// Jobs J117-J127 (docs/jobs.md §9, §10): the store, buying and renewing on the purchase page, the return
+// Jobs J117-J127: the store, buying and renewing on the purchase page, the return
 // from payment, the blocked-access and private-credit screens, invites, access detection, the partner
 // sites (diet, gym, shop, new clothes) and the in-app browser. Accounts stay unpaid; where a paid path is
 // seen, the test writes the server's database (users.Acces / UserCredit), as only test code may.

@@ -1,4 +1,4 @@
-// Tests of the androidsvg binding (001_AndroidSvg) through its managed API: jobs J1–J3 of jobs.md.
+// Tests of the androidsvg binding (001_AndroidSvg) through its managed API.
 using System;
 using System.Collections.Generic;
 using System.IO;

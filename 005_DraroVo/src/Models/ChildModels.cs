@@ -1,4 +1,4 @@
-// In-memory shapes of the child screens (docs/missing.md §3): the rows of the growth list and the album,
+// In-memory shapes of the child screens: the rows of the growth list and the album,
 // and the chart points of the growth charts (in DraroVo, so that DraroVo.classes sees them without a using).
 namespace DraroVo.Models
 {

@@ -1,4 +1,4 @@
-// Records of the app's SQLite tables and JSON replies that no file of the first commit defines (docs/missing.md §3),
+// Records of the app's SQLite tables and JSON replies that no file of the first commit defines,
 // the app's enums, and a type for each project namespace that files import but nothing defined.
 using System;
 using SQLite;

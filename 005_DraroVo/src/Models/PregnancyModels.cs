@@ -1,4 +1,4 @@
-// Records of the pregnancy screens (docs/missing.md §3) and the per-week table Assets/pregnancy_weeks.tsv, which the
+// Records of the pregnancy screens and the per-week table Assets/pregnancy_weeks.tsv, which the
 // pregnancy card (GeneralMethods.FillMainLayout), FruitsActivity and the build's ZenvariaDataInitial.db all read.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 /*
- * The holder of a chat row of AnswerListAdapter (docs/missing.md §2.3), kept in the row's Tag: the row's
+ * The holder of a chat row of AnswerListAdapter, kept in the row's Tag: the row's
  * four pictures and the image loads running into them, which the adapter cancels (by ref) when it
  * binds the row again.
  */

@@ -1,5 +1,5 @@
 /*
- * One day of the month grid of CalendarMonth (cells calendarCell1..42, docs/missing.md 2.3): the day's
+ * One day of the month grid of CalendarMonth (cells calendarCell1..42): the day's
  * number, its colour by WomanTime (period, forecast, fertile days, ovulation, pregnancy, lactation),
  * a mark for a milestone text and for the expected birth, and the small icons of what the day's
  * MenstrualProperty holds. A tap on a day of the month marks the cell selected and raises

@@ -1,5 +1,5 @@
 /*
- * Base of the paged lists (PostListAdapater, PublicMessageListAdapater; docs/missing.md 2.3): a RecyclerView
+ * Base of the paged lists (PostListAdapater, PublicMessageListAdapater): a RecyclerView
  * adapter over a list of T. When the user scrolls down to the last item it asks the subclass for more
  * (LoadMoreItems, off the UI thread) and appends them on the UI thread; a null or empty answer means
  * there are no more, until SetItems starts a new list.

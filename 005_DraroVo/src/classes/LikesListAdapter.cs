@@ -1,5 +1,5 @@
 /*
- * The rows of DialogLikes (docs/missing.md §2.3): who liked an answer, up to four users a row, each with
+ * The rows of DialogLikes: who liked an answer, up to four users a row, each with
  * the avatar and name. A tap on a user opens the profile.
  */
 using System.Collections.Generic;

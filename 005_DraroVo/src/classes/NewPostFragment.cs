@@ -1,5 +1,5 @@
 /*
- * The home card of articles and public messages (docs/missing.md 2.3): the newest article (marked new
+ * The home card of articles and public messages: the newest article (marked new
  * until it is opened; PersonalInfo.NewPostId keeps the last one opened) opens in PostSingleNewActivity
  * with the parent title "اومای من", whose back key returns here; the last public message (the profile's
  * LastSeenPublicMessage…, marked new when the services set NewPublicMessageReceived) opens the list of

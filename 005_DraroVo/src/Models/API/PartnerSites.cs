@@ -4,7 +4,7 @@ namespace DraroVo.Models.API
 {
     /// <summary>
     /// Addresses (no trailing '/') of the partner sites the home cards log in to and of the app's own site, which
-    /// holds the purchase page. Read like the server address (DESIGN.md "Settings"): ZENVARIA_SITE_NUTRITION,
+    /// holds the purchase page. Read like the server address: ZENVARIA_SITE_NUTRITION,
     /// ZENVARIA_SITE_FITNESS, ZENVARIA_SITE_SHOP, ZENVARIA_SITE for one site; else ZENVARIA_SITES + "/nutrition",
     /// "/fitness", "/shop" (the own site is ZENVARIA_SITES itself); else the original address.
     /// </summary>
