@@ -236,6 +236,8 @@ namespace DraroVo.Tests
 
 			Tap (Resource.Id.llDayWeight);
 			var picker = (NumberPicker) InDialog (Resource.Id.numpicker);
+			// a day without a weight opens on "----", the picker's first value
+			Assert.Equal ("----", ActivityThread.Run (() => picker.DisplayedValues [picker.Value - picker.MinValue]));
 			ActivityThread.Run (() => picker.Pick (62));
 			Click (InDialog (Resource.Id.button1));
 			Assert.Equal (62, Today ().Weight);

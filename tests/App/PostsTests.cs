@@ -317,6 +317,10 @@ namespace DraroVo.Tests
 			Until (() => Comments ().Length == 2);
 			var stored = JArray.Parse (Post (("Action", "Select_Comments_By_PostID"), ("PostId", PostSingleNewActivity.PostId.ToString ())));
 			Assert.Equal ((int) stored [0] ["id"], (int) stored [1] ["Parent_id"]);
+			// the sent dialogs left nothing to go back through
+			ActivityThread.Back ();
+			ActivityThread.WaitIdle ();
+			Assert.IsType<PostSingleNewActivity> (ActivityThread.Current);
 		}
 
 		[Fact]

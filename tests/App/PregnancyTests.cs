@@ -191,17 +191,22 @@ namespace DraroVo.Tests
 			Tap (Resource.Id.linear_vid);
 			Assert.IsType<VideoSingleActivity> (ActivityThread.Current);
 			Assert.Equal (Server.Url + "/uploads/media/video/WP21.mp4", ActivityThread.Current.Intent.GetStringExtra ("urlVideo"));
+			// the week's file plays: its loading dialog is gone
+			Until (() => ActivityThread.TopDialog == null && ActivityThread.Current.FindViewById<VideoView> (Resource.Id.videoView1).IsPlaying);
 			Tap (Resource.Id.btnFullscreen);
 			Assert.Equal (ViewStates.Gone, View<View> (Resource.Id.btnBack).Visibility);
 			Tap (Resource.Id.btnFullscreen);
 			Assert.Equal (ViewStates.Visible, View<View> (Resource.Id.btnBack).Visibility);
 			Tap (Resource.Id.btnFullscreen);
 			Back ();
-			Back ();
 			Assert.IsType<VideoSingleActivity> (ActivityThread.Current);
 			Assert.Equal (ViewStates.Visible, View<View> (Resource.Id.btnBack).Visibility);
 			Back ();
 			Assert.IsType<MainActivity> (ActivityThread.Current);
+			// a missing file: the player's error stops playback and closes the loading dialog
+			ActivityThread.Start (new Intent (Application.Context, typeof (VideoSingleActivity)).PutExtra ("urlVideo", Server.Url + "/uploads/media/video/WP41.mp4"));
+			Until (() => ActivityThread.TopDialog == null);
+			Assert.False (View<VideoView> (Resource.Id.videoView1).IsPlaying);
 		}
 
 		[Fact]

@@ -96,7 +96,7 @@ namespace AndroidX.Fragment.App
 		public bool ShowsDialog { get; set; } = true;
 		public void SetStyle (int style, int theme) { }
 		public void Show (FragmentManager manager, string tag) => manager.BeginTransaction ().Add (this, tag).Commit ();
-		public int Show (FragmentTransaction transaction, string tag) => transaction.Add (this, tag).Commit ();
+		public int Show (FragmentTransaction transaction, string tag) => ShowDialog (transaction.Add (this, tag).Commit ());
 		public void ShowNow (FragmentManager manager, string tag) => Show (manager, tag);
 		public virtual void Dismiss () => DismissDialog ();
 		public void DismissAllowingStateLoss () => DismissDialog ();

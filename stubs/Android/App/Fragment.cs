@@ -41,7 +41,7 @@ namespace Android.App
 	internal sealed class FragmentState
 	{
 		public FragmentHost Host, Child;
-		public int ContainerId, State;
+		public int ContainerId, State, BackStackId = -1;
 		public string Tag;
 		public bool Hidden, Cancelable = true;
 		public View View;
@@ -88,7 +88,7 @@ namespace Android.App
 				s.View = f.CreateView (LayoutInflater.From (Activity), container);
 				if (s.Dialog != null) {
 					s.Dialog.SetCancelable (s.Cancelable);
-					s.Dialog.Closed += canceled => { f.DialogClosed (s.Dialog, canceled); if (Added.Contains (f)) Remove (f); };
+					s.Dialog.Closed += canceled => { f.DialogClosed (s.Dialog, canceled); if (Added.Contains (f)) Dismiss (f); };
 					if (s.View != null)
 						s.Dialog.SetContentView (s.View);
 				} else if (s.View != null && container != null)
@@ -169,6 +169,17 @@ namespace Android.App
 			}
 			if (backStack)
 				Back.Add (done);
+		}
+
+		/// <summary>A dialog fragment goes: the back stack is popped down to and with the entry that showed it, else it is removed.</summary>
+		public void Dismiss (IFragment f)
+		{
+			int id = f.S.BackStackId;
+			f.S.BackStackId = -1;
+			if (id >= 0)
+				while (Back.Count > id && PopBackStack ()) { }
+			else if (Added.Contains (f))
+				Remove (f);
 		}
 
 		public bool PopBackStack ()
@@ -269,7 +280,8 @@ namespace Android.App
 		// what DialogFragment adds, kept here so both families share it
 		internal bool DialogCancelable { get => s.Cancelable; set { s.Cancelable = value; s.Dialog?.SetCancelable (value); } }
 		internal Dialog ShownDialog => s.Dialog;
-		internal void DismissDialog () { if (IsAdded) s.Host.Remove (this); }
+		internal int ShowDialog (int backStackId) => s.BackStackId = backStackId;
+		internal void DismissDialog () => s.Host?.Dismiss (this);
 		public override string ToString () => GetType ().Name + (s.Tag != null ? " tag=" + s.Tag : "");
 	}
 
@@ -363,7 +375,7 @@ namespace Android.App
 		public bool ShowsDialog { get; set; } = true;
 		public void SetStyle (DialogFragmentStyle style, int theme) { }
 		public void Show (FragmentManager manager, string tag) => manager.BeginTransaction ().Add (this, tag).Commit ();
-		public int Show (FragmentTransaction transaction, string tag) => transaction.Add (this, tag).Commit ();
+		public int Show (FragmentTransaction transaction, string tag) => ShowDialog (transaction.Add (this, tag).Commit ());
 		public virtual void Dismiss () => DismissDialog ();
 		public void DismissAllowingStateLoss () => DismissDialog ();
 		public virtual Dialog OnCreateDialog (Bundle savedInstanceState) => new Dialog (Activity);

@@ -442,12 +442,12 @@ namespace Android.Widget
 	[Register ("android/widget/NumberPicker", DoNotGenerateAcw = true)]
 	public class NumberPicker : LinearLayout
 	{
-		int value;
+		int value, minValue, maxValue;
 		public NumberPicker (Context context) : base (context) { }
 		public NumberPicker (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		protected NumberPicker (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
-		public int MinValue { get; set; }
-		public int MaxValue { get; set; }
+		public int MinValue { get => minValue; set { minValue = value; if (this.value < minValue) this.value = minValue; } }
+		public int MaxValue { get => maxValue; set { maxValue = value; if (this.value > maxValue) this.value = maxValue; } }
 		public bool WrapSelectorWheel { get; set; }
 		public string[] DisplayedValues { get; private set; }
 		public void SetDisplayedValues (string[] displayedValues) => DisplayedValues = displayedValues;
@@ -470,10 +470,13 @@ namespace Android.Widget
 		}
 	}
 
-	/// <summary>Plays nothing: it keeps the video's address and whether it is playing.</summary>
+	/// <summary>Plays nothing: it keeps the video's address and whether it is playing; Start fetches the address
+	/// and then tells the info listener that rendering started, or raises Error when the video cannot be had.</summary>
 	[Register ("android/widget/VideoView", DoNotGenerateAcw = true)]
 	public class VideoView : View
 	{
+		static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient ();
+		Media.MediaPlayer.IOnInfoListener info;
 		public VideoView (Context context) : base (context) { }
 		public VideoView (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		protected VideoView (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
@@ -485,12 +488,30 @@ namespace Android.Widget
 		public void SetVideoPath (string path) => VideoUri = Net.Uri.Parse (path);
 		public void SetMediaController (MediaController controller) { }
 		public void SetOnCompletionListener (Media.MediaPlayer.IOnCompletionListener l) { }
-		public void SetOnInfoListener (Media.MediaPlayer.IOnInfoListener l) { }
+		public void SetOnInfoListener (Media.MediaPlayer.IOnInfoListener l) => info = l;
 		public void SetOnPreparedListener (Media.MediaPlayer.IOnPreparedListener l) { }
 		public event EventHandler<Media.MediaPlayer.ErrorEventArgs> Error;
 		public event EventHandler Completion;
 		public event EventHandler Prepared;
-		public void Start () => IsPlaying = true;
+		public void Start ()
+		{
+			var uri = VideoUri;
+			System.Threading.Tasks.Task.Run (async () => {
+				bool ok;
+				try {
+					using (var r = await http.GetAsync (uri.ToString ()))
+						ok = r.IsSuccessStatusCode;
+				} catch (Exception) { ok = false; }
+				App.ActivityThread.Post (() => {
+					var mp = Media.MediaPlayer.Create (Context, uri);
+					IsPlaying = ok;
+					if (ok)
+						info?.OnInfo (mp, Media.MediaInfo.VideoRenderingStart, 0);
+					else
+						Error?.Invoke (this, new Media.MediaPlayer.ErrorEventArgs (false, mp, Media.MediaError.Unknown, -1004)); // MEDIA_ERROR_IO
+				});
+			});
+		}
 		public void Pause () => IsPlaying = false;
 		public void StopPlayback () => IsPlaying = false;
 		public void SeekTo (int msec) { }
