@@ -1,8 +1,7 @@
 // Stand-in of the backend's editorial content and CDN files: written once, at the first start with an empty data
 // folder. Plain short entries (sticker packs as tiny generated SVG/PNG files, post categories and posts, public
-// messages, a version row, prices, child-month texts, wallpapers, a placeholder video for each week of pregnancy, growth
-// rows, products). Replies are computed from
-// these rows like from any other stored data.
+// messages, a version row, prices, child-month texts, wallpapers, growth rows, products, a placeholder video for each
+// week of pregnancy). Replies are computed from these rows like from any other stored data.
 using System;
 using System.IO;
 using System.IO.Compression;
