@@ -248,6 +248,11 @@ namespace DraroVo
                                 tvLikeSingleCount.Text = results[1].ToString();
                                 PostActivity.SelectedPost.VisitCount = results[0];
                                 PostActivity.SelectedPost.LikeCount = results[1];
+                                // the list's copy of the post over the saved row: keep the row's saving, like and image
+                                var stored = db.GetTableData<Models.Post>("ZenvariaData.db").FirstOrDefault(p => p.Id == PostId) ?? PostActivity.SelectedPost;
+                                PostActivity.SelectedPost.Pinned = stored.Pinned;
+                                PostActivity.SelectedPost.LikeState = stored.LikeState;
+                                PostActivity.SelectedPost.LocalImage = stored.LocalImage;
                                 db.InsertOrUpdateTable<Models.Post>(PostActivity.SelectedPost, "ZenvariaData.db");
                             }
                         });
@@ -505,6 +510,7 @@ namespace DraroVo
             set
             {
                 PostActivity.SelectedPost.Pinned = value;
+                PostActivity.SelectedPost.LikeState = GetLikeState();
 
                 if (value == true)
                 {

@@ -214,6 +214,29 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
+		public void J110_ALikedPostStaysLikedWhenSavedAndSavedWhenOpenedAgainFromTheList ()
+		{
+			SignIn ();
+			Read (1);
+			int id = PostSingleNewActivity.PostId;
+			string title = Text (Resource.Id.postTitle);
+			Tap (Resource.Id.linearPostSingleLike);
+			Until (() => Stored (id)?.LikeState == 1);
+			Tap (Resource.Id.linearPinPost);
+			Assert.Equal (1, Stored (id).LikeState);
+			int visits = Stored (id).VisitCount;
+			ActivityThread.Back ();
+			Read (1);
+			Until (() => Stored (id).VisitCount > visits);
+			var row = Stored (id);
+			Assert.True (row.Pinned && row.LikeState == 1 && row.LocalImage.EndsWith (id + ".jpg"));
+			ActivityThread.Back ();
+			ActivityThread.WaitIdle ();
+			Check (Resource.Id.switchPost);
+			Until (() => Titles ().SequenceEqual (new [] { title }));
+		}
+
+		[Fact]
 		public void J111_ShareOffersThePostAddressAndBackFromTheHomeCardReturnsHome ()
 		{
 			SignIn ();

@@ -182,7 +182,7 @@ namespace DraroVo.classes
                     GeneralMethods.android_id = Settings.Secure.GetString(Android.App.Application.Context.ContentResolver, Settings.Secure.AndroidId);
                 NameValueCollection values = new NameValueCollection();
 				values.Add("api_key", API_KEY);
-				values.Add("Action", "SaveDeviceToken");
+				values.Add("action", "SaveDeviceToken");
 				values.Add("SerialNumber", serialNumber);
                 values.Add("CompInfo", GeneralMethods.android_id);
                 values.Add("DeviceToken", deviceToken);
