@@ -1,5 +1,5 @@
 // Stand-in of the backend's account actions: registration and activation codes, sign-in, password reset, profile,
-// avatar, calendar backup, children, device tokens, access/credit (always unpaid here), prices and versions.
+// avatar, calendar backup, children, device tokens, access/credit (always unpaid here), prices, versions and the server addresses.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -279,6 +279,13 @@ namespace Server
             string Abs(string p) => p != null && p.StartsWith("/") ? c.Cdn + p : p;
             return J(new { VersionCode = v.I("VersionCode"), VersionName = v.S("VersionName"), VersionUpdateNecessary = v.I("VersionUpdateNecessary"),
                 ZenvariaPath = Abs(v.S("ZenvariaPath")), GooglePlayPath = Abs(v.S("GooglePlayPath")), Description = v.I("VersionCode").ToString() });
+        }
+
+        /// <summary>The API and media addresses the app is to use: the settings rows api and cdn, where set, else this server's own.</summary>
+        public static string GetServerConfig(Ctx c)
+        {
+            string Set(string k) => c.Db.One("SELECT v FROM settings WHERE k=?", k)?.S("v") is { Length: > 0 } v ? v : null;
+            return J(new { api = Set("api") ?? c.Cdn + "/api", cdn = Set("cdn") ?? c.Cdn });
         }
     }
 }

@@ -79,7 +79,8 @@ versions(VersionCode INTEGER PRIMARY KEY, VersionName TEXT, VersionUpdateNecessa
 prices(idx INTEGER PRIMARY KEY, name TEXT, toman INTEGER);
 clothes(ClothID INTEGER PRIMARY KEY, ClothName TEXT, Price REAL);
 partner_users(id INTEGER PRIMARY KEY, site TEXT, UserName TEXT, Firstname TEXT, Lastname TEXT, Email TEXT, Pass TEXT, Mobile TEXT, created TEXT);
-partner_codes(code TEXT PRIMARY KEY, partner_id INTEGER, created TEXT)";
+partner_codes(code TEXT PRIMARY KEY, partner_id INTEGER, created TEXT);
+settings(k TEXT PRIMARY KEY, v TEXT)";
 
         SqliteCommand Cmd(string sql, object[] args)
         {

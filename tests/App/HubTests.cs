@@ -459,8 +459,14 @@ namespace DraroVo.Tests
 		{
 			SignedIn (1);
 			Hub ();
+			void Setting (string api)
+			{
+				using var store = new global::Server.Store (Path.Combine (Server.DataDir, "server"));
+				store.X ("INSERT OR REPLACE INTO settings VALUES(?,?)", "api", api);
+			}
 			try {
-				Environment.SetEnvironmentVariable ("ZENVARIA_API", "http://127.0.0.1:9/api");
+				Assert.False (GeneralMethods.UpdateConfigFromServer ());
+				Setting ("http://127.0.0.1:9/api");
 				Start (typeof (ContactUsActivity));
 				Until (() => ActivityThread.Toasts.Contains ("تنظیمات ارتباط با سرور اوما به‌روز شد."));
 				ActivityThread.Back ();
@@ -468,7 +474,7 @@ namespace DraroVo.Tests
 				Tap (Resource.Id.ll_Post);
 				Until (() => ActivityThread.Toasts.Any (t => t == "ارتباط با سرور اوما برقرار نیست، اندکی بعد دوباره سعی نمایید." || t == "ارتباط با اینترنتِ گوشی همراه خود را بررسی نمایید"));
 			} finally {
-				Environment.SetEnvironmentVariable ("ZENVARIA_API", Server.Url + "/api");
+				Setting ("");
 				GeneralMethods.UpdateConfigFromServer ();
 			}
 		}

@@ -207,6 +207,30 @@ namespace DraroVo.classes
 		}
 
         /// <summary>
+        /// The API and media addresses the server gives (fields api and cdn). Any network or JSON
+        /// failure gives null.
+        /// </summary>
+        public JObject GetServerConfig()
+        {
+            try
+            {
+                NameValueCollection values = new NameValueCollection();
+                values.Add("api_key", API_KEY);
+                values.Add("Action", "GetServerConfig");
+                using (var wc = new WebClientEx())
+                {
+                    wc.Timeout = 30_000;
+                    byte[] result = wc.UploadValues(Url, "Post", values);
+                    return JObject.Parse(Encoding.UTF8.GetString(result).Trim());
+                }
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Guard that keeps the callback below from being assigned more than once per process.
         /// </summary>
         static private bool _sslBypassInstalled = false;
