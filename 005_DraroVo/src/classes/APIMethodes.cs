@@ -182,7 +182,7 @@ namespace DraroVo.classes
                     GeneralMethods.android_id = Settings.Secure.GetString(Android.App.Application.Context.ContentResolver, Settings.Secure.AndroidId);
                 NameValueCollection values = new NameValueCollection();
 				values.Add("api_key", API_KEY);
-				values.Add("Action", "SaveDeviceToken");
+				values.Add("action", "SaveDeviceToken");
 				values.Add("SerialNumber", serialNumber);
                 values.Add("CompInfo", GeneralMethods.android_id);
                 values.Add("DeviceToken", deviceToken);
@@ -205,6 +205,30 @@ namespace DraroVo.classes
 				return false;
 			}
 		}
+
+        /// <summary>
+        /// The API and media addresses the server gives (fields api and cdn). Any network or JSON
+        /// failure gives null.
+        /// </summary>
+        public JObject GetServerConfig()
+        {
+            try
+            {
+                NameValueCollection values = new NameValueCollection();
+                values.Add("api_key", API_KEY);
+                values.Add("Action", "GetServerConfig");
+                using (var wc = new WebClientEx())
+                {
+                    wc.Timeout = 30_000;
+                    byte[] result = wc.UploadValues(Url, "Post", values);
+                    return JObject.Parse(Encoding.UTF8.GetString(result).Trim());
+                }
+            }
+            catch
+            {
+                return null;
+            }
+        }
 
         /// <summary>
         /// Guard that keeps the callback below from being assigned more than once per process.
