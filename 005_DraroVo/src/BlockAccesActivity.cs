@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -6,6 +7,7 @@ using Android.OS;
 using Android.Widget;
 using AndroidX.AppCompat.App;
 using DraroVo.Adapters;
+using DraroVo.classes;
 
 namespace DraroVo
 {
@@ -29,11 +31,13 @@ namespace DraroVo
             FindViewById<TextView>(Resource.Id.tvBlockTitle).Text = "محدودیت سطح دسترسی";
             FindViewById<TextView>(Resource.Id.tvBlockMessage).Text = GM.KindlyNameStartPersian + "، " + part + " برای کاربرانی فعال است که سطح دسترسی " + level +
                 " را دارند. سطح دسترسی شما این امکان را ندارد؛ برای فعال کردن آن به فروشگاه اوما بروید.";
-            var levels = chat || child
+            Func<(string, int)[]> levels = () => chat || child
                 ? new[] { ("اوما چت (تمدید سالانه)", prices[1]), ("اوما برگزیده", prices[2]) }
                 : new[] { ("اوما بانو", prices[0]), ("اوما بانو دو ماهه", prices[4]), ("اوما برگزیده", prices[2]) };
             var list = FindViewById<ListView>(Resource.Id.lvBlockLevels);
-            list.Adapter = new AccessLevelAdapter(this, levels);
+            list.Adapter = new AccessLevelAdapter(this, levels());
+            if (prices[0] == -1)
+                ThreadPool.QueueUserWorkItem(o => { if (APIMethodes.shared.GetPrices()) RunOnUiThread(() => { prices = ZenvariaStoreActivity.ZenvariaPrices; list.Adapter = new AccessLevelAdapter(this, levels()); }); });
             list.ItemClick += (sender, e) => OpenStore();
             FindViewById<Button>(Resource.Id.btBlockStore).Click += (sender, e) => OpenStore();
             FindViewById<LinearLayout>(Resource.Id.llBlockBack).Click += (sender, e) => Finish();

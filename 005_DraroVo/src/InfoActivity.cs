@@ -3,6 +3,7 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
+using Android.Runtime;
 using AndroidX.AppCompat.App;
 using DraroVo.classes;
 using DraroVo.Models;
@@ -49,6 +50,15 @@ namespace DraroVo
             // After the form's first layout its spinner selections are the user's.
             if (info != null)
                 new Handler(Looper.MainLooper).PostDelayed(() => info.initialloading = false, 500);
+        }
+
+        protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            if (resultCode != Result.Ok || requestCode != (int)Enums.ActivityResults.ChildrenActivity)
+                return;
+            MainActivity.ActiveChild = new Database().GetActiveChild();
+            info?.RefreshChild();
         }
     }
 }

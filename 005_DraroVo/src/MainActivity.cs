@@ -85,6 +85,7 @@ namespace DraroVo
             transaction.Commit();
 
             GM.RunZenvariaService(this);
+            System.Threading.ThreadPool.QueueUserWorkItem(o => APIMethodes.shared.GetPrices());
             ZenvariaFirebaseMessagingService.CreateNotificationChannel(this);
             if (GeneralMethods.UseFirebaseNotifications)
                 ZenvariaFirebaseMessagingService.RequestAndSendCurrentToken();
@@ -136,8 +137,8 @@ namespace DraroVo
         /// <summary>Shows a new profile photo on the profile card.</summary>
         public void SetImageProfile(Bitmap bitmap)
         {
-            if (bitmap != null)
-                infoFragment?.SetImageProfile(bitmap);
+            if (bitmap != null && infoFragment?.View != null)
+                infoFragment.SetImageProfile(bitmap);
         }
 
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
