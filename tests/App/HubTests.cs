@@ -92,6 +92,7 @@ namespace DraroVo.Tests
 		public void HubShowsTheCardOfTheStatusAndItsParts ()
 		{
 			SignedIn (1);
+			File.Copy (Photo (Server.DataDir, 40, 40), Path.Combine (Application.Context.FilesDir.AbsolutePath, "ZenvariaProfileImage.jpg"));
 			Hub ();
 			Assert.IsType<PregnancyMainFragment> (Frag<AndroidX.Fragment.App.Fragment> ("StatusCard"));
 			Assert.NotNull (Frag<InfoFragment> ("MainInfo"));
@@ -114,6 +115,26 @@ namespace DraroVo.Tests
 			Until (() => ActivityThread.Current is MainActivity);
 			Assert.Equal ((byte?) 0, Stored ().Status);
 			Assert.IsType<MenstrualFragment> (Frag<AndroidX.Fragment.App.Fragment> ("StatusCard"));
+		}
+
+		[Fact]
+		public void FirstProfileOfAMotherTakesTheChildSheAdds ()
+		{
+			SignedIn (null);
+			Assert.IsType<InfoActivity> (Launch ());
+			ActivityThread.Wait (700);
+			Select (Resource.Id.spinnerStatus, 2);
+			Tap (Resource.Id.btActiveChild);
+			Type (Resource.Id.etName, "آرش");
+			ActivityThread.Run (() => View<RadioButton> (Resource.Id.rbBoy).Checked = true);
+			Select (Resource.Id.spinDayChild, 11);
+			Select (Resource.Id.spinMontthChild, 2);
+			Select (Resource.Id.spinYearChild, 3);
+			Tap (Resource.Id.btConfirm);
+			Until (() => ActivityThread.Current is InfoActivity && Text (Resource.Id.tvActiveChild) == "آرش");
+			Tap (Resource.Id.btConfirmInfo);
+			Until (() => ActivityThread.Current is MainActivity);
+			Assert.IsType<ParentingFragment> (Frag<AndroidX.Fragment.App.Fragment> ("StatusCard"));
 		}
 
 		// ---- J22 profile form ----

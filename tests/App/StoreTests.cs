@@ -209,12 +209,14 @@ namespace DraroVo.Tests
 		[Fact]
 		public void BlockedToolLeadsToTheStore ()
 		{
+			APIMethodes.oomaprices = null;
 			SignedIn ();
 			Tap (Resource.Id.ll_HealthTools);
 			Assert.IsType<HealthToolsActivity> (ActivityThread.Current);
 			Tap (Resource.Id.llChildGrowth);
 			Assert.IsType<BlockAccesActivity> (ActivityThread.Current);
 			Assert.Contains ("نمودارهای رشد کودک", Text (Resource.Id.tvBlockMessage));
+			Until (() => ((ArrayAdapter<string>) View<ListView> (Resource.Id.lvBlockLevels).Adapter).GetItem (0) == "اوما چت (تمدید سالانه)، ۵۰۰۰۰ تومان");
 			Tap (Resource.Id.btBlockStore);
 			Assert.IsType<ZenvariaStoreActivity> (ActivityThread.Current);
 		}
