@@ -56,7 +56,7 @@ namespace Server
                 new object[] { 6, 4, 2, "کودک" }, new object[] { 7, 4, 3, "تغذیه" }, new object[] { 8, 5, 1, "سه ماهه اول" } };
             foreach (var c in cats) db.X("INSERT INTO categories VALUES(?,?,?,?)", c);
             db.X("INSERT INTO media VALUES(1, ?)", "media/video/WP1.mp4");
-            for (int w = 1; w <= 40; w++) File(db, $"uploads/media/video/WP{w}.mp4", Mp4("week " + w)); // the video of each week of pregnancy
+            for (int w = 1; w <= 40; w++) File(db, $"uploads/media/video/WP{w}.mp4", Encoding.ASCII.GetBytes("\0\0\0\u0014ftypisom\0\0\u0002\0isom")); // a blank MP4 (its file type box) for each week of pregnancy
             object[][] posts = {
                 new object[] { 5, "ورزش سبک در بارداری", "<p>پیاده روی روزانه برای بیشتر مادران باردار مفید است.</p><p>Light walking helps most pregnant women.</p>" },
                 new object[] { 8, "ویتامین ها در سه ماهه اول", "<p>اسید فولیک در هفته های نخست بارداری اهمیت دارد.</p>[video id=1]" },
@@ -110,20 +110,6 @@ namespace Server
         static string Svg(string title, uint rgb, int n) =>
             $"<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"128\" height=\"128\" viewBox=\"0 0 128 128\"><title>{title}</title>" +
             $"<circle cx=\"64\" cy=\"64\" r=\"56\" fill=\"#{rgb:X6}\"/><text x=\"64\" y=\"78\" font-size=\"40\" text-anchor=\"middle\" fill=\"#ffffff\">{n}</text></svg>";
-
-        /// <summary>A placeholder MP4: its file type box and a free box holding the title (no tracks).</summary>
-        static byte[] Mp4(string title)
-        {
-            var b = new MemoryStream();
-            foreach (var (type, body) in new[] { ("ftyp", Encoding.ASCII.GetBytes("isom\0\0\u0002\0isommp41")), ("free", Encoding.UTF8.GetBytes(title)) })
-            {
-                int size = 8 + body.Length;
-                b.Write(new[] { (byte)(size >> 24), (byte)(size >> 16), (byte)(size >> 8), (byte)size });
-                b.Write(Encoding.ASCII.GetBytes(type));
-                b.Write(body);
-            }
-            return b.ToArray();
-        }
 
         /// <summary>A w×h RGB PNG: a disc of the colour on white.</summary>
         public static byte[] Png(int w, int h, uint rgb)

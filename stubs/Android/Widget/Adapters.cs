@@ -284,14 +284,6 @@ namespace Android.Widget
 		public void InvalidateViews () => RequestRows ();
 		public void SetSelection (int position) { }
 		public void SetSelectionFromTop (int position, int y) { }
-		/// <summary>The user flings the list to its end: ScrollStateChanged (touch scroll, then idle) and Scroll with the last row in view.</summary>
-		public void ScrollToEnd ()
-		{
-			ScrollStateChanged?.Invoke (this, new ScrollStateChangedEventArgs { View = this, ScrollState = ScrollState.TouchScroll });
-			Scroll?.Invoke (this, new ScrollEventArgs { View = this, FirstVisibleItem = Math.Max (0, Count - ChildCount), VisibleItemCount = Math.Min (Count, ChildCount), TotalItemCount = Count });
-			ScrollStateChanged?.Invoke (this, new ScrollStateChangedEventArgs { View = this, ScrollState = ScrollState.Idle });
-		}
-
 		public class ScrollEventArgs : EventArgs { public AbsListView View; public int FirstVisibleItem, VisibleItemCount, TotalItemCount; }
 		public class ScrollStateChangedEventArgs : EventArgs { public AbsListView View; public ScrollState ScrollState; }
 	}
