@@ -56,6 +56,7 @@ namespace DraroVo
             catch (Exception exception)
             {
                 Android.Util.Log.Error("error2", "Error downloading file: " + exception.Message);
+                throw;
             }
         }
     }
