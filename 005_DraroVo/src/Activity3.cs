@@ -102,7 +102,7 @@ namespace DraroVo
             catch (Exception exception)
             {
                 Android.Util.Log.Error("error2", "Error downloading file: " + exception.Message);
-                return true;
+                return false;
 
             }
         }
@@ -139,7 +139,7 @@ namespace DraroVo
             var filePath = Path.Combine(FilesDir.AbsolutePath, System.DateTime.Now.Ticks.ToString() + ".mp3"); // Ensure unique file name
 
             bool downloadSuccess = await DownloadFileAsync(url, filePath);
-            if (!downloadSuccess)
+            if (!downloadSuccess || IsDestroyed)
             {
                 return 0;
             }
@@ -211,7 +211,7 @@ namespace DraroVo
             {
                 using (var webclient = new System.Net.WebClient())
                 {
-                    webclient.DownloadData(url);
+                    webclient.DownloadFile(url, filePath);
                 }
 
                 return true;
