@@ -442,7 +442,7 @@ namespace DraroVo
                     }
                     else
                     {
-                        tvHeight.Text = "86.2 تا 87.3 سانتیمتر";
+                        tvHeight.Text = "76.2 تا 87.3 سانتیمتر";
                         tvWeight.Text = "8.3 تا 13.3 کیلوگرم";
                     }
                     break;
