@@ -78,14 +78,11 @@ namespace DraroVo
                     RunOnUiThread(() =>
                     {
                         dialog.Dismiss();
+                        new ConnectToZenvariaServer(this)
+                        { IsConnectedShowMessage = true }.Execute("");
                     });
                 }
             });
-            if (comments == null)
-            {
-                new ConnectToZenvariaServer(this)
-                { IsConnectedShowMessage = true }.Execute("");
-            }
 
         }
 
@@ -97,7 +94,7 @@ namespace DraroVo
        
         private void btBack_Click(object sender, EventArgs e)
         {
-            base.OnBackPressed();
+            OnBackPressed();
         }
 
         public override void OnBackPressed()
