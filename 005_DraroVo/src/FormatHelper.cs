@@ -81,6 +81,8 @@ namespace DraroVo
                     }
                 }
 
+            lastX = Math.Min(lastX + 1, source.Width);
+            lastY = Math.Min(lastY + 1, source.Height);
             if (sqular)
             {
                 int wh = 0;
