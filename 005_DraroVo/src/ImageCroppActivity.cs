@@ -110,7 +110,7 @@ namespace DraroVo
             if (requestCode == 71 && resultCode == Result.Ok)
             {
                 Intent intent = new Intent(this, typeof(ImageCroppActivity));
-                System.IO.Stream stream = ContentResolver.OpenInputStream(data.Data);
+                using System.IO.Stream stream = ContentResolver.OpenInputStream(data.Data);
                 Bitmap yourSelectedImage = null;
                 BitmapFactory.Options options = new BitmapFactory.Options();
                 options.InScaled = false;
