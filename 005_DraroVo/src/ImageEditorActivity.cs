@@ -217,12 +217,13 @@ namespace DraroVo
                     }
                     if (isPermitted)
                     {
+                        e.Cancel = true;
+                        Bitmap img = BitmapFactory.DecodeStream(e.Stream);
                         var alertCloseConfirm = new AndroidX.AppCompat.App.AlertDialog.Builder(this, Resource.Style.MyDialogTheme);
                         alertCloseConfirm.SetMessage("آیا تغییرات ویرایشی تمام شده و می خواهید در گالری عکس های شما ذخیره شود؟");
                         alertCloseConfirm.SetTitle("ذخیره عکس");
                         alertCloseConfirm.SetPositiveButton("بلی!", (IntentSender, EventArgs) =>
                         {
-                            Bitmap img = BitmapFactory.DecodeStream(e.Stream);
                             SaveImageToGalleryLegacy(img);
                             GM.CustomToast(this, "عکس در گالری ذخیره شد.");
                             Finish();
