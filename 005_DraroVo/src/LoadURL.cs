@@ -1,8 +1,8 @@
 /*
- * Shows a web page named in the launching intent inside a WebView, but only after a blocking check
- * that the server responds. OnCreate builds a progress dialog, configures the WebView, waits for
- * the connection check, loads the URL only when connected, then wires the back controls and shows
- * the dialog. The custom WebViewClient raises LoadFinish whenever a page finishes, and that
+ * Shows a web page named in the launching intent inside a WebView, but only after a check that
+ * the server responds. OnCreate builds a progress dialog, configures the WebView, has a background
+ * thread wait for the connection check and load the URL only when connected, then wires the back
+ * controls and shows the dialog. The custom WebViewClient raises LoadFinish whenever a page finishes, and that
  * handler dismisses the dialog. The system back gesture walks WebView history, while the on-screen
  * back controls close the activity.
  */
@@ -79,16 +79,22 @@ namespace DraroVo
 			quickCheck.IsConnectedShowMessage = true;
 			quickCheck.Execute("");
 			
-			// Polls every 100 ms, so OnCreate does not return until the check finishes; when it
+			// Polls every 100 ms on a background thread until the check finishes; when it
 			// reports false, no URL is loaded and the WebView stays empty.
-			while (!quickCheck.Connected.HasValue)
+			new Thread(() =>
 			{
-				Thread.Sleep(100);
-			}
-			if (quickCheck.Connected.Value)
-			{
-				webview1.LoadUrl(url);
-			}
+				while (!quickCheck.Connected.HasValue)
+				{
+					Thread.Sleep(100);
+				}
+				RunOnUiThread(() =>
+				{
+					if (quickCheck.Connected.Value)
+					{
+						webview1.LoadUrl(url);
+					}
+				});
+			}).Start();
 				                
 			ImageView imgback = FindViewById<ImageView>(Resource.Id.imgback);
 			LinearLayout llback = FindViewById<LinearLayout>(Resource.Id.llback);
@@ -107,7 +113,7 @@ namespace DraroVo
 			backPressedCallback = new WebViewBackPressedCallback(this);
 			OnBackPressedDispatcher.AddCallback(this, backPressedCallback);
 
-			// Shown after LoadUrl; Mywebview_LoadFinish dismisses it once the page finishes, or
+			// Shown while the page loads; Mywebview_LoadFinish dismisses it once the page finishes, or
 			// the user cancels it.
 			dialog.Show();
 
