@@ -232,9 +232,7 @@ namespace DraroVo
 					}
 					else if (stResult == "4")
 					{
-						StartActivity(typeof(MainActivity));
 						intentSendingCode.PutExtra("SendingCodeType", "GoMainActivity");
-						StartActivity(typeof(MainActivity));
 						StartActivity(intentSendingCode);
 					}
 				});

@@ -120,7 +120,7 @@ namespace DraroVo.Tests
 
 			Login (mobile, "pass123");
 
-			// Reply "4": MainActivity, then the code screen with GoMainActivity alone leaves only the hub.
+			// Reply "4": the code screen with GoMainActivity alone leaves only the hub.
 			AssertHubAlone ();
 			var p = Stored ();
 			Assert.Equal ((user, serial, "pass123"), (p.UserName, p.SerialNumber, p.Password));
