@@ -1158,6 +1158,7 @@ namespace DraroVo
 
 
         bool _isLoading = false;
+        bool editLoaded = false;
 
         private void linearkeywords_ChildViewRemoved(object sender, ViewGroup.ChildViewRemovedEventArgs e)
         {
@@ -1356,12 +1357,19 @@ namespace DraroVo
                 OpenInNotiftMode = false;
             }
 
-            if (EditMode)
+            if (EditMode && !editLoaded)
             {
+                editLoaded = true;
+                ThreadPool.QueueUserWorkItem(state =>
+                {
                 var clickQ = APIMethodes.shared.GetQuestionById(EditModeId);
-
+                RunOnUiThread(() =>
+                {
                 if (clickQ.Count() == 0)
+                {
+                    editLoaded = false;
                     return;
+                }
 
                 Question Q = JsonConvert.DeserializeObject<Question>(clickQ["Question"].ToString());
 
@@ -1418,6 +1426,8 @@ namespace DraroVo
                     spinnerCategory.SetSelection(CategoryID);
 
                 }
+                });
+                });
             }
 
             if (AllowQuestionUpdate)
@@ -1460,6 +1470,8 @@ namespace DraroVo
         protected override void OnStop()
         {
             GeneralMethods.QuestionsIsRunning = false;
+            if (!EditMode)
+                editLoaded = false;
             if (TChat != null)
                 TChat.Stop();
             SafeDismissLoadingDialog();
