@@ -115,7 +115,8 @@ namespace DraroVo
 
                 Builder.SetPositiveButton("بله!", (IntentSender, EventArgs) =>
                 {
-                    saveBitmap(bitmap);
+                    if (bitmap != null)
+                        saveBitmap(bitmap);
                 });
                 Builder.SetNegativeButton("خیر!", (IntentSender, EventArgs) =>
                 {
@@ -298,8 +299,11 @@ namespace DraroVo
                     System.IO.Stream stream = this.ContentResolver.OpenInputStream(data.Data);
                     BitmapFactory.Options options = new BitmapFactory.Options();
                     options.InScaled = false;
-                    bitmap = BitmapFactory.DecodeStream(stream, null, options);
+                    Bitmap decoded = BitmapFactory.DecodeStream(stream, null, options);
                     stream.Close();
+                    if (decoded == null)
+                        return;
+                    bitmap = decoded;
 
                     int max = Math.Max(bitmap.Height, bitmap.Width);
                     if (max > 1500)
@@ -334,13 +338,13 @@ namespace DraroVo
         {
             string doc = null;
             var defaultProjection = new String[] { Android.Provider.MediaStore.MediaColumns.Data };
-            using (var cursor = base.ManagedQuery(uri, defaultProjection, null, null, null))
+            using (var cursor = ContentResolver.Query(uri, defaultProjection, null, null, null))
             {
                 if (cursor != null)
                 {
-                    var columnIndex = cursor.GetColumnIndexOrThrow(Android.Provider.MediaStore.MediaColumns.Data);
-                    cursor.MoveToFirst();
-                    doc = cursor.GetString(columnIndex);
+                    var columnIndex = cursor.GetColumnIndex(Android.Provider.MediaStore.MediaColumns.Data);
+                    if (columnIndex >= 0 && cursor.MoveToFirst())
+                        doc = cursor.GetString(columnIndex);
                 }
             }
             return doc;

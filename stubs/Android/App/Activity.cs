@@ -264,9 +264,6 @@ namespace Android.App
 			=> ActivityThread.Post (() => { ActivityThread.Denied.ExceptWith (permissions); OnRequestPermissionsResult (requestCode, permissions, Array.ConvertAll (permissions, p => Permission.Granted)); });
 		public bool ShouldShowRequestPermissionRationale (string permission) => false;
 
-		public Android.Database.ICursor ManagedQuery (Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
-			=> ContentResolver.Query (uri, projection, selection, selectionArgs, sortOrder);
-
 		public override string ToString () => GetType ().FullName;
 	}
 }
