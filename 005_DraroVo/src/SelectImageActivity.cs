@@ -185,6 +185,7 @@ namespace DraroVo
             matrix.PostRotate(90);
             bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, true);
             crpView.SetImageBitmap(bitmap);
+            imagechanged = true;
         }
 
         private void ImgLeft_Click(object sender, EventArgs e)
@@ -204,6 +205,7 @@ namespace DraroVo
             matrix.PostRotate(-90);
             bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, true);
             crpView.SetImageBitmap(bitmap);
+            imagechanged = true;
         }
 
         private void BtBack_Click(object sender, EventArgs e)
@@ -281,6 +283,7 @@ namespace DraroVo
             }
             catch
             {
+                GM.CustomToast(this, "خطا در ذخیره تصویر!");
             }
         }
 
@@ -343,6 +346,11 @@ namespace DraroVo
                     options.InScaled = false;
                     bitmap = BitmapFactory.DecodeStream(stream, null, options);
                     stream.Close();
+                    if (bitmap == null)
+                    {
+                        GM.CustomToast(this, "خطا در خواندن تصویر!");
+                        return;
+                    }
 
                     int max = Math.Max(bitmap.Height, bitmap.Width);
                     if (max > 1000)
