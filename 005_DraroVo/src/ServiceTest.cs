@@ -25,8 +25,15 @@ namespace DraroVo
         }
         public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
         {
+            timer?.Dispose();
             timer = new Timer((_) => HandleTimerCallback(_), 0, 0, 900000);
             return base.OnStartCommand(intent, flags, startId);
+        }
+        public override void OnDestroy()
+        {
+            timer?.Dispose();
+            timer = null;
+            base.OnDestroy();
         }
         void HandleTimerCallback(object state)
         {
