@@ -29,6 +29,7 @@ namespace DraroVo
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            ToogleChecked = "Schematic";
             SetContentView(Resource.Layout.ActivitySonoAndImage);
 
             seekbarSono = FindViewById<SeekBar>(Resource.Id.seekbarSono);
