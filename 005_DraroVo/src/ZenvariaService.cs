@@ -287,8 +287,14 @@ namespace DraroVo
                     AnswerVoiceActivity.ChatIsbusy = false;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex, new Dictionary<string, string>
+                {
+                    { "Service", "ZenvariaService" },
+                    { "Method", "HandleTimerCallback" }
+                });
+                Android.Util.Log.Error("ZenvariaService", ex.ToString());
                 AnswerVoiceActivity.ChatIsbusy = false;
             }
         }
