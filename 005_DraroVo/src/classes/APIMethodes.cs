@@ -939,8 +939,8 @@ namespace DraroVo.classes
                             string path = Android.App.Application.Context.FilesDir.AbsolutePath;
                             // The image is downloaded only when the link differs from the stored
                             // one. A failed download keeps code "1" but still lets the other
-                            // fields update. The new AvatarLink is not copied into PInfo in the
-                            // steps below.
+                            // fields update. The new AvatarLink is copied into PInfo only when the
+                            // download succeeds.
                             if (MainActivity.PInfo.AvatarLink != p.AvatarLink)
                             {
                                 try
@@ -950,6 +950,7 @@ namespace DraroVo.classes
 
                                         GM.SaveImageInPath(bmp, path, "ZenvariaProfileImage", Bitmap.CompressFormat.Jpeg);
                                         code = "2";//update in profile image
+                                        MainActivity.PInfo.AvatarLink = p.AvatarLink;
                                     }
                                 }
                                 catch
@@ -1604,7 +1605,7 @@ namespace DraroVo.classes
         /// Signs in by username or mobile. The reply "#1" means blocked and "#2" invalid, and
         /// replies starting "1#", "2#" or "3#" are returned whole for the caller to split.
         /// Otherwise the reply is the same JSON bundle ActivateLogin handles, and success returns
-        /// "4". StartActionDate is not copied into the new profile here.
+        /// "4". StartActionDate is copied into the new profile as well.
         /// </summary>
         public string LoginAndroid(string Username, string Password, string AndroidId)
         {
@@ -1679,7 +1680,7 @@ namespace DraroVo.classes
                             RegularMenstrual = personalInfo.RegularMenstrual, SerialNumber = personalInfo.SerialNumber, Status = personalInfo.Status,
                             UserName = personalInfo.UserName, WantBaby = personalInfo.WantBaby, Acces = personalInfo.Acces,
                             UserCredit = personalInfo.UserCredit, EarnMoney = personalInfo.EarnMoney, InviteCount = personalInfo.InviteCount,
-                            LMP = LMP, ZenvariaCalendarBackupDate = DateTime.Now
+                            StartActionDate = personalInfo.StartActionDate, LMP = LMP, ZenvariaCalendarBackupDate = DateTime.Now
                         };
                         personalinfo1.ActivationCode = GeneralMethods.GenerateActivationCode(GeneralMethods.ConvertStringToNum(AndroidId), GeneralMethods.ConvertStringToNum(personalinfo1.SerialNumber));
 
@@ -3025,7 +3026,8 @@ namespace DraroVo.classes
                     if (AddQuestionNotification(QI))
                     {
                         Question q = null;
-                        var d = GetQuestionById(QI);
+                        Dictionary<string, object> d = null;
+                        try { d = GetQuestionById(QI); } catch { }
                         if (d != null && d.ContainsKey("Question"))
                             q = JsonConvert.DeserializeObject<Question>(d["Question"].ToString());
                         if (q == null)
