@@ -669,8 +669,10 @@ namespace DraroVo.classes
                 MethodeTools(holder.ImgInside, ref holder.jobInside, true);
 
 
+                seekbar.StopTrackingTouch -= Seekbar_StopTrackingTouch;
                 seekbar.StopTrackingTouch += Seekbar_StopTrackingTouch;
                 seekbar.Tag = position;
+                seekbar.StartTrackingTouch -= Seekbar_StartTrackingTouch;
                 seekbar.StartTrackingTouch += Seekbar_StartTrackingTouch;
 
                 LinMaintxtmessage.Visibility = ViewStates.Gone;
@@ -816,7 +818,11 @@ namespace DraroVo.classes
 
         private void Seekbar_StopTrackingTouch(object sender, SeekBar.StopTrackingTouchEventArgs e)
         {
-            _player.SeekTo(e.SeekBar.Progress);
+            int seekPos = int.Parse(e.SeekBar.Tag.ToString());
+            if (seekPos == PlayPosition)
+                _player.SeekTo(e.SeekBar.Progress);
+            else if (this[seekPos] != null)
+                this[seekPos].SeekBarValue = e.SeekBar.Progress;
             stopProgress = false;
         }
 
@@ -845,14 +851,18 @@ namespace DraroVo.classes
 
                     string address = GeneralMethods.ZenvariaCDN + "/voices/" + Dic[0] + "/" + int.Parse(Dic[1]) + "/" + bodySplit[1] + ".m4a";
 
-                    if (!GM.DownloadFile(address, Fold, bodySplit[1] + ".m4a"))
+                    bool downloaded = GM.DownloadFile(address, Fold, bodySplit[1] + ".m4a");
+                    if (!downloaded)
                     {
                         string second = address.Substring(0, address.Length - 3) + "mp3";
-                        if (GM.DownloadFile(second, Fold, bodySplit[1] + ".m4a"))
-                        {
-                            context.RunOnUiThread(() => { NotifyDataSetChanged(); });
-                        }
+                        downloaded = GM.DownloadFile(second, Fold, bodySplit[1] + ".m4a");
                     }
+                    context.RunOnUiThread(() =>
+                    {
+                        if (!downloaded)
+                            item.VoiceStatus = 0;
+                        NotifyDataSetChanged();
+                    });
                 });
 
 
@@ -882,6 +892,11 @@ namespace DraroVo.classes
                     }
 
                     int result = StartPlayer(FilePath, item.SeekBarValue);
+                    if (result <= 0)
+                    {
+                        NotifyDataSetChanged();
+                        return;
+                    }
                     item.SeekBarMax = result;
                     PlayPosition = position;
                     item.VoiceStatus = 3;
@@ -1217,6 +1232,7 @@ namespace DraroVo.classes
         private void LikeMethode(View V)
         {
             MediaPlayer thesong = MediaPlayer.Create(context, Resource.Raw.like);
+            thesong.Completion += (s, a) => { try { thesong.Release(); } catch { } };
 
             ImageView icon = (V as ImageView);
             int position = (int)(icon).Tag;
@@ -1235,6 +1251,8 @@ namespace DraroVo.classes
                         {
                             this[position].Liked = false;
                             this[position].LikeCount--;
+                            NotifyDataSetChanged();
+                            db.InserToTable<Answer>(this[position], "ZenvariaData.db");
                         }
                     });
                 });
@@ -1247,6 +1265,7 @@ namespace DraroVo.classes
             else
             {
                 thesong.Stop();
+                thesong.Release();
                 icon.SetImageResource(Resource.Drawable.notlike);
                 this[position].Liked = false;
                 bool Done;
@@ -1265,6 +1284,8 @@ namespace DraroVo.classes
                             {
                                 this[position].Liked = true;
                                 this[position].LikeCount++;
+                                NotifyDataSetChanged();
+                                db.InserToTable<Answer>(this[position], "ZenvariaData.db");
                             }
                         });
                     });
@@ -1357,12 +1378,12 @@ namespace DraroVo.classes
                 {
                     _player.Start();
                 }
-                else if (_player.IsPlaying)
-                {
-                    _player.Stop();
-                }
                 else
                 {
+                    if (_player.IsPlaying)
+                    {
+                        _player.Stop();
+                    }
                     if (File.Exists(FilePath))
                     {
                         if (_player != null)
@@ -1388,6 +1409,8 @@ namespace DraroVo.classes
                         catch (System.Exception ex)
                         {
                             var m = ex.Message;
+                            Log.Error("SimpleAudioPlayer", "Playback error: " + ex.Message);
+                            return 0;
                         }
                     }
                     else
