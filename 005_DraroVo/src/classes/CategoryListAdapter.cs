@@ -85,7 +85,7 @@ namespace DraroVo.classes
             {
                 var position = int.Parse(((sender as CheckBox).Tag).ToString());
                 listitem = this[position];
-                if (LasetChecked != null)
+                if (LasetChecked != null && LasetChecked != sender)
                 {
                     LasetChecked.Checked = false;
                 }
