@@ -35,6 +35,7 @@ namespace DraroVo.classes
             var styledAttributes = context.Theme.ObtainStyledAttributes(attrs, Resource.Styleable.ChildCell, 0, 0);
             ChildName = styledAttributes.GetString(Resource.Styleable.ChildCell_ChildName);
             UrlSrc = styledAttributes.GetString(Resource.Styleable.ChildCell_UrlSrc);
+            styledAttributes.Recycle();
         }
 
         public ChildCell(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
