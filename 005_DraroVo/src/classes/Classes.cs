@@ -422,6 +422,7 @@ namespace DraroVo.classes
         LinearLayout LinearKeywords;
         View V;
         private StickerLoaderAdapter adapter;
+        private bool destroyed;
 
         public DialogStickers(Activity cx, StickersCategory stickercat, List<Sticker[]> liststickers)
         {
@@ -441,8 +442,17 @@ namespace DraroVo.classes
 
             ThreadPool.QueueUserWorkItem((state) =>
             {
-                adapter = new StickerLoaderAdapter(CX, this, folderpath, StickerCat, liststickers);
-                CX.RunOnUiThread(() => listview1.Adapter = adapter);
+                var newAdapter = new StickerLoaderAdapter(CX, this, folderpath, StickerCat, liststickers);
+                CX.RunOnUiThread(() =>
+                {
+                    if (destroyed)
+                    {
+                        newAdapter.Dispose();
+                        return;
+                    }
+                    adapter = newAdapter;
+                    listview1.Adapter = adapter;
+                });
             });
 
             var btnDownload = V.FindViewById<Button>(Resource.Id.btnDownload);
@@ -486,22 +496,30 @@ namespace DraroVo.classes
                                 db.InserToTable(list[i], "ZenvariaData.db");
                             }
                         }
-                        if (errorcount < 5)
-                        {
-                            StickerCat.Status = "Downloaded";
-                            db.InserToTable(StickerCat, "ZenvariaData.db");
-                        }
+                    }
+                    if (errorcount < 5)
+                    {
+                        StickerCat.Status = "Downloaded";
+                        db.InserToTable(StickerCat, "ZenvariaData.db");
                     }
                     CX.RunOnUiThread(() =>
                     {
                         alert.Dismiss();
-                        GM.CustomToast(CX, "استیکرها با موفقیت از سرور اوما بارگذاری شد");
+                        if (errorcount >= 5)
+                        {
+                            GM.CustomToast(CX, "دانلود برخی از استیکرها ناموفق بود، دوباره تلاش کنید");
+                        }
+                        else
+                        {
+                            GM.CustomToast(CX, "استیکرها با موفقیت از سرور اوما بارگذاری شد");
+                        }
 
                         if (CX is ImageEditorActivity)
                         {
                             (CX as ImageEditorActivity).UpdateToolbarSticker();
                         }
-                        Dismiss();
+                        if (errorcount < 5)
+                            Dismiss();
                     });
                 });
             }
@@ -524,7 +542,8 @@ namespace DraroVo.classes
         public override void OnDestroy()
         {
             base.OnDestroy();
-            adapter.Dispose();
+            destroyed = true;
+            adapter?.Dispose();
         }
     }
 }
