@@ -59,7 +59,9 @@ namespace DraroVo.classes
 
             if (!string.IsNullOrEmpty(item.Avatar))
             {
-                view.FindViewById<ImageView>(Resource.Id._roundedImg).SetImageBitmap(GM.GetImageBitmapFromUrl(GeneralMethods.ZenvariaCDN + "/img/?w=45&h=45&path=" + item.Avatar.Substring(9, item.Avatar.Length - 9)));
+                ImageService.Instance.LoadUrl(GeneralMethods.ZenvariaCDN + "/img/?w=45&h=45&path=" + item.Avatar.Substring(9, item.Avatar.Length - 9))
+                                .ErrorPlaceholder("ProfileIcon4", FFImageLoading.Work.ImageSource.CompiledResource)
+                                .IntoAsync(view.FindViewById<ImageView>(Resource.Id._roundedImg));
 
             }
             else
