@@ -14,6 +14,7 @@ namespace DraroVo.classes
         private ImageButton btnExpand;
         private bool expanded = false;
         private int maxLines = 3;
+        private ValueAnimator currentAnimator;
 
         public ExpandableTextView(Context context) : base(context) { Init(context, null); }
         public ExpandableTextView(Context context, IAttributeSet attrs) : base(context, attrs) { Init(context, attrs); }
@@ -77,6 +78,7 @@ namespace DraroVo.classes
 
         private void AnimateLines(int startLines, int endLines)
         {
+            currentAnimator?.Cancel();
             int lineDifference = Math.Abs(endLines - startLines);
             if (lineDifference == 0) return;
 
@@ -89,6 +91,7 @@ namespace DraroVo.classes
             totalDuration = Math.Max(minDuration, Math.Min(totalDuration, maxDuration));
 
             var animator = ValueAnimator.OfInt(startLines, endLines);
+            currentAnimator = animator;
             animator.SetDuration(totalDuration);
             animator.Update += (s, e) =>
             {
