@@ -9,7 +9,11 @@ namespace DraroVo.classes
     {
         public override void OnReceive(Context context, Intent intent)
         {
-            AppCompatActivity activity = Android.App.Application.Context as AppCompatActivity;
+            AppCompatActivity activity = context as AppCompatActivity;
+            if (activity == null)
+            {
+                return;
+            }
             FragmentTransaction ft = activity.FragmentManager.BeginTransaction();
             Fragment prev = activity.FragmentManager.FindFragmentByTag("dialog");
 
