@@ -70,9 +70,10 @@ namespace DraroVo.classes
                         shouldShowWarning = true;
                     }
 
-                    if (shouldShowWarning)
+                    var activity = (Activity)Activity;
+                    if (shouldShowWarning && activity != null)
                     {
-                        ((Activity)Activity).RunOnUiThread(() =>
+                        activity.RunOnUiThread(() =>
                         {
                             try
                             {
@@ -607,7 +608,7 @@ namespace DraroVo.classes
                     }
                     else
                     {
-                        tvHeight.Text = "86.2 تا 87.3 سانتیمتر";
+                        tvHeight.Text = "76.2 تا 87.3 سانتیمتر";
                         tvWeight.Text = "8.3 تا 13.3 کیلوگرم";
                     }
                     break;
@@ -763,11 +764,13 @@ namespace DraroVo.classes
 
                 if (string.IsNullOrEmpty(path))
                 {
-                    Stream stream = Activity.ContentResolver.OpenInputStream(data.Data);
-
-                    BitmapFactory.Options BitmapOption = new BitmapFactory.Options();
-                    BitmapOption.InScaled = false;
-                    Bitmap bmp = BitmapFactory.DecodeStream(stream, null, BitmapOption);
+                    Bitmap bmp;
+                    using (Stream stream = Activity.ContentResolver.OpenInputStream(data.Data))
+                    {
+                        BitmapFactory.Options BitmapOption = new BitmapFactory.Options();
+                        BitmapOption.InScaled = false;
+                        bmp = BitmapFactory.DecodeStream(stream, null, BitmapOption);
+                    }
                     var FolderPath = Android.App.Application.Context.FilesDir.AbsolutePath;
                     var TempImagePath = System.IO.Path.Combine(FolderPath, "imgedittemp.png");
 
@@ -814,7 +817,11 @@ namespace DraroVo.classes
         public void Refresh()
         {
             UpdateLastChildInfo();
-            seekbar.Progress = GetSeekProgress();
+            var progress = GetSeekProgress();
+            if (seekbar.Progress == progress)
+                Seekbar_ProgressChanged(seekbar, new SeekBar.ProgressChangedEventArgs(seekbar, progress, false));
+            else
+                seekbar.Progress = progress;
             Parentingchanged = false;
         }
 
