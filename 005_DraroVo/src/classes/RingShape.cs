@@ -54,7 +54,7 @@ namespace DraroVo.classes
                     if (MainActivity.PInfo.MenstrualLength == null)
                         MainActivity.PInfo.RegularMenstrual = null;
                 }
-                else if (MainActivity.PInfo.MenstrualMin == null && MainActivity.PInfo.MenstrualMax == null)
+                else if (MainActivity.PInfo.MenstrualMin == null || MainActivity.PInfo.MenstrualMax == null)
                     MainActivity.PInfo.RegularMenstrual = null;
 
 
