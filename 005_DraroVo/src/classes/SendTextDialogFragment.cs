@@ -56,6 +56,16 @@ namespace DraroVo.classes
             dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
             return dialog;
         }
+        public override void OnAttach(Context context)
+        {
+            base.OnAttach(context);
+            CX = context as Activity;
+        }
+        public override void OnDetach()
+        {
+            base.OnDetach();
+            CX = null;
+        }
         public override void OnResume()
         {
             base.OnResume();
@@ -111,7 +121,7 @@ namespace DraroVo.classes
                                     result = APIMethodes.shared.EditAboutMe(etText.Text);
                                 }
 
-                                CX.RunOnUiThread(() =>
+                                CX?.RunOnUiThread(() =>
                                 {
                                     if (result > 0)
                                     {
@@ -134,7 +144,7 @@ namespace DraroVo.classes
                             }
                             catch
                             {
-                                CX.RunOnUiThread(() =>
+                                CX?.RunOnUiThread(() =>
                                 {
                                     button.Enabled = true;
                                     button.Text = "ثبت";
@@ -160,7 +170,7 @@ namespace DraroVo.classes
                             {
                                 int result = APIMethodes.shared.PostComment(etText.Text, ParentId, PostId);
 
-                                CX.RunOnUiThread(() =>
+                                CX?.RunOnUiThread(() =>
                                 {
                                     if (result > 0)
                                     {
@@ -185,7 +195,7 @@ namespace DraroVo.classes
                             }
                             catch
                             {
-                                CX.RunOnUiThread(() =>
+                                CX?.RunOnUiThread(() =>
                                 {
                                     button.Enabled = true;
                                     button.Text = "ارسال";
