@@ -102,12 +102,13 @@ namespace DraroVo.classes
 
                 row.Tag = holder;
             }
-            if (BitmapList.Count() == position && Category.Status == "Downloaded")
+            while (BitmapList.Count() <= position && Category.Status == "Downloaded")
             {
-                Bitmap[] btm = new Bitmap[StickerList[position].Count()];
-                for (int i = 0; i < StickerList[position].Count(); i++)
+                int rowIndex = BitmapList.Count();
+                Bitmap[] btm = new Bitmap[StickerList[rowIndex].Count()];
+                for (int i = 0; i < StickerList[rowIndex].Count(); i++)
                 {
-                    btm[i] = GM.GetImageBitmapFromPathForSticker(LocalFolderPath + StickerList[position][i].Name + ".png");
+                    btm[i] = GM.GetImageBitmapFromPathForSticker(LocalFolderPath + StickerList[rowIndex][i].Name + ".png");
                 }
                 BitmapList.Add(btm);
             }
