@@ -77,6 +77,10 @@ namespace DraroVo.classes
             }
 
 
+            while (BitmapList.Count() < position)
+            {
+                BitmapList.Add(LoadRowBitmaps(BitmapList.Count()));
+            }
             if (BitmapList.Count() == position)
             {
                 if (StickerList[position].Count() == 4)
@@ -101,6 +105,10 @@ namespace DraroVo.classes
                 if (StickerList[position].Count() == 1)
                 {
                     BitmapList.Add(new Bitmap[] { GM.GetImageBitmapFromPathForSticker(LocalFolderPath + StickerList[position][0].CategoryId + "/" + StickerList[position][0].Name + ".png") });
+                }
+                if (BitmapList.Count() == position)
+                {
+                    BitmapList.Add(LoadRowBitmaps(position));
                 }
             }
             if (StickerList[position].Count() > 0)
@@ -262,6 +270,11 @@ namespace DraroVo.classes
             param.SetMargins(10, 10, 10, 10);
             ((LinearLayout)imgPreClicked.Parent).LayoutParameters = param;
             ((LinearLayout)imgPreClicked.Parent).Alpha = 1f;
+        }
+
+        private Bitmap[] LoadRowBitmaps(int row)
+        {
+            return StickerList[row].Select(s => GM.GetImageBitmapFromPathForSticker(LocalFolderPath + s.CategoryId + "/" + s.Name + ".png")).ToArray();
         }
 
         public override int Count
