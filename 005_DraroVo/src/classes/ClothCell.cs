@@ -44,6 +44,7 @@ namespace DraroVo.classes
             TypedArray a = context.Theme.ObtainStyledAttributes(attrs, Resource.Styleable.ClothCell, 0, 0);
             ClothName = a.GetString(Resource.Styleable.ClothCell_ClothName);
             UrlSrc = a.GetString(Resource.Styleable.ClothCell_UrlSrc);
+            a.Recycle();
         }
         public ClothCell(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
         {
