@@ -117,6 +117,9 @@ namespace DraroVo.Tests
 			string serial = Account (user, mobile, "pass123", AndroidId);
 			Assert.Equal ("1", Post (("Action", "BackupUserLocalData"), ("SerialNumber", serial), ("AndroidId", AndroidId),
 				("Data", "{\"Periods\":[{\"id\":2,\"StartDate\":\"2024-02-01T00:00:00\"},{\"id\":1,\"StartDate\":\"2024-01-01T00:00:00\"}],\"Menstruals\":[],\"ChildMeasurements\":[]}")));
+			var id = (int) JObject.Parse (Post (("Action", "LoginByUsernameMobileRevise"), ("Username", user), ("Password", "pass123"), ("AndroidId", AndroidId))) ["Info"] ["ID"];
+			Assert.StartsWith ("\"", Post (("Action", "SetPersonalInfo"), ("SerialNumber", serial), ("AndroidId", AndroidId),
+				("PersonalInfoString", "{\"ID\":" + id + ",\"StartActionDate\":\"2024-03-01T00:00:00\"}")));
 
 			Login (mobile, "pass123");
 
@@ -125,6 +128,7 @@ namespace DraroVo.Tests
 			var p = Stored ();
 			Assert.Equal ((user, serial, "pass123"), (p.UserName, p.SerialNumber, p.Password));
 			Assert.Equal (new DateTime (2024, 2, 1), p.LMP);
+			Assert.Equal (new DateTime (2024, 3, 1), p.StartActionDate);  // kept, so the next profile upload does not clear it
 			Assert.Equal (2, new Database ().GetTableData<Period> (Database.dbName).Count ());
 			Assert.Equal (user, MainActivity.PInfo.UserName);
 		}

@@ -186,6 +186,21 @@ namespace DraroVo.Tests
 			Assert.Empty (ActivityThread.Errors);
 		}
 
+		[Fact]
+		public void ANewbornGirlsCardShowsHerFirstWeekAndMonthNineteenAsMonthByMonthDoes ()
+		{
+			SignIn ();
+			ServerChild ("نیلا", 3, boy: false);
+			Launch ();
+			// Progress 0 is the seekbar's own value: the card fills its ranges all the same.
+			Until (() => Text (Resource.Id.tvHeight) == "۴۵.۶ تا ۵۲.۷ سانتیمتر");
+			ActivityThread.Run (() => View<SeekBar> (Resource.Id.seekBar1).Drag (25));
+			Assert.Equal ("۷۶.۲ تا ۸۷.۳ سانتیمتر", Text (Resource.Id.tvHeight));
+			Tap (Resource.Id.LinearChild);
+			Assert.IsType<ChildMonthByMonthActivity> (ActivityThread.Current);
+			Assert.Equal ("76.2 تا 87.3 سانتیمتر", Text (Resource.Id.tvHeight));
+		}
+
 		// ---- J61 month by month ----
 
 		[Fact]
