@@ -1,5 +1,5 @@
 /*
- * The members of the Java Transition that the first file names but does not hold: the constructor
+ * The members of the Java Transition that Transition.cs names but does not hold: the constructor
  * from two rects of one aspect ratio, a duration and an interpolator, and the rect reached after a
  * given time.
  */

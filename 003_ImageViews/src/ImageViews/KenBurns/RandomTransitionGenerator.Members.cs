@@ -1,6 +1,7 @@
 /*
- * The members of the Java RandomTransitionGenerator that the first file names but does not hold:
- * the constructor from a duration and an interpolator, the next transition, and the two setters.
+ * The members of the Java RandomTransitionGenerator that RandomTransitionGenerator.cs names but
+ * does not hold: the constructor from a duration and an interpolator, the next transition, and the
+ * two setters.
  */
 using System;
 using Android.Graphics;
