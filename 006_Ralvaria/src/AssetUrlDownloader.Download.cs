@@ -1,4 +1,4 @@
-// The members of AssetUrlDownloader that the first commit lacks (its other part is in Java/Interop/UrlImageViewHelper.cs):
+// The members of AssetUrlDownloader that the first commit lacks (its other part is in AssetUrlDownloader.cs):
 // canDownloadUrl and download, which call the Java object.
 using System;
 
