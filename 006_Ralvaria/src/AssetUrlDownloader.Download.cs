@@ -1,5 +1,5 @@
-// The members of AssetUrlDownloader that the first commit lacks (its other part is in AssetUrlDownloader.cs):
-// canDownloadUrl and download, which call the Java object.
+// The members of AssetUrlDownloader that AssetUrlDownloader.cs does not hold: canDownloadUrl and download,
+// which call the Java object.
 using System;
 
 using Android.Runtime;

@@ -1,5 +1,5 @@
-// The members of ContactContentUrlDownloader that the first commit lacks (its other part is in ContactContentUrlDownloader.cs):
-// canDownloadUrl and download, which call the Java object.
+// The members of ContactContentUrlDownloader that ContactContentUrlDownloader.cs does not hold: canDownloadUrl and download,
+// which call the Java object.
 using System;
 
 using Android.Runtime;

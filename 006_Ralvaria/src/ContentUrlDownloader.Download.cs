@@ -1,5 +1,5 @@
-// The members of ContentUrlDownloader that the first commit lacks (its other part is in ContentUrlDownloader.cs):
-// canDownloadUrl and download, which call the Java object.
+// The members of ContentUrlDownloader that ContentUrlDownloader.cs does not hold: canDownloadUrl and download,
+// which call the Java object.
 using System;
 
 using Android.Runtime;

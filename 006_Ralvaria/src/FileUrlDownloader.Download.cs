@@ -1,5 +1,5 @@
-// The members of FileUrlDownloader that the first commit lacks (its other part is in FileUrlDownloader.cs):
-// canDownloadUrl and download, which call the Java object.
+// The members of FileUrlDownloader that FileUrlDownloader.cs does not hold: canDownloadUrl and download,
+// which call the Java object.
 using System;
 
 using Android.Runtime;

@@ -1,5 +1,5 @@
-// The members of HttpUrlDownloader that the first commit lacks (its other part is in UrlImageViewHelper.cs):
-// canDownloadUrl and download, which call the Java object.
+// The members of HttpUrlDownloader that HttpUrlDownloader.cs does not hold: canDownloadUrl and download,
+// which call the Java object.
 using System;
 
 using Android.Runtime;

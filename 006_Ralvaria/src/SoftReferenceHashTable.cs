@@ -1,5 +1,4 @@
-// Binding of com/elvavan/urlimageviewhelper/SoftReferenceHashTable, the base of DrawableCache (missing
-// from the first commit).
+// Binding of com/elvavan/urlimageviewhelper/SoftReferenceHashTable, the base of DrawableCache.
 using System;
 
 using Android.Runtime;

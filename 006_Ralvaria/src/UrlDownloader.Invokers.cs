@@ -1,5 +1,5 @@
 // The members of the invokers IUrlDownloaderUrlDownloaderCallbackInvoker and IUrlDownloaderInvoker
-// (their other parts are in UrlDownloader.cs) that the first commit lacks: they call the Java object.
+// that UrlDownloader.cs does not hold: they call the Java object.
 using System;
 
 using Android.Runtime;

@@ -1,5 +1,5 @@
-// Records of the app's SQLite tables and JSON replies that no file of the first commit defines,
-// the app's enums, and a type for each project namespace that files import but nothing defined.
+// Records of the app's SQLite tables and JSON replies that the other files use, the app's enums,
+// and a type for each project namespace that files import but nothing else defines.
 using System;
 using SQLite;
 
