@@ -1,4 +1,4 @@
-// Jobs J11-J20: entrance, sign-in with each reply of the
+// Entrance, sign-in with each reply of the
 // server, the password eye and links, password recovery, registration and the activation code, each
 // walked through the screens as the device drives them.
 using System;
@@ -93,7 +93,7 @@ namespace DraroVo.Tests
 			=> Until (() => ActivityThread.Stack.Where (a => !a.IsFinishing).Select (a => a.GetType ())
 				.SequenceEqual (new [] { MainActivity.PInfo?.Status == null ? typeof (InfoActivity) : typeof (MainActivity) }));
 
-		// ---- J11 entrance ----
+		// ---- entrance ----
 
 		[Fact]
 		public void EntranceLeadsToLoginAndRegistration ()
@@ -108,7 +108,7 @@ namespace DraroVo.Tests
 			Assert.Empty (ActivityThread.Errors);
 		}
 
-		// ---- J12, J13 sign-in ----
+		// ---- sign-in ----
 
 		[Fact]
 		public void LoginOnItsDeviceStoresTheBundleAndOpensTheHub ()
@@ -192,7 +192,7 @@ namespace DraroVo.Tests
 			AssertHubAlone ();
 		}
 
-		// ---- J14 password eye and links ----
+		// ---- password eye and links ----
 
 		[Fact]
 		public void PasswordEyeShowsAndMasksAndLinksLead ()
@@ -221,7 +221,7 @@ namespace DraroVo.Tests
 			Assert.Equal ("sara1", Text (Resource.Id.username));
 		}
 
-		// ---- J15-J17 password recovery ----
+		// ---- password recovery ----
 
 		static void OpenRecovery ()
 		{
@@ -324,7 +324,7 @@ namespace DraroVo.Tests
 			Assert.Equal ((ViewStates.Gone, ViewStates.Visible), (Shown (Resource.Id.etCode), Shown (Resource.Id.etUsername)));
 		}
 
-		// ---- J18 registration ----
+		// ---- registration ----
 
 		[Fact]
 		public void RegistrationSendsACodeAndOpensTheCodeScreen ()
@@ -394,7 +394,7 @@ namespace DraroVo.Tests
 			Assert.Equal (1, Codes (mobile));
 		}
 
-		// ---- J19 activation code ----
+		// ---- activation code ----
 
 		[Fact]
 		public void RegistrationCodeStoresTheProfileAndOpensTheHub ()
@@ -435,7 +435,7 @@ namespace DraroVo.Tests
 			Assert.Null (Stored ());
 		}
 
-		// ---- J20 start's routing ----
+		// ---- start's routing ----
 
 		[Fact]
 		public void AfterRegistrationTheNextStartOpensTheHub ()

@@ -1,4 +1,4 @@
-// Jobs J133-J140: the polling service, the start at boot, the pushes, the
+// The polling service, the start at boot, the pushes, the
 // notification channels and what a notification opens, the push token and the local stores. The
 // server's side (a followed question and its answers, the public messages it seeds) is made through
 // its form actions; a notification is opened as the host does, by sending its content intent.
@@ -112,7 +112,7 @@ namespace DraroVo.Tests
 		static PersonalInfo Stored () => new Database ().GetTableData<PersonalInfo> (Database.dbName).Single ();
 		static NotificationChannel Channel (string id) => ((NotificationManager) Application.Context.GetSystemService (Context.NotificationService)).GetNotificationChannel (id);
 
-		// ---- J133 the polling service ----
+		// ---- the polling service ----
 
 		[Fact]
 		public void ServiceBringsNewAnswersOfFollowedQuestionsIntoANotificationThatOpensTheQuestions ()
@@ -155,7 +155,7 @@ namespace DraroVo.Tests
 			Assert.Contains (MessageTitle (newest), View<TextView> (Resource.Id.publicmessage_title).Text);
 		}
 
-		// ---- J134 boot ----
+		// ---- boot ----
 
 		[Fact]
 		public void BootStartsTheServiceUnlessTheLegacyServiceIsOff ()
@@ -178,7 +178,7 @@ namespace DraroVo.Tests
 			Assert.Equal (NewestMessage, Stored ().LastSeenPublicMessageId);
 		}
 
-		// ---- J135 question push ----
+		// ---- question push ----
 
 		[Fact]
 		public void QuestionPushSyncsTheAnswersAndShowsItsNotificationSilencedOrPendingAsTheCaseIs ()
@@ -207,7 +207,7 @@ namespace DraroVo.Tests
 			Assert.Contains (new Database ().GetTableData<Answer> (Database.dbName), a => a.Body == "با پماد");
 		}
 
-		// ---- J136 public-message push ----
+		// ---- public-message push ----
 
 		[Fact]
 		public void PublicMessagePushShowsTheNewMessageElseKeepsTheSyncPendingAndOpensTheHub ()
@@ -228,7 +228,7 @@ namespace DraroVo.Tests
 			Assert.IsType<MainActivity> (Open (fallback));
 		}
 
-		// ---- J137 other pushes ----
+		// ---- other pushes ----
 
 		[Fact]
 		public void OtherPushesOpenTheHubOrTheirTargetAndAreIgnoredWhenPushesAreOff ()
@@ -247,7 +247,7 @@ namespace DraroVo.Tests
 			Assert.Equal (count, ShownIds ().Length);
 		}
 
-		// ---- J138 channels ----
+		// ---- channels ----
 
 		[Fact]
 		public void PushCreatesTheChannelsAndRecreatesAMismatchedOne ()
@@ -267,7 +267,7 @@ namespace DraroVo.Tests
 			Assert.True (silent.Sound == null && silent.ShouldVibrate () && silent.Importance == NotificationImportance.Max);
 		}
 
-		// ---- J139 push token ----
+		// ---- push token ----
 
 		[Fact]
 		public void HubSendsThePushTokenAndANewTokenReplacesIt ()
@@ -298,7 +298,7 @@ namespace DraroVo.Tests
 			Assert.Equal (("early-token", ""), (Fcm.GetString ("pending_fcm_token", ""), Fcm.GetString ("registered_fcm_token", "")));
 		}
 
-		// ---- J140 local stores ----
+		// ---- local stores ----
 
 		[Fact]
 		public void FirstStartMakesTheStoresAndTheHubCopiesTheContentDatabase ()

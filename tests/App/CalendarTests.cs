@@ -1,4 +1,4 @@
-// Calendar and cycle (jobs J32-J41): the cycle ring on the hub, the calendar it opens, the month
+// Calendar and cycle: the cycle ring on the hub, the calendar it opens, the month
 // pager's cells, the day pane and its dialogs, the colour legend and the calendar backup.
 using System;
 using System.Linq;
@@ -60,7 +60,7 @@ namespace DraroVo.Tests
 			Assert.True (Shown (Resource.Id.llDayDetails));
 		}
 
-		// ---- J32 cycle ring ----
+		// ---- cycle ring ----
 
 		[Fact]
 		public void RingShowsThePhaseAndDrawsTheCycle ()
@@ -94,7 +94,7 @@ namespace DraroVo.Tests
 			User (null);
 			Launch ();
 			Assert.Equal ("تکمیل مشخصات", Text (Resource.Id.tvDays));
-			// J33: the ring opens the calendar with the cycle settings
+			// The ring opens the calendar with the cycle settings
 			Tap (Resource.Id.imgShape);
 			Assert.IsType<CalendarActivity> (ActivityThread.Current);
 			Assert.True (ActivityThread.Current.Intent.GetBooleanExtra ("OpenMenstrualInfo", false));
@@ -111,7 +111,7 @@ namespace DraroVo.Tests
 			Assert.Equal ((true, 30, 5), (p.RegularMenstrual.Value, p.MenstrualLength.Value, p.PeriodLength.Value));
 		}
 
-		// ---- J33 ring → calendar ----
+		// ---- ring → calendar ----
 
 		[Fact]
 		public void RingOpensTheCalendarInFront ()
@@ -131,7 +131,7 @@ namespace DraroVo.Tests
 			Assert.Single (ActivityThread.Stack.OfType<CalendarActivity> ());
 		}
 
-		// ---- J34 month pager ----
+		// ---- month pager ----
 
 		/// <summary>First day of this Persian month.</summary>
 		static DateTime First () { var pc = new System.Globalization.PersianCalendar (); return DateTime.Today.AddDays (1 - pc.GetDayOfMonth (DateTime.Today)); }
@@ -182,7 +182,7 @@ namespace DraroVo.Tests
 			Assert.Contains ("سطح دسترسی اوما بانو", Text (Resource.Id.tvDaySpecial));
 		}
 
-		// ---- J35 select a day ----
+		// ---- select a day ----
 
 		[Fact]
 		public void TappingADayShowsItTwiceExpands ()
@@ -219,7 +219,7 @@ namespace DraroVo.Tests
 			Assert.True (Shown (Resource.Id.llDayDetails));
 		}
 
-		// ---- J36 record a day and periods ----
+		// ---- record a day and periods ----
 
 		[Fact]
 		public void RecordingAPeriodAndTheWeightStoresRows ()
@@ -295,7 +295,7 @@ namespace DraroVo.Tests
 			Assert.False (Cell (DateTime.Today).TempratureIsVisible);
 		}
 
-		// ---- J37-J39 dialogs ----
+		// ---- dialogs ----
 
 		[Fact]
 		public void MoodsUpToThree ()
@@ -353,7 +353,7 @@ namespace DraroVo.Tests
 			Assert.False (Cell (DateTime.Today).DischargeIsVisible);
 		}
 
-		// ---- J40 colour legend ----
+		// ---- colour legend ----
 
 		[Fact]
 		public void ColourLegendAtMostOfTheWidthAndClosed ()
@@ -370,7 +370,7 @@ namespace DraroVo.Tests
 			Assert.False (dialog.IsShowing);
 		}
 
-		// ---- J41 backup ----
+		// ---- backup ----
 
 		[Fact]
 		public void LeavingAfterAChangeBacksUpTheCalendar ()

@@ -1,4 +1,4 @@
-// The question chat's other jobs (J84–J103 not in ChatTests): the private visit, voice, pictures, the bubble menu, background, likes,
+// The question chat's other jobs, those not in ChatTests: the private visit, voice, pictures, the bubble menu, background, likes,
 // profile, stickers, the notification helper and the question calls that no screen makes.
 using System;
 using System.IO;
@@ -36,7 +36,7 @@ namespace DraroVo.Tests
 		static void Touch (Android.Views.MotionEventActions action, float x) => ActivityThread.Run (() =>
 			ActivityThread.Current.FindViewById<Com.Devlomi.RecordViewLib.RecordButton> (Resource.Id.recordButton).OnTouchEvent (Android.Views.MotionEvent.Obtain (0, 0, action, x, 0, 0)));
 
-		// ---- J95 voice ----
+		// ---- voice ----
 
 		[Fact]
 		public void AHeldRecordButtonSendsAVoiceAndAShortPressSendsNothing ()
@@ -53,7 +53,7 @@ namespace DraroVo.Tests
 			Assert.EndsWith ("0:01", (string) Sql ("SELECT Body FROM answers WHERE user_id=$0", me.ID));
 		}
 
-		// ---- J97 pictures ----
+		// ---- pictures ----
 
 		[Fact]
 		public void APickedPictureWithACaptionIsSentToTheChat ()
@@ -73,7 +73,7 @@ namespace DraroVo.Tests
 			Until (() => ActivityThread.Current is AnswerVoiceActivity);
 		}
 
-		// ---- J98 the bubble menu ----
+		// ---- the bubble menu ----
 
 		static void Menu (string bubble, int item)
 		{
@@ -111,7 +111,7 @@ namespace DraroVo.Tests
 			Until (() => !Messages ().Contains ("پیام دوم"));
 		}
 
-		// ---- J89 chat background ----
+		// ---- chat background ----
 
 		[Fact]
 		public void AChosenWallpaperBecomesTheChatBackgroundAndTheButtonThenOpensIt ()
@@ -136,7 +136,7 @@ namespace DraroVo.Tests
 			Until (() => ActivityThread.Current is SetBackgroundActivity);
 		}
 
-		// ---- J99 who liked ----
+		// ---- who liked ----
 
 		[Fact]
 		public void WhoLikedAnAnswerIsListedInADialogThatCloses ()
@@ -158,7 +158,7 @@ namespace DraroVo.Tests
 			Until (() => ActivityThread.TopDialog == null);
 		}
 
-		// ---- J102 the questioner's profile ----
+		// ---- the questioner's profile ----
 
 		[Fact]
 		public void TheQuestionersPhotoOpensHerProfile ()
@@ -178,7 +178,7 @@ namespace DraroVo.Tests
 			Until (() => Text (Resource.Id.tvProfileVisitUsername) == asker.UserName);
 		}
 
-		// ---- J94 stickers ----
+		// ---- stickers ----
 
 		[Fact]
 		public void ADownloadedStickerIsSentWithADoubleTap ()
@@ -208,7 +208,7 @@ namespace DraroVo.Tests
 			Assert.Equal (1 + 4, View<LinearLayout> (Resource.Id.linearstickerCat).ChildCount);
 		}
 
-		// ---- J84 the private visit ----
+		// ---- the private visit ----
 
 		[Fact]
 		public void APrivateVisitBeyondTheCreditOpensTheCreditPageOnTickingAndOnSending ()
@@ -235,7 +235,7 @@ namespace DraroVo.Tests
 			Until (() => ActivityThread.Current is AskingPrivateActivity);
 		}
 
-		// ---- J103 the question calls that no screen makes ----
+		// ---- the question calls that no screen makes ----
 
 		[Fact]
 		public void TheQuestionCallsWithoutAScreenReadAndSetTheQuestion ()
@@ -257,7 +257,7 @@ namespace DraroVo.Tests
 			Assert.True (api.SetQuestionNotificationSound (qid, false));
 		}
 
-		// ---- J88 notification permission ----
+		// ---- notification permission ----
 
 		[Fact]
 		public void TheNotificationHelperAsksForThePermissionThenTheBatteryThenSaysAllIsAllowed ()

@@ -1,4 +1,4 @@
-// Questions and the question chat (jobs J77–J103), driven through QuestionsActivity and the chat screen against the server.
+// Questions and the question chat, driven through QuestionsActivity and the chat screen against the server.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,7 +14,7 @@ namespace DraroVo.Tests
 	{
 		public ChatTests (ServerFixture server) : base (server) { }
 
-		// ---- J83 asking ----
+		// ---- asking ----
 
 		[Fact]
 		public void UnpaidAskingLeadsToTheBlockPageAndSearchingToADialog ()
@@ -48,7 +48,7 @@ namespace DraroVo.Tests
 			Assert.Equal (3L, Sql ("SELECT COUNT(*) FROM questions WHERE user_id=$0 AND Type='medical'", me.ID));
 		}
 
-		// ---- J77–J79 lists, J90/J91 opening the chat, J93 sending text ----
+		// ---- lists, opening the chat, sending text ----
 
 		[Fact]
 		public void ListsShowLatestAndMineAndARowOpensItsChatWhereTextIsSent ()
@@ -73,7 +73,7 @@ namespace DraroVo.Tests
 			Until (() => (long) Sql ("SELECT COUNT(*) FROM answers WHERE user_id=$0 AND Body='سلام، ممنون'", me.ID) == 1);
 		}
 
-		// ---- J96 another user's voice, J99 likes ----
+		// ---- another user's voice, likes ----
 
 		[Fact]
 		public void AnotherUsersVoiceDownloadsOnPlayAndTheirAnswerIsLiked ()
@@ -96,7 +96,7 @@ namespace DraroVo.Tests
 			Until (() => (long) Sql ("SELECT COUNT(*) FROM answer_likes WHERE user_id=$0", me.ID) == 1);
 		}
 
-		// ---- J82 search, J100 following, J81 followed questions ----
+		// ---- search, following, followed questions ----
 
 		[Fact]
 		public void SearchFindsByKeyword ()
@@ -137,7 +137,7 @@ namespace DraroVo.Tests
 			Assert.Equal (0L, Sql ("SELECT COUNT(*) FROM follows WHERE user_id=$0", me.ID));
 		}
 
-		// ---- J92 live updates, J98 deleting ----
+		// ---- live updates, deleting ----
 
 		[Fact]
 		public void AnOpenChatShowsAnotherUsersNewAnswerAndDropsItWhenDeleted ()
@@ -156,7 +156,7 @@ namespace DraroVo.Tests
 			Until (() => !Messages ().Contains ("شیر بیشتری بنوشید"));
 		}
 
-		// ---- J86 editing a question ----
+		// ---- editing a question ----
 
 		[Fact]
 		public void TheAskerEditsHerNewQuestionFromItsChatAndTheStoredCopyKeepsItsCategory ()
@@ -180,7 +180,7 @@ namespace DraroVo.Tests
 			Assert.Equal (category, new Database ().GetTableData<Question> (Database.dbName).Single ().Category);
 		}
 
-		// ---- J101 removing from my questions ----
+		// ---- removing from my questions ----
 
 		[Fact]
 		public void TheAskerRemovesHerQuestionFromMyQuestions ()
@@ -204,7 +204,7 @@ namespace DraroVo.Tests
 			Until (() => !Rows ().Contains (title));
 		}
 
-		// ---- J85 keyword chips ----
+		// ---- keyword chips ----
 
 		[Fact]
 		public void KeywordChipsAreAddedForTextOnlyAndCloseOneByOne ()
@@ -224,7 +224,7 @@ namespace DraroVo.Tests
 			Assert.Equal (new [] { "تهوع" }, chips ());
 		}
 
-		// ---- J87 category filters, J80 refresh ----
+		// ---- category filters, refresh ----
 
 		[Fact]
 		public void UntickingACategoryIsStoredAndThePulledListLeavesItOut ()
@@ -240,7 +240,7 @@ namespace DraroVo.Tests
 			Until (() => Rows ().Count > 0 && !Rows ().Contains (title));
 		}
 
-		// ---- J93 sending: the closed paths ----
+		// ---- sending: the closed paths ----
 
 		[Fact]
 		public void UnpaidSendingLeadsToTheBlockPageAndASpecialistOnlyQuestionHasNoInput ()

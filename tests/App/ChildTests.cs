@@ -1,4 +1,4 @@
-// Jobs J59-J76: the parenting card, month by month, growth charts, the children and
+// The parenting card, month by month, growth charts, the children and
 // their photos, leaving parenting, the album cover, the child's gallery, the image editor and its stickers,
 // each walked through the screens from the hub, against the replacement server.
 using System;
@@ -138,7 +138,7 @@ namespace DraroVo.Tests
 			ActivityThread.WaitIdle ();
 		}
 
-		// ---- J59, J60 the parenting card ----
+		// ---- the parenting card ----
 
 		[Fact]
 		public void WithoutAChildTheCardAsksForOneAndOpensTheChildForm ()
@@ -201,7 +201,7 @@ namespace DraroVo.Tests
 			Assert.Equal ("76.2 تا 87.3 سانتیمتر", Text (Resource.Id.tvHeight));
 		}
 
-		// ---- J61 month by month ----
+		// ---- month by month ----
 
 		[Fact]
 		public void MonthByMonthFetchesTheMonthsOnceAndShowsTheSelectedOne ()
@@ -216,7 +216,7 @@ namespace DraroVo.Tests
 			Assert.True (Db.GetTableData<ChildMonth> (Database.dbName).Count () > 20);
 		}
 
-		// ---- J62 growth charts ----
+		// ---- growth charts ----
 
 		[Fact]
 		public void GrowthChartsOpenTheAccessPageForAnUnpaidAccount ()
@@ -250,7 +250,7 @@ namespace DraroVo.Tests
 			Assert.True (ChildGrowthListActivity.DeletedDone);
 		}
 
-		// ---- J63-J68 children ----
+		// ---- children ----
 
 		[Fact]
 		public void AddingAChildStoresItOnTheServerAndMakesItTheOnlyActiveOne ()
@@ -392,7 +392,7 @@ namespace DraroVo.Tests
 			Assert.IsType<MenstrualFragment> (((MainActivity) ActivityThread.Current).SupportFragmentManager.FindFragmentByTag ("StatusCard"));
 		}
 
-		// ---- J69 album cover ----
+		// ---- album cover ----
 
 		[Fact]
 		public void AlbumCoverIsCroppedToSixteenByNineThenDeleted ()
@@ -420,7 +420,7 @@ namespace DraroVo.Tests
 			Assert.IsType<MainActivity> (ActivityThread.Current);
 		}
 
-		// ---- J70-J72 gallery ----
+		// ---- gallery ----
 
 		[Fact]
 		public void GalleryShowsTheMilestonesAndATitledDailyPictureIsStoredWithItsThumbnail ()
@@ -477,7 +477,7 @@ namespace DraroVo.Tests
 			Assert.IsType<ChildrenGalleryActivity> (ActivityThread.Current);
 		}
 
-		// ---- J73 image editor ----
+		// ---- image editor ----
 
 		[Fact]
 		public void EditingAGalleryPictureReturnsTheEditedImage ()
@@ -525,7 +525,7 @@ namespace DraroVo.Tests
 			Assert.IsType<MainActivity> (ActivityThread.Current);
 		}
 
-		// ---- J74-J76 stickers ----
+		// ---- stickers ----
 
 		/// <summary>The editor on a picture, with the sticker categories fetched and the "sticker" toolbar rebuilt.</summary>
 		void OpenEditor ()

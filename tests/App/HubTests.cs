@@ -1,4 +1,4 @@
-// Jobs J20-J31 and J128-J132: the hub and its cards,
+// The hub and its cards,
 // the profile form and its sync, the profile photo and "about me", the bottom tabs, a visited
 // profile, contact us with the update check, the settings refresh and the connectivity notice.
 using System;
@@ -86,7 +86,7 @@ namespace DraroVo.Tests
 			return hub;
 		}
 
-		// ---- J20 hub ----
+		// ---- hub ----
 
 		[Fact]
 		public void HubShowsTheCardOfTheStatusAndItsParts ()
@@ -101,7 +101,7 @@ namespace DraroVo.Tests
 			Assert.Empty (ActivityThread.Errors);
 		}
 
-		// ---- J21 first-time profile ----
+		// ---- first-time profile ----
 
 		[Fact]
 		public void ProfileWithoutStatusIsAskedOnceThenTheHubOpens ()
@@ -137,7 +137,7 @@ namespace DraroVo.Tests
 			Assert.IsType<ParentingFragment> (Frag<AndroidX.Fragment.App.Fragment> ("StatusCard"));
 		}
 
-		// ---- J22 profile form ----
+		// ---- profile form ----
 
 		[Fact]
 		public void FormIsFilledFromTheProfileAndGuardsTheFixedFields ()
@@ -154,7 +154,7 @@ namespace DraroVo.Tests
 			Assert.Contains ("نام کاربری و شماره موبایل قابل تغییر نمی باشند.", ActivityThread.Toasts);
 		}
 
-		// ---- J23 status, LMP, week ----
+		// ---- status, LMP, week ----
 
 		[Fact]
 		public void PregnantAsksWhetherTheLastPeriodStartsItAndAWeekReplacesIt ()
@@ -177,7 +177,7 @@ namespace DraroVo.Tests
 			Assert.IsType<PregnancyMainFragment> (Frag<AndroidX.Fragment.App.Fragment> ("StatusCard"));
 		}
 
-		// ---- J24 save ----
+		// ---- save ----
 
 		[Fact]
 		public void SaveStoresTheProfileDropsLaterPeriodsAndSyncsWithTheServer ()
@@ -227,7 +227,7 @@ namespace DraroVo.Tests
 			Assert.Equal (((byte?) 1, DateTime.Today.AddDays (-70)), (Stored ().Status, Stored ().PregnancyStartDay));
 		}
 
-		// ---- J25 server sync on open ----
+		// ---- server sync on open ----
 
 		[Fact]
 		public void OpeningTheHubTakesANewerServerProfileAndAvatar ()
@@ -251,7 +251,7 @@ namespace DraroVo.Tests
 			Assert.Equal (40, GeneralMethods.ProfilePhoto.Width);
 		}
 
-		// ---- J26 profile photo ----
+		// ---- profile photo ----
 
 		static string Photo (string dir, int w, int h)
 		{
@@ -301,7 +301,7 @@ namespace DraroVo.Tests
 			Assert.Null (Stored ().AvatarLink);
 		}
 
-		// ---- J27 about me ----
+		// ---- about me ----
 
 		[Fact]
 		public void AboutMeIsSentStoredAndShown ()
@@ -326,7 +326,7 @@ namespace DraroVo.Tests
 			Assert.Equal ("مادر دو فرزند", (string) server ["About_me"]);
 		}
 
-		// ---- J28 about-us dialog ----
+		// ---- about-us dialog ----
 
 		/// <summary>Nothing in the app creates SetAboutUsFragment; this shows it as its own NewInstance allows.</summary>
 		[Fact]
@@ -351,7 +351,7 @@ namespace DraroVo.Tests
 			Assert.Null (Stored ().About_me);
 		}
 
-		// ---- J29 bottom tabs ----
+		// ---- bottom tabs ----
 
 		[Fact]
 		public void BottomTabsOpenEachScreenAndMarkTheirOwn ()
@@ -375,7 +375,7 @@ namespace DraroVo.Tests
 			Assert.Empty (ActivityThread.Errors);
 		}
 
-		// ---- J30 visiting a profile ----
+		// ---- visiting a profile ----
 
 		[Fact]
 		public void VisitedProfileShowsThePublicFields ()
@@ -394,7 +394,7 @@ namespace DraroVo.Tests
 			Until (() => ActivityThread.Toasts.Contains ("اطلاعات این کاربر دریافت نشد."));
 		}
 
-		// ---- J128 update prompt on the hub ----
+		// ---- update prompt on the hub ----
 
 		void Version (int code, int necessary)
 		{
@@ -428,7 +428,7 @@ namespace DraroVo.Tests
 			}
 		}
 
-		// ---- J129 contact us, J130 update check ----
+		// ---- contact us, update check ----
 
 		[Fact]
 		public void ContactUsShowsTheVersionAndOpensMailAndLinks ()
@@ -473,7 +473,7 @@ namespace DraroVo.Tests
 			}
 		}
 
-		// ---- J131 settings refresh, J132 connectivity notice ----
+		// ---- settings refresh, connectivity notice ----
 
 		[Fact]
 		public void ChangedServerSettingIsTakenAndAnUnreachableServerIsReported ()
@@ -500,7 +500,7 @@ namespace DraroVo.Tests
 			}
 		}
 
-		// ---- J31 expandable text (a view that layouts place) ----
+		// ---- expandable text (a view that layouts place) ----
 
 		[Fact]
 		public void ExpandableTextShowsThreeLinesAndItsButtonExpandsAndCollapses ()

@@ -1,4 +1,4 @@
-// Jobs J104-J116: the article list with paging, categories, search and saved articles, reading an
+// The article list with paging, categories, search and saved articles, reading an
 // article (like, dislike, saving, share, back, links), its comments and replies, the public messages list and
 // thread, and the saved-post calls; each walked through the screens against the replacement server.
 using System;
@@ -57,10 +57,10 @@ namespace DraroVo.Tests
 			return a;
 		}
 
-		// ---- J104 ----
+		// ---- the article list ----
 
 		[Fact]
-		public void J104_ArticleListShowsFiveNewestThenPagesOnScroll ()
+		public void ArticleListShowsFiveNewestThenPagesOnScroll ()
 		{
 			SignIn ();
 			var a = Articles ();
@@ -91,10 +91,10 @@ namespace DraroVo.Tests
 			return (PostSingleNewActivity) ActivityThread.Current;
 		}
 
-		// ---- J105-J107 ----
+		// ---- categories, search and saved articles ----
 
 		[Fact]
-		public void J105_TickingACategoryListsItsTreeAndUntickingListsAll ()
+		public void TickingACategoryListsItsTreeAndUntickingListsAll ()
 		{
 			SignIn ();
 			var a = Articles ();
@@ -110,7 +110,7 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void J106_SearchOpensTheFieldThenSearchesAndEmptyCloses ()
+		public void SearchOpensTheFieldThenSearchesAndEmptyCloses ()
 		{
 			SignIn ();
 			var a = Articles ();
@@ -128,7 +128,7 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void J107_SavedSwitchListsOnlyPinnedPostsWithABodyNewestFirst ()
+		public void SavedSwitchListsOnlyPinnedPostsWithABodyNewestFirst ()
 		{
 			SignIn ();
 			var db = new Database ();
@@ -145,10 +145,10 @@ namespace DraroVo.Tests
 			Until (() => Titles ().Length == 5);
 		}
 
-		// ---- J108-J111 ----
+		// ---- reading an article ----
 
 		[Fact]
-		public void J108_ARowOpensTheArticlePageAndCountsAVisit ()
+		public void ARowOpensTheArticlePageAndCountsAVisit ()
 		{
 			SignIn ();
 			int id = ServerPostId ("آب کافی بنوشید");
@@ -161,7 +161,7 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void J108_NoSelectedPostSaysNotFound ()
+		public void NoSelectedPostSaysNotFound ()
 		{
 			SignIn ();
 			PostActivity.SelectedPost = null;
@@ -171,7 +171,7 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void J109_LikeThenDislikeCountsOnTheServerAndStoresTheState ()
+		public void LikeThenDislikeCountsOnTheServerAndStoresTheState ()
 		{
 			SignIn ();
 			Read (0);
@@ -186,7 +186,7 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void J109_ALikeTheServerRefusesSaysItFailed ()
+		public void ALikeTheServerRefusesSaysItFailed ()
 		{
 			SignIn ();
 			PostActivity.SelectedPost = new Post { Id = 99999, Title = "حذف شده" };
@@ -197,7 +197,7 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void J110_PinSavesImageAndBodyUnpinDeletesTheRow ()
+		public void PinSavesImageAndBodyUnpinDeletesTheRow ()
 		{
 			SignIn ();
 			Read (1);
@@ -214,7 +214,7 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void J110_ALikedPostStaysLikedWhenSavedAndSavedWhenOpenedAgainFromTheList ()
+		public void ALikedPostStaysLikedWhenSavedAndSavedWhenOpenedAgainFromTheList ()
 		{
 			SignIn ();
 			Read (1);
@@ -237,7 +237,7 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void J111_ShareOffersThePostAddressAndBackFromTheHomeCardReturnsHome ()
+		public void ShareOffersThePostAddressAndBackFromTheHomeCardReturnsHome ()
 		{
 			SignIn ();
 			Until (() => Text (Resource.Id.tvNewPostTitle) == "میوه و سبزی تازه");
@@ -284,7 +284,7 @@ namespace DraroVo.Tests
 			Assert.True (ActivityThread.Run (() => a.FindViewById<ListView> (Resource.Id.listviewCategory).GetChildAt (0).FindViewById<CheckBox> (Resource.Id.checkBox1).Enabled));
 		}
 
-		// ---- J112-J113, J115: comments ----
+		// ---- comments and the public messages ----
 
 		static TextView InDialog (int id) => ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById<TextView> (id));
 		static void Send (string text)
@@ -299,7 +299,7 @@ namespace DraroVo.Tests
 			("Comment", text), ("Parent_id", parent.ToString ()), ("Post_id", post.ToString ()), ("Status", "تایید شد"));
 
 		[Fact]
-		public void J112_CommentsShowTopLevelNewestFirstWithRepliesOldestFirst ()
+		public void CommentsShowTopLevelNewestFirstWithRepliesOldestFirst ()
 		{
 			var me = SignIn ();
 			int id = ServerPostId ("خواب نوزاد");
@@ -320,7 +320,7 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void J113_CommentAndReplyAreSentAndTheListRefreshes ()
+		public void CommentAndReplyAreSentAndTheListRefreshes ()
 		{
 			SignIn ();
 			Read (4);
@@ -347,7 +347,7 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void J113_ACommentTheServerRefusesSaysSendingFailed ()
+		public void ACommentTheServerRefusesSaysSendingFailed ()
 		{
 			SignIn ();
 			PostActivity.SelectedPost = new Post { Id = 99999, Title = "حذف شده" };
@@ -360,7 +360,7 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void J114_J115_PublicMessagesFromTheHomeCardOpenAThreadThatTakesComments ()
+		public void PublicMessagesFromTheHomeCardOpenAThreadThatTakesComments ()
 		{
 			SignIn ();
 			Until (() => Text (Resource.Id.tvPublicMessageTitle).EndsWith ("کارشناس پشتیبانی اپ: مقاله های تازه"));
@@ -382,10 +382,10 @@ namespace DraroVo.Tests
 			Until (() => Comments ().SequenceEqual (new [] { "سپاس", "پاسخ" }));
 		}
 
-		// ---- J116 ----
+		// ---- saved-post calls ----
 
 		[Fact]
-		public void J116_SavedPostCallsAddListAndRemove ()
+		public void SavedPostCallsAddListAndRemove ()
 		{
 			SignIn ();
 			int id = ServerPostId ("آب کافی بنوشید");

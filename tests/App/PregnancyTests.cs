@@ -1,4 +1,4 @@
-// Jobs J42-J58: the pregnancy card of the hub and its pages (weeks, checklist, fruits, sono, video,
+// The pregnancy card of the hub and its pages (weeks, checklist, fruits, sono, video,
 // calendar), the health tools (kick counter and its list, help, weight gain, number picker, body measurements and
 // analysis), driven through the screens. Gated pages: blocked for an unpaid account; open for one made paid in the
 // server's database, then signed in.
@@ -61,7 +61,7 @@ namespace DraroVo.Tests
 			Until (() => ActivityThread.Current is MainActivity && MainActivity.BanooAccess);
 		}
 
-		// ---- J42, J43 the card and browsing weeks ----
+		// ---- the card and browsing weeks ----
 
 		[Fact]
 		public void CardShowsTheWeekAndDraggingShowsAnother ()
@@ -99,7 +99,7 @@ namespace DraroVo.Tests
 			Assert.Empty (ActivityThread.Errors);
 		}
 
-		// ---- J44 week by week ----
+		// ---- week by week ----
 
 		[Fact]
 		public void WeekByWeekShowsTheWeeksSectionsAsAnAccordion ()
@@ -119,7 +119,7 @@ namespace DraroVo.Tests
 			Assert.Empty (ActivityThread.Errors);
 		}
 
-		// ---- J45 checklist (B) ----
+		// ---- checklist (B) ----
 
 		[Fact]
 		public void ChecklistIsBlockedForAnUnpaidAccount ()
@@ -152,7 +152,7 @@ namespace DraroVo.Tests
 			Assert.False (ActivityThread.Run (() => list.Adapter.GetView (0, null, list).FindViewById<CheckBox> (Resource.Id.cb_checklist).Enabled));
 		}
 
-		// ---- J46 fruits, J47 sono, J48 video, J49 birth ----
+		// ---- fruits, sono, video, birth ----
 
 		[Fact]
 		public void FruitsListStandsAtTheWeek ()
@@ -217,7 +217,7 @@ namespace DraroVo.Tests
 			Assert.IsType<BlockAccesActivity> (ActivityThread.Current);
 		}
 
-		// ---- J50 health tools, J51-J53 kick counter ----
+		// ---- health tools, kick counter ----
 
 		[Fact]
 		public void HealthToolsOpenEachTool ()
@@ -289,7 +289,7 @@ namespace DraroVo.Tests
 			Assert.NotEqual ("", Text (Resource.Id.tvHelpTitle));
 		}
 
-		// ---- J54 help topics ----
+		// ---- help topics ----
 
 		[Fact]
 		public void HelpShowsTheTopicAndLeavesAnUnknownOneAsLaidOut ()
@@ -305,7 +305,7 @@ namespace DraroVo.Tests
 			Assert.Empty (ActivityThread.Errors);
 		}
 
-		// ---- J55, J56 weight gain and the number picker ----
+		// ---- weight gain and the number picker ----
 
 		[Fact]
 		public void TodaysWeightIsPickedChartedListedAndDeleted ()
@@ -352,7 +352,7 @@ namespace DraroVo.Tests
 			Assert.Equal ("وزن: ----", Text (Resource.Id.btWeight));
 		}
 
-		// ---- J57, J58 body measurements and analysis ----
+		// ---- body measurements and analysis ----
 
 		static void Measure (int button, int value)
 		{

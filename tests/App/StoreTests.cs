@@ -1,4 +1,4 @@
-// Jobs J117-J127: the store, buying and renewing on the purchase page, the return
+// The store, buying and renewing on the purchase page, the return
 // from payment, the blocked-access and private-credit screens, invites, access detection, the partner
 // sites (diet, gym, shop, new clothes) and the in-app browser. Accounts stay unpaid; where a paid path is
 // seen, the test writes the server's database (users.Acces / UserCredit), as only test code may.
@@ -75,7 +75,7 @@ namespace DraroVo.Tests
 			Assert.IsType<ZenvariaStoreActivity> (Start (typeof (ZenvariaStoreActivity)));
 		}
 
-		// ---- J117 store ----
+		// ---- store ----
 
 		[Fact]
 		public void StoreShowsCreditPricesAndInvitesOnceThePricesCame ()
@@ -95,7 +95,7 @@ namespace DraroVo.Tests
 			Until (() => Text (Resource.Id.tvInviteCount) == "تاکنون ۰ نفر با دعوت شما به اوما پیوسته اند.");
 		}
 
-		// ---- J118, J119 buying and renewing: the purchase page, never a grant ----
+		// ---- buying and renewing: the purchase page, never a grant ----
 
 		[Fact]
 		public void BuyingOpensThePurchasePageAndTheAccountStaysUnpaid ()
@@ -146,7 +146,7 @@ namespace DraroVo.Tests
 
 		static readonly GeneralMethods GM = new GeneralMethods ();
 
-		// ---- J120 return from payment ----
+		// ---- return from payment ----
 
 		[Fact]
 		public void PaymentReturnReadsAccessAndCreditFromTheServer ()
@@ -164,7 +164,7 @@ namespace DraroVo.Tests
 			Until (() => ActivityThread.Current is MainActivity);
 		}
 
-		// ---- J121 level explanation, credit dialog; J127 the in-app browser ----
+		// ---- level explanation, credit dialog; the in-app browser ----
 
 		[Fact]
 		public void LevelPageOpensInTheBrowserAndLeadsBackToTheStore ()
@@ -204,7 +204,7 @@ namespace DraroVo.Tests
 			}
 		}
 
-		// ---- J122 blocked access, private credit, invites ----
+		// ---- blocked access, private credit, invites ----
 
 		[Fact]
 		public void BlockedToolLeadsToTheStore ()
@@ -244,7 +244,7 @@ namespace DraroVo.Tests
 			Assert.Contains (user, ActivityThread.Run (() => ActivityThread.Intents.Last ().GetStringExtra (Intent.ExtraText)));
 		}
 
-		// ---- J123 access detection: the server's string as the app reads it ----
+		// ---- access detection: the server's string as the app reads it ----
 
 		[Fact]
 		public void AccessFollowsTheLevelsAndTheirEndDates ()
@@ -264,7 +264,7 @@ namespace DraroVo.Tests
 			Assert.False (inForce);
 		}
 
-		// ---- J124, J125 partner sites: register once, then auto-login ----
+		// ---- partner sites: register once, then auto-login ----
 
 		[Theory]
 		[InlineData ("diet")]
@@ -305,7 +305,7 @@ namespace DraroVo.Tests
 			}
 		}
 
-		// ---- J126 new clothes ----
+		// ---- new clothes ----
 
 		[Fact]
 		public void NewClothOpensItsProductPageSignedIn ()

@@ -13,7 +13,7 @@ namespace DraroVo.Tests.Libraries
 	[Collection ("host")]
 	public class AndroidSvgTests : IDisposable
 	{
-		const string J1 = "<svg xmlns='http://www.w3.org/2000/svg' width='200' height='100' viewBox='0 0 200 100'><title>T</title><view id='v1' viewBox='0 0 100 50'/></svg>";
+		const string Sample = "<svg xmlns='http://www.w3.org/2000/svg' width='200' height='100' viewBox='0 0 200 100'><title>T</title><view id='v1' viewBox='0 0 100 50'/></svg>";
 		readonly string dir = System.IO.Path.Combine (System.IO.Path.GetTempPath (), "svg-tests-" + Guid.NewGuid ().ToString ("N"));
 
 		static class R { public static class Raw { public const int logo = 0x7f0e0001; } }
@@ -22,8 +22,8 @@ namespace DraroVo.Tests.Libraries
 		{
 			Directory.CreateDirectory (System.IO.Path.Combine (dir, "assets"));
 			Directory.CreateDirectory (System.IO.Path.Combine (dir, "res", "raw"));
-			File.WriteAllText (System.IO.Path.Combine (dir, "assets", "j1.svg"), J1);
-			File.WriteAllText (System.IO.Path.Combine (dir, "res", "raw", "logo.svg"), J1);
+			File.WriteAllText (System.IO.Path.Combine (dir, "assets", "sample.svg"), Sample);
+			File.WriteAllText (System.IO.Path.Combine (dir, "res", "raw", "logo.svg"), Sample);
 			Application.Configure (new AndroidHost {
 				DataDir = System.IO.Path.Combine (dir, "data"),
 				Assets = new AssetManager (System.IO.Path.Combine (dir, "assets")),
@@ -39,9 +39,9 @@ namespace DraroVo.Tests.Libraries
 		}
 
 		[Fact]
-		public void J1_ParsesMetadataFromEachSource ()
+		public void ParsesMetadataFromEachSource ()
 		{
-			var svg = SVG.GetFromString (J1);
+			var svg = SVG.GetFromString (Sample);
 			Assert.Equal (200f, svg.DocumentWidth);
 			Assert.Equal (100f, svg.DocumentHeight);
 			Assert.Equal (2f, svg.DocumentAspectRatio);
@@ -50,17 +50,17 @@ namespace DraroVo.Tests.Libraries
 			Assert.Equal (new [] { "v1" }, svg.ViewList);
 			Assert.Null (svg.DocumentPreserveAspectRatio);
 			foreach (var other in new [] {
-				SVG.GetFromAsset (Application.Context.Assets, "j1.svg"),
-				SVG.GetFromInputStream (new MemoryStream (System.Text.Encoding.UTF8.GetBytes (J1))),
+				SVG.GetFromAsset (Application.Context.Assets, "sample.svg"),
+				SVG.GetFromInputStream (new MemoryStream (System.Text.Encoding.UTF8.GetBytes (Sample))),
 				SVG.GetFromResource (Application.Context, R.Raw.logo),
 			})
 				Assert.Equal (("T", 200f), (other.DocumentTitle, other.DocumentWidth));
 		}
 
 		[Fact]
-		public void J1_SettersChangeGetters ()
+		public void SettersChangeGetters ()
 		{
-			var svg = SVG.GetFromString (J1);
+			var svg = SVG.GetFromString (Sample);
 			svg.SetDocumentWidth ("300");
 			svg.DocumentHeight = 150f;
 			Assert.Equal ((300f, 150f, 2f), (svg.DocumentWidth, svg.DocumentHeight, svg.DocumentAspectRatio));
@@ -97,7 +97,7 @@ namespace DraroVo.Tests.Libraries
 		}
 
 		[Fact]
-		public void J2_InternalEntitiesFollowTheSetting ()
+		public void InternalEntitiesFollowTheSetting ()
 		{
 			const string doc = "<!DOCTYPE svg [<!ENTITY who 'Ana'>]><svg><title>&who;</title></svg>";
 			Assert.True (SVG.InternalEntitiesEnabled);
@@ -114,7 +114,7 @@ namespace DraroVo.Tests.Libraries
 		}
 
 		[Fact]
-		public void J2_RegisteredResolverIsCalledBack ()
+		public void RegisteredResolverIsCalledBack ()
 		{
 			const string doc = "<svg xmlns:xlink='http://www.w3.org/1999/xlink' width='20' height='20'><style>@import url(extra.css);</style><image xlink:href='a.png' width='10' height='10'/></svg>";
 			var resolver = new RecordingResolver ();
@@ -129,7 +129,7 @@ namespace DraroVo.Tests.Libraries
 		}
 
 		[Fact]
-		public void J2_SimpleAssetResolverReadsTheAssets ()
+		public void SimpleAssetResolverReadsTheAssets ()
 		{
 			using (var f = File.Create (System.IO.Path.Combine (dir, "assets", "a.png")))
 				Bitmap.CreateBitmap (3, 2, Bitmap.Config.Argb8888).Compress (Bitmap.CompressFormat.Png, 100, f);
@@ -144,9 +144,9 @@ namespace DraroVo.Tests.Libraries
 		}
 
 		[Fact]
-		public void J3_PictureSizeFollowsArgumentsViewPortOrDocument ()
+		public void PictureSizeFollowsArgumentsViewPortOrDocument ()
 		{
-			var svg = SVG.GetFromString (J1);
+			var svg = SVG.GetFromString (Sample);
 			Assert.Equal ((200, 100), Size (svg.RenderToPicture ()));
 			Assert.Equal ((100, 50), Size (svg.RenderToPicture (100, 50)));
 			Assert.Equal ((100, 50), Size (svg.RenderToPicture (RenderOptions.Create ().ViewPort (0, 0, 100, 50))));
@@ -158,7 +158,7 @@ namespace DraroVo.Tests.Libraries
 		static (int, int) Size (Picture p) => (p.Width, p.Height);
 
 		[Fact]
-		public void J3_RenderToCanvasFitsTheViewBoxAsPreserveAspectRatioSays ()
+		public void RenderToCanvasFitsTheViewBoxAsPreserveAspectRatioSays ()
 		{
 			var svg = SVG.GetFromString ("<svg viewBox='0 0 10 10' preserveAspectRatio='xMinYMin'><rect width='10' height='10' fill='red'/></svg>");
 			var bitmap = Bitmap.CreateBitmap (100, 50, Bitmap.Config.Argb8888);
@@ -168,7 +168,7 @@ namespace DraroVo.Tests.Libraries
 		}
 
 		[Fact]
-		public void J3_RenderOptionsHasFlags ()
+		public void RenderOptionsHasFlags ()
 		{
 			var o = RenderOptions.Create ();
 			Assert.False (o.HasCss || o.HasView || o.HasViewBox || o.HasViewPort || o.HasTarget || o.HasPreserveAspectRatio);
@@ -179,10 +179,10 @@ namespace DraroVo.Tests.Libraries
 		}
 
 		[Fact]
-		public void J3_ImageViewHoldsTheRenderedSvg ()
+		public void ImageViewHoldsTheRenderedSvg ()
 		{
 			var view = new SVGImageView (Application.Context);
-			view.SetSVG (SVG.GetFromString (J1));
+			view.SetSVG (SVG.GetFromString (Sample));
 			Assert.Equal ((200, 100), (view.Drawable.IntrinsicWidth, view.Drawable.IntrinsicHeight));
 			var before = view.Drawable;
 			view.SetCSS ("rect { fill: red }");

@@ -1,4 +1,4 @@
-// Calligraphy binding (J4, J5): font config, typeface cache, span and the HasTypeface callback.
+// Calligraphy binding: font config, typeface cache, span and the HasTypeface callback.
 using System;
 using System.IO;
 using Path = System.IO.Path;

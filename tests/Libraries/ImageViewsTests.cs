@@ -1,4 +1,4 @@
-// Image views binding (J6, J7): Ken Burns transitions, the Ken Burns view and the rounded image view.
+// Image views binding: Ken Burns transitions, the Ken Burns view and the rounded image view.
 using System;
 using Android.App;
 using Android.Graphics;

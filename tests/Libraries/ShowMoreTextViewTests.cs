@@ -1,4 +1,4 @@
-// ShowMoreTextView binding (J8): a text cut to a number of lines or characters, with a "more" label
+// ShowMoreTextView binding: a text cut to a number of lines or characters, with a "more" label
 // that expands it and a "less" label that cuts it again.
 using System.Linq;
 using Android.App;

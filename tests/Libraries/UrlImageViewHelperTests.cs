@@ -1,4 +1,4 @@
-// UrlImageViewHelper binding (J9, J10): the URL downloaders (each for its scheme: the stream goes to
+// UrlImageViewHelper binding: the URL downloaders (each for its scheme: the stream goes to
 // the callback, then the completion runs) and the loader's state and constants.
 using System;
 using System.Collections.Generic;
