@@ -143,7 +143,7 @@ namespace DraroVo
         private void BtChild_Click(object sender, EventArgs e)
         {
             StartActivityForResult(typeof(ChildrenActivity), 2002);
-            OverridePendingTransition(Resource.Animation.slideInRight, 2130772000);
+            OverridePendingTransition(Resource.Animation.slideInRight, Resource.Animation.slideOutLeft);
         }
 
         private void BtAboutMe_Click(object sender, EventArgs e)
@@ -259,7 +259,7 @@ namespace DraroVo
 
                         AlertDialog.Builder builder = new AlertDialog.Builder(this);
                         builder.SetCancelable(false); // This blocks the 'BACK' button  
-                        builder.SetView(2131558533);
+                        builder.SetView(Resource.Layout.WaitingDialog);
                         dialogA = builder.Create();
                         dialogA.Show();
                         Boolean result = false;
