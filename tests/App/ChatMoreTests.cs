@@ -1,4 +1,4 @@
-// The question chat's other jobs, those not in ChatTests: the private visit, voice, pictures, the bubble menu, background, likes,
+// The rest of the question chat, what ChatTests leaves: the private visit, voice, pictures, the bubble menu, background, likes,
 // profile, stickers, the notification helper and the question calls that no screen makes.
 using System;
 using System.IO;

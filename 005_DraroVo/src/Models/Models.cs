@@ -1,5 +1,4 @@
-// Records of the app's SQLite tables and JSON replies that the other files use, the app's enums,
-// and a type for each project namespace that files import but nothing else defines.
+// Records of the app's SQLite tables and JSON replies that the other files use, and the app's enums.
 using System;
 using SQLite;
 
