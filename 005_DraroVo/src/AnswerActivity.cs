@@ -199,7 +199,7 @@ namespace DraroVo
                     List<Models.Answer> resultt;
                     if (QuestionsActivity.curentQuestion != null)
                     {
-                        if ((bool)QuestionsActivity.curentQuestion.switchNotofication.Checked && MainActivity.PInfo.UserName.ToLower() != "admin1" && MainActivity.PInfo.UserName.ToLower() != "admin3")
+                        if (QuestionsActivity.curentQuestion.switchNotofication.Checked && MainActivity.PInfo.UserName.ToLower() != "admin1" && MainActivity.PInfo.UserName.ToLower() != "admin3")
                             resultt = apiM.Get_ChatRoom_Start(this, QuestionId, Database.FromAnswerId, UserQuestionId, out Questioner, Ischecked, true);
                         else
                             resultt = apiM.Get_ChatRoom_Start(this, QuestionId, Database.FromAnswerId, UserQuestionId, out Questioner, Ischecked);
@@ -237,7 +237,7 @@ namespace DraroVo
                     resultAnswers = new List<Models.Answer>();
                     if (QuestionsActivity.curentQuestion != null)
                     {
-                        if ((bool)QuestionsActivity.curentQuestion.switchNotofication.Checked)
+                        if (QuestionsActivity.curentQuestion.switchNotofication.Checked)
                             resultAnswers = apiM.Get_ChatRoom_Start(this, QuestionId, Database.FromAnswerId, UserQuestionId, out Questioner, Ischecked, true);
                         else
                             resultAnswers = apiM.Get_ChatRoom_Start(this, QuestionId, Database.FromAnswerId, UserQuestionId, out Questioner, Ischecked);
@@ -319,7 +319,7 @@ namespace DraroVo
                                 QuestionsActivity.SelectedQuestion.SeenUntilId = resultAnswers.Max(c => c.id);
                             }
                             QuestionsActivity.SelectedQuestion.UnreadCount = 0;
-                            if ((bool)switchNotification.Checked)
+                            if (switchNotification.Checked)
                             {
                                 db.InserToTable<Models.Question>(QuestionsActivity.SelectedQuestion, "ZenvariaData.db");
                             }
@@ -1267,7 +1267,7 @@ namespace DraroVo
                             {
                                 adapter.NotifyDataSetChanged();
                                 QuestionsActivity.SelectedQuestion.UnreadCount = 0;
-                                if ((bool)switchNotification.Checked)
+                                if (switchNotification.Checked)
                                 {
                                     db.InserToTable<Models.Question>(QuestionsActivity.SelectedQuestion, "ZenvariaData.db");
                                 }
@@ -1334,13 +1334,13 @@ namespace DraroVo
                             List<Models.Answer> resultt;
                             if (QuestionsActivity.curentQuestion != null)
                             {
-                                if ((bool)QuestionsActivity.curentQuestion.switchNotofication.Checked && MainActivity.PInfo.UserName.ToLower() != "admin1" && MainActivity.PInfo.UserName.ToLower() != "admin3")
-                                    resultt = apiM.Get_ChatRoom_Notification(this, QuestionId, Database.FromAnswerId, answerId, (bool)switchNotification.Checked, true);
+                                if (QuestionsActivity.curentQuestion.switchNotofication.Checked && MainActivity.PInfo.UserName.ToLower() != "admin1" && MainActivity.PInfo.UserName.ToLower() != "admin3")
+                                    resultt = apiM.Get_ChatRoom_Notification(this, QuestionId, Database.FromAnswerId, answerId, switchNotification.Checked, true);
                                 else
-                                    resultt = apiM.Get_ChatRoom_Notification(this, QuestionId, Database.FromAnswerId, answerId, (bool)switchNotification.Checked);
+                                    resultt = apiM.Get_ChatRoom_Notification(this, QuestionId, Database.FromAnswerId, answerId, switchNotification.Checked);
                             }
                             else
-                                resultt = apiM.Get_ChatRoom_Notification(this, QuestionId, Database.FromAnswerId, answerId, (bool)switchNotification.Checked, true);
+                                resultt = apiM.Get_ChatRoom_Notification(this, QuestionId, Database.FromAnswerId, answerId, switchNotification.Checked, true);
                             answerId = 0;
                             bool added = false;
                             bool deleted = false;

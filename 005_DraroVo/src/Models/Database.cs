@@ -173,7 +173,7 @@ namespace DraroVo.Models
 		public bool InserToTable<T>(T tbl, string DatabaseName) where T : new()
 		{
 			bool flag = true;
-			if ((object)tbl is Post)
+			if (tbl is Post)
 			{
 				SQLiteConnection db3 = createDatabaseZenvariaData(new Post());
 				if (db3.Query<Post>("select id from Post where id = ?", (tbl as Post).Id).FirstOrDefault() == null)
@@ -185,7 +185,7 @@ namespace DraroVo.Models
 					db3.Update(tbl);
 				}
 			}
-			else if ((object)tbl is Question)
+			else if (tbl is Question)
 			{
 				SQLiteConnection sQLiteConnection = createDatabaseZenvariaData(new Question());
 				Question question = sQLiteConnection.Query<Question>("select id,SilentNotification from Question where id = ?", (tbl as Question).id).FirstOrDefault();
@@ -199,7 +199,7 @@ namespace DraroVo.Models
 					sQLiteConnection.Update(tbl);
 				}
 			}
-			else if ((object)tbl is Answer)
+			else if (tbl is Answer)
 			{
 				SQLiteConnection sQLiteConnection2 = createDatabaseZenvariaData(new Answer());
 				Answer answer = sQLiteConnection2.Query<Answer>("select id from Answer where id = ?", (tbl as Answer).id).FirstOrDefault();
@@ -218,7 +218,7 @@ namespace DraroVo.Models
 				{
 				}
 			}
-			else if ((object)tbl is Period)
+			else if (tbl is Period)
 			{
 				SQLiteConnection sQLiteConnection3 = createDatabaseZenvariaData(new Period());
 				if (sQLiteConnection3.Query<Period>("select id from period where id = ?", (tbl as Period).id).FirstOrDefault() == null)
@@ -230,7 +230,7 @@ namespace DraroVo.Models
 					sQLiteConnection3.Update(tbl);
 				}
 			}
-			else if ((object)tbl is MenstrualProperty)
+			else if (tbl is MenstrualProperty)
 			{
 				SQLiteConnection sQLiteConnection4 = createDatabaseZenvariaData(new MenstrualProperty());
 				if (sQLiteConnection4.Query<MenstrualProperty>("select Id from MenstrualProperty where Id = ?", (tbl as MenstrualProperty).Id).FirstOrDefault() == null)
@@ -242,7 +242,7 @@ namespace DraroVo.Models
 					sQLiteConnection4.Update(tbl);
 				}
 			}
-			else if ((object)tbl is Kick)
+			else if (tbl is Kick)
 			{
 				SQLiteConnection sQLiteConnection5 = createDatabaseZenvariaData(new Kick());
 				if (sQLiteConnection5.Query<Kick>("select Id from Kick where Id = ?", (tbl as Kick).Id).FirstOrDefault() == null)
@@ -254,7 +254,7 @@ namespace DraroVo.Models
 					sQLiteConnection5.Update(tbl);
 				}
 			}
-			else if ((object)tbl is StickersCategory)
+			else if (tbl is StickersCategory)
 			{
 				StickersCategory cat = tbl as StickersCategory;
 				SQLiteConnection sQLiteConnection6 = createDatabaseZenvariaData(new StickersCategory());
@@ -294,7 +294,7 @@ namespace DraroVo.Models
 					sQLiteConnection6.Update(tbl);
 				}
 			}
-			else if ((object)tbl is Sticker)
+			else if (tbl is Sticker)
 			{
 				Sticker sticker = tbl as Sticker;
 				SQLiteConnection sQLiteConnection7 = createDatabaseZenvariaData(new Sticker());
@@ -307,7 +307,7 @@ namespace DraroVo.Models
 					sQLiteConnection7.Update(tbl);
 				}
 			}
-			else if ((object)tbl is Child)
+			else if (tbl is Child)
 			{
 				Child child = tbl as Child;
 				SQLiteConnection sQLiteConnection8 = createDatabaseZenvariaData(new Child());
@@ -331,7 +331,7 @@ namespace DraroVo.Models
 					MainActivity.ActiveChild = GetActiveChild();
 				}
 			}
-			else if ((object)tbl is ChildMonth)
+			else if (tbl is ChildMonth)
 			{
 				ChildMonth childMonth = tbl as ChildMonth;
 				SQLiteConnection sQLiteConnection9 = createDatabaseZenvariaData(new ChildMonth());
@@ -344,7 +344,7 @@ namespace DraroVo.Models
 					sQLiteConnection9.Update(tbl);
 				}
 			}
-			else if ((object)tbl is WHOChildGrowth)
+			else if (tbl is WHOChildGrowth)
 			{
 				WHOChildGrowth childMonth = tbl as WHOChildGrowth;
 				SQLiteConnection sQLiteConnection10 = createDatabaseZenvariaData(new WHOChildGrowth());
@@ -357,7 +357,7 @@ namespace DraroVo.Models
 					sQLiteConnection10.Update(tbl);
 				}
 			}
-			else if ((object)tbl is WHOChildWeightToHeight)
+			else if (tbl is WHOChildWeightToHeight)
 			{
 				WHOChildWeightToHeight childMonth = tbl as WHOChildWeightToHeight;
 				SQLiteConnection sQLiteConnection11 = createDatabaseZenvariaData(new WHOChildWeightToHeight());
@@ -370,7 +370,7 @@ namespace DraroVo.Models
 					sQLiteConnection11.Update(tbl);
 				}
 			}
-			else if ((object)tbl is ChildMeasurement)
+			else if (tbl is ChildMeasurement)
 			{
 				ChildMeasurement childMeasurement = tbl as ChildMeasurement;
 				SQLiteConnection sQLiteConnection12 = createDatabaseZenvariaData(new ChildMeasurement());

@@ -145,9 +145,9 @@ namespace DraroVo.classes
             myAnim = AnimationUtils.LoadAnimation(context, Resource.Animation.bounciteextend);
             MyBounceInterpolator interpolator = new MyBounceInterpolator(0.2, 30);
             myAnim.Interpolator = interpolator;
-            if (((AnswerVoiceActivity)context).SeenUntillId >= 0)
+            if (context.SeenUntillId >= 0)
             {
-                Answer a = list.Find(c => c.id > ((AnswerVoiceActivity)context).SeenUntillId);
+                Answer a = list.Find(c => c.id > context.SeenUntillId);
                 if (a != null)
                     ShowSeenId = a.id;
             }
@@ -168,12 +168,12 @@ namespace DraroVo.classes
 
                     if (playing)
                     {
-                        ((AnswerVoiceActivity)context).RunOnUiThread(() =>
+                        context.RunOnUiThread(() =>
                         {
-                            if (PlayPosition > -1 && ((AnswerVoiceActivity)context).listviewAnswers != null)
+                            if (PlayPosition > -1 && context.listviewAnswers != null)
                             {
-                                int firstPosition = ((AbsListView)((AnswerVoiceActivity)context).listviewAnswers).FirstVisiblePosition;
-                                int lastPosition = firstPosition + ((AnswerVoiceActivity)context).listviewAnswers.ChildCount;
+                                int firstPosition = context.listviewAnswers.FirstVisiblePosition;
+                                int lastPosition = firstPosition + context.listviewAnswers.ChildCount;
 
                                 if (PlayPosition >= firstPosition && PlayPosition <= lastPosition && !stopProgress)
                                 {
@@ -182,7 +182,7 @@ namespace DraroVo.classes
                                         if (_player != null)
                                             this[PlayPosition].SeekBarValue = _player.CurrentPosition;
 
-                                        if (!((AnswerVoiceActivity)context).isScrolling)
+                                        if (!context.isScrolling)
                                             this.NotifyDataSetChanged();
                                     }
                                     catch { }
@@ -252,7 +252,7 @@ namespace DraroVo.classes
             holder = row?.Tag as AnswerRowHolder;
             if (holder == null)
             {
-                row = ((AnswerVoiceActivity)context).LayoutInflater.Inflate(Resource.Layout.UnReadAnswerDrawer, parent, false);
+                row = context.LayoutInflater.Inflate(Resource.Layout.UnReadAnswerDrawer, parent, false);
                 holder = new AnswerRowHolder();
                 holder.ImgMyPhoto = row.FindViewById<ImageView>(Resource.Id.ChatMyPhoto);
                 holder.ImgTheirPhoto = row.FindViewById<ImageView>(Resource.Id.ChatTheirPhoto);
@@ -759,12 +759,12 @@ namespace DraroVo.classes
             imgPlay.Click += ImgPlay_Click;
 
 
-            if (item.id == ((AnswerVoiceActivity)context).NowLikedId)
+            if (item.id == context.NowLikedId)
             {
                 if (item.User_id == MainActivity.PInfo.ID)
                 {
                     ChatMyLike.StartAnimation(myAnim);
-                    ((AnswerVoiceActivity)context).NowLikedId = 0;
+                    context.NowLikedId = 0;
                 }
             }
 
@@ -970,14 +970,14 @@ namespace DraroVo.classes
                     List<User> listuser = null;
                     try { listuser = APIMethodes.shared.FindWhoLiked(this[position].id); } catch { }
 
-                    ((Activity)context).RunOnUiThread(() =>
+                    context.RunOnUiThread(() =>
                     {
                         try
                         {
                             if (listuser != null && listuser.Count > 0)
                             {
-                                FragmentTransaction ft = ((Activity)context).FragmentManager.BeginTransaction();
-                                Fragment prev = ((Activity)context).FragmentManager.FindFragmentByTag("dialog");
+                                FragmentTransaction ft = context.FragmentManager.BeginTransaction();
+                                Fragment prev = context.FragmentManager.FindFragmentByTag("dialog");
                                 if (prev != null) ft.Remove(prev);
                                 ft.AddToBackStack(null);
                                 new DialogLikes(context, listuser).Show(ft, "dialog");
@@ -1193,7 +1193,7 @@ namespace DraroVo.classes
             string[] MyTag = ((sender as LinearLayout).Tag).ToString().Split(new char[] { '|' });
             Animatedindex = int.Parse(MyTag[1]) + 1;
 
-            ((AnswerVoiceActivity)context).unreadposition = int.Parse(MyTag[2]);
+            context.unreadposition = int.Parse(MyTag[2]);
             ClickRepliedMessage?.Invoke(int.Parse(MyTag[2]), int.Parse(MyTag[1]));
         }
         private void Imgprofile_Click(object sender, EventArgs e)
@@ -1245,7 +1245,7 @@ namespace DraroVo.classes
                 ThreadPool.QueueUserWorkItem(_ =>
                 {
                     Done = APIMethodes.shared.IncreaseLikeAnswer(this[position].id);
-                    ((Activity)context).RunOnUiThread(() =>
+                    context.RunOnUiThread(() =>
                     {
                         if (!Done)
                         {
@@ -1278,7 +1278,7 @@ namespace DraroVo.classes
                     {
                         Done = APIMethodes.shared.DecreaseLikeAnswer(this[position].id);
 
-                        ((Activity)context).RunOnUiThread(() =>
+                        context.RunOnUiThread(() =>
                         {
                             if (!Done)
                             {

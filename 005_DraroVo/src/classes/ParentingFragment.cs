@@ -70,7 +70,7 @@ namespace DraroVo.classes
                         shouldShowWarning = true;
                     }
 
-                    var activity = (Activity)Activity;
+                    var activity = Activity;
                     if (shouldShowWarning && activity != null)
                     {
                         activity.RunOnUiThread(() =>
@@ -86,8 +86,8 @@ namespace DraroVo.classes
                                     Intent childInfoIntent = new Intent(Activity, typeof(ChildInfoActivity));
                                     childInfoIntent.PutExtra("Type", "Insert");
                                     childInfoIntent.PutExtra("LeaveParenting", true);
-                                    ((Activity)Activity).StartActivityForResult(childInfoIntent, 193);
-                                    ((Activity)Activity).OverridePendingTransition(Resource.Animation.push_in, Resource.Animation.push_out);
+                                    Activity.StartActivityForResult(childInfoIntent, 193);
+                                    Activity.OverridePendingTransition(Resource.Animation.push_in, Resource.Animation.push_out);
                                 });
                                 errorAlert.SetCancelable(false);
                                 errorAlert.SetIcon(Resource.Drawable.exclamationmarktriangle);
@@ -107,7 +107,7 @@ namespace DraroVo.classes
                         });
                     }
                     else
-                        ((Activity)Activity).RunOnUiThread(() =>
+                        Activity.RunOnUiThread(() =>
                         {
                             // Children fetched from the server: show the active one.
                             MainActivity.ActiveChild ??= db.GetActiveChild();
@@ -172,7 +172,7 @@ namespace DraroVo.classes
                 Intent intent = new Intent(Activity, typeof(BlockAccesActivity));
                 intent.PutExtra("ZenvariaChild", true);
                 StartActivity(intent);
-                ((Activity)Activity).OverridePendingTransition(Resource.Animation.push_in, Resource.Animation.push_out);
+                Activity.OverridePendingTransition(Resource.Animation.push_in, Resource.Animation.push_out);
             }
         }
 
@@ -254,7 +254,7 @@ namespace DraroVo.classes
             {
                 Intent intent = new Intent(Activity, typeof(ImageCroppActivity));
                 intent.PutExtra("ImagePath", properImagePath);
-                ((Activity)Activity).StartActivityForResult(intent, 73);
+                Activity.StartActivityForResult(intent, 73);
             }
 
 
@@ -720,14 +720,14 @@ namespace DraroVo.classes
             Intent intent = new Intent(Activity, typeof(ChildrenGalleryActivity));
             intent.PutExtra("From", "Main");
             StartActivity(intent);
-            ((Activity)Activity).OverridePendingTransition(Resource.Animation.push_in, Resource.Animation.push_out);
+            Activity.OverridePendingTransition(Resource.Animation.push_in, Resource.Animation.push_out);
         }
 
         public override void OnStart()
         {
             base.OnStart();
 
-            imgMonth.LayoutParameters.Height = (int)((MainActivity.dpWidth / 2) - (int)(MainActivity.DisplayDensity * 28));
+            imgMonth.LayoutParameters.Height = (MainActivity.dpWidth / 2) - (int)(MainActivity.DisplayDensity * 28);
 
         }
 
@@ -780,7 +780,7 @@ namespace DraroVo.classes
                 }
                 else
                     intent.PutExtra("ImagePath", path);
-                ((Activity)Activity).StartActivityForResult(intent, 73);
+                Activity.StartActivityForResult(intent, 73);
             }
         }
 
