@@ -272,9 +272,7 @@ namespace DraroVo
             }));
 
 
-            LinearLayout MAinFrame = FindViewById<LinearLayout>(Resource.Id.MAinFrame);
 
-            ImageButton BtnProfile = FindViewById<ImageButton>(Resource.Id.BtnProfile);
 
             Button BtBackground = FindViewById<Button>(Resource.Id.BtBackground);
             BtBackground.Click += BtBackground_Click;

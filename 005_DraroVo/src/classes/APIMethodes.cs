@@ -193,7 +193,7 @@ namespace DraroVo.classes
                     wc.Timeout = 30000;
                     // The reply bytes are not inspected. Success is judged only by the absence of
                     // an exception.
-                    var result = wc.UploadValues(Url, "Post", values);
+                    wc.UploadValues(Url, "Post", values);
                 }
                 return true;
             }
@@ -278,9 +278,8 @@ namespace DraroVo.classes
                     return returned;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var e = ex.Message;
                 return "-1";
             }
         }
@@ -628,9 +627,8 @@ namespace DraroVo.classes
                         LoginZenvariaSubdomain result = JsonConvert.DeserializeObject<LoginZenvariaSubdomain>(returned);
                         return result;
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        var e = ex.Message;
                         return null;
                     }
                 }
@@ -678,9 +676,6 @@ namespace DraroVo.classes
                     {
                         // The exception details are read into locals that are never used after
                         // this. Only the null result reaches the caller.
-                        var e = ex.Message;
-                        var in1 = ex.InnerException?.Message;
-                        var in2 = ex.InnerException?.InnerException?.Message;
 
                         try
                         {
@@ -729,9 +724,8 @@ namespace DraroVo.classes
                         List<Cloth> result = JsonConvert.DeserializeObject<List<Cloth>>(returned);
                         return result;
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        var e = ex.Message;
                         return null;
                     }
                 }
@@ -765,9 +759,8 @@ namespace DraroVo.classes
                     return CategoryChangedDate;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var e = ex.Message;
                 return null;
             }
         }
@@ -1226,9 +1219,8 @@ namespace DraroVo.classes
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var err = ex.Message;
                 return 0;
             }
         }
@@ -1594,9 +1586,8 @@ namespace DraroVo.classes
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var err = ex.Message;
                 return 0;
             }
         }
@@ -1700,22 +1691,18 @@ namespace DraroVo.classes
             }
             catch (WebException err)
             {
-                var msg = err.Status.ToString();
                 var responce = err.Response as HttpWebResponse;
                 if (responce != null)
                 {
-                    var msgx = ((int)responce.StatusCode).ToString() + " " + responce.StatusCode.ToString();
                     using (var reader = new System.IO.StreamReader(responce.GetResponseStream()))
                     {
-                        var t = reader.ReadToEnd();
+                        reader.ReadToEnd();
                     }
                 }
-                var innerExp = err.InnerException?.Message;
                 return "0";
             }
-            catch (Exception exc)
+            catch (Exception)
             {
-                var err = exc.Message;
 
                 return "0";
             }
@@ -1895,9 +1882,8 @@ namespace DraroVo.classes
                     return true;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var err = ex.Message;
                 GeneralMethods.InfoProfileUploading = false;
                 return true;
             }
@@ -1932,9 +1918,8 @@ namespace DraroVo.classes
                     return true;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var err = ex.Message;
                 return false;
             }
         }
@@ -1993,7 +1978,6 @@ namespace DraroVo.classes
                     NameValueCollection values = new NameValueCollection();
                     values.Add("api_key", API_KEY);
                     values.Add("Action", "SendVoice");
-                    var x = System.IO.File.Exists(PathVoice);
                     string buildResult = GM.ConvertFileToBase64String(PathVoice);
                     imagesize = Encoding.ASCII.GetByteCount(buildResult);
                     if (ParentId.HasValue)
@@ -2024,7 +2008,6 @@ namespace DraroVo.classes
         /// </summary>
         private void Client_UploadProgressChanged(object sender, UploadProgressChangedEventArgs e)
         {
-            var TotalValue = e.BytesSent * 100d / imagesize;
         }
 
         /// <summary>
@@ -2515,8 +2498,7 @@ namespace DraroVo.classes
                 using (var wc = new WebClientEx())
                 {
                     wc.Timeout = 30_000;
-                    byte[] response = wc.UploadValues(Url, "Post", values);
-                    string returned = Encoding.UTF8.GetString(response);
+                    wc.UploadValues(Url, "Post", values);
                 }
                 return true;
             }
@@ -2970,7 +2952,6 @@ namespace DraroVo.classes
                 {
                     wc.Timeout = 30_000;
                     byte[] response = wc.UploadValues(Url, "Post", values);
-                    string returned = Encoding.UTF8.GetString(response);
                     QI = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (QI > 0)
@@ -3018,7 +2999,6 @@ namespace DraroVo.classes
                 {
                     wc.Timeout = 30_000;
                     byte[] response = wc.UploadValues(Url, "Post", values);
-                    string returned = Encoding.UTF8.GetString(response);
                     QI = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (QI > 0)
@@ -3892,8 +3872,7 @@ namespace DraroVo.classes
                 {
                     wc.Timeout = 30_000;
                     wc.Timeout = 30_000;
-                    byte[] result = wc.UploadValues(Url, "Post", values);
-                    var returned = Encoding.UTF8.GetString(result);
+                    wc.UploadValues(Url, "Post", values);
                     return true;
                 }
             }
@@ -3919,8 +3898,7 @@ namespace DraroVo.classes
                 using (var wc = new WebClientEx())
                 {
                     wc.Timeout = 30_000;
-                    byte[] result = wc.UploadValues(Url, "Post", values);
-                    var returned = Encoding.UTF8.GetString(result);
+                    wc.UploadValues(Url, "Post", values);
                     return true;
 
                 }

@@ -1408,7 +1408,6 @@ namespace DraroVo.classes
                         }
                         catch (System.Exception ex)
                         {
-                            var m = ex.Message;
                             Log.Error("SimpleAudioPlayer", "Playback error: " + ex.Message);
                             return 0;
                         }
@@ -1424,7 +1423,6 @@ namespace DraroVo.classes
             }
             catch (System.Exception ex)
             {
-                var m = ex.Message;
                 Log.Error("SimpleAudioPlayer", "Unexpected error: " + ex.Message);
                 return 0;
             }

@@ -74,7 +74,6 @@ namespace DraroVo.classes
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             View view = inflater.Inflate(Resource.Layout.home_info, container, false);
-            var CurrentDialog = Tag;
 
             scrollView1 = view.FindViewById<ScrollView>(Resource.Id.scrollView1);
             btConfirmInfo = view.FindViewById<Button>(Resource.Id.btConfirmInfo);
@@ -583,7 +582,6 @@ namespace DraroVo.classes
                                         line = 24;
                                         var mAlertDialog = dialog.Show();
                                         var alertTextMessage = (TextView)mAlertDialog.FindViewById(Android.Resource.Id.Message);
-                                        var alertTitle = (TextView)mAlertDialog.FindViewById(Android.Resource.Id.Title);
                                         var firstButton = (Button)mAlertDialog.FindViewById(Android.Resource.Id.Button1);
                                         var seconedButton = (Button)mAlertDialog.FindViewById(Android.Resource.Id.Button2);
                                         var thirdButton = (Button)mAlertDialog.FindViewById(Android.Resource.Id.Button3);
@@ -724,7 +722,6 @@ namespace DraroVo.classes
                             dialog.SetCancelable(false);
                             var mAlertDialog = dialog.Show();
                             var alertTextMessage = (TextView)mAlertDialog.FindViewById(Android.Resource.Id.Message);
-                            var alertTitle = (TextView)mAlertDialog.FindViewById(Android.Resource.Id.Title);
                             alertTextMessage.TextSize = 12;
                             Typeface typeFace = Typeface.CreateFromAsset(Activity.Assets, "fonts/IRANSansMobile_Medium.ttf");
                             alertTextMessage.SetTypeface(typeFace, TypefaceStyle.Normal);

@@ -241,7 +241,6 @@ namespace DraroVo.classes
                 var ale = alert.Show();
 
                 TextView textView = (TextView)ale.FindViewById(Android.Resource.Id.Message);
-                Button POSITIVEbutton = (Button)ale.FindViewById(Android.Resource.Id.Button1);
 
 
                 textView.TextSize = 11;
