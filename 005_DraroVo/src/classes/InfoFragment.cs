@@ -15,6 +15,7 @@ using Lyft.Scissors;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using DraroVo.Models;
+using DraroVo.classes.Enums;
 using Org.Json;
 using SQLite;
 using Syncfusion.SfImageEditor.Android;
@@ -36,7 +37,7 @@ namespace DraroVo.classes
 {
     public class InfoFragment : AndroidX.Fragment.App.Fragment
     {
-        private const int ErrorIconResource = 17301624;
+        private const int ErrorIconResource = Android.Resource.Drawable.IcNotificationOverlay;
         int day, month, year;
         DateTime datecheck;
         public bool initialloading;
@@ -220,7 +221,7 @@ namespace DraroVo.classes
             {
                 tvActiveChild.Text = MainActivity.ActiveChild.Name;
             }
-            if (MainActivity.PInfo.Status == 1)//if status is Pregnant
+            if (MainActivity.PInfo.Status == (int)EnumPersonalStatus.Pregnant)//if status is Pregnant
             {
                 if (MainActivity.PInfo.PregnancyStartDay != null)
                 {
@@ -366,7 +367,7 @@ namespace DraroVo.classes
                     spinnerYear.SetSelection(position);
                 }
             }
-            if (MainActivity.PInfo.Status == 1)//if status is Pregnant
+            if (MainActivity.PInfo.Status == (int)EnumPersonalStatus.Pregnant)//if status is Pregnant
             {
                 if (MainActivity.PInfo.PregnancyStartDay != null)
                 {
@@ -683,7 +684,7 @@ namespace DraroVo.classes
         }
         void imgHomeProfile_Click(object sender, EventArgs e)
         {
-            Activity.StartActivityForResult(typeof(SelectImageActivity), 101);
+            Activity.StartActivityForResult(typeof(SelectImageActivity), (int)HubRequest.ProfilePhoto);
         }
         void etUsernam_Click(object sender, EventArgs e)
         {

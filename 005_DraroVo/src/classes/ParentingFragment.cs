@@ -19,6 +19,8 @@ using Android.Views;
 using ImageViews.Rounded;
 using Android.Graphics;
 using DraroVo.Models;
+using DraroVo.classes.Enums;
+using static DraroVo.Models.Enums;
 using Android;
 using Android.Content.PM;
 using Android.Util;
@@ -86,7 +88,7 @@ namespace DraroVo.classes
                                     Intent childInfoIntent = new Intent(Activity, typeof(ChildInfoActivity));
                                     childInfoIntent.PutExtra("Type", "Insert");
                                     childInfoIntent.PutExtra("LeaveParenting", true);
-                                    Activity.StartActivityForResult(childInfoIntent, 193);
+                                    Activity.StartActivityForResult(childInfoIntent, (int)HubRequest.FirstChild);
                                     Activity.OverridePendingTransition(Resource.Animation.push_in, Resource.Animation.push_out);
                                 });
                                 errorAlert.SetCancelable(false);
@@ -253,7 +255,7 @@ namespace DraroVo.classes
             {
                 Intent intent = new Intent(Activity, typeof(ImageCroppActivity));
                 intent.PutExtra("ImagePath", properImagePath);
-                Activity.StartActivityForResult(intent, 73);
+                Activity.StartActivityForResult(intent, (int)HubRequest.AlbumCover);
             }
 
 
@@ -779,7 +781,7 @@ namespace DraroVo.classes
                 }
                 else
                     intent.PutExtra("ImagePath", path);
-                Activity.StartActivityForResult(intent, 73);
+                Activity.StartActivityForResult(intent, (int)HubRequest.AlbumCover);
             }
         }
 
@@ -828,7 +830,7 @@ namespace DraroVo.classes
         {
             if (MainActivity.ActiveChild == null)
             {
-                MainActivity.PInfo.Status = 0;
+                MainActivity.PInfo.Status = (byte)EnumPersonalStatus.Provide;
                 db.InsertOrUpdateTable(MainActivity.PInfo, "ZenvariaData.db");
                 Activity.Finish();
                 return;
