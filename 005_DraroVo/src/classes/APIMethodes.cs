@@ -1160,17 +1160,17 @@ namespace DraroVo.classes
                         var Menstruals = JsonConvert.DeserializeObject<List<MenstrualProperty>>(Data["Menstruals"].ToString());
                         var ChildMeasurement = JsonConvert.DeserializeObject<List<ChildMeasurement>>(Data["ChildMeasurements"].ToString());
                         var personalInfo = JsonConvert.DeserializeObject<APIPersonalInfo>(Data["Info"].ToString());
-                        // tmpi counts the periods, so LMP takes the StartDate of the last period
+                        // periodIndex counts the periods, so LMP takes the StartDate of the last period
                         // in the order the server sent them. With three periods, LMP is the third
                         // one's StartDate.
-                        int tmpi = 0;
+                        int periodIndex = 0;
                         DateTime? LMP = null;
                         if (periods != null)
                             foreach (Period p in periods)
                             {
-                                tmpi++;
+                                periodIndex++;
                                 db.InserToTable<Period>(p, Database.dbName);
-                                if (tmpi == periods.Count)
+                                if (periodIndex == periods.Count)
                                     LMP = p.StartDate;
                             }
                         if (Menstruals != null)
@@ -1638,14 +1638,14 @@ namespace DraroVo.classes
                         var Menstruals = JsonConvert.DeserializeObject<List<MenstrualProperty>>(Data["Menstruals"].ToString());
                         var ChildMeasurement = JsonConvert.DeserializeObject<List<ChildMeasurement>>(Data["ChildMeasurements"].ToString());
                         var personalInfo = JsonConvert.DeserializeObject<APIPersonalInfo>(Data["Info"].ToString());
-                        int tmpi = 0;
+                        int periodIndex = 0;
                         DateTime? LMP = null;
                         if (periods != null)
                             foreach (Period p in periods)
                             {
-                                tmpi++;
+                                periodIndex++;
                                 db.InserToTable<Period>(p, Database.dbName);
-                                if (tmpi == periods.Count)
+                                if (periodIndex == periods.Count)
                                     LMP = p.StartDate;
                             }
                         if (Menstruals != null)
@@ -2265,13 +2265,13 @@ namespace DraroVo.classes
                     returned = Encoding.UTF8.GetString(result);
                 }
 
-                List<Category> cc = JsonConvert.DeserializeObject<List<Category>>(returned);
+                List<Category> categories = JsonConvert.DeserializeObject<List<Category>>(returned);
                 // The category with id 4 is only the starting point and is not itself added to the
-                // list. If no such category exists, root_cs is null and SortCategory starts from
+                // list. If no such category exists, root is null and SortCategory starts from
                 // the top-level entries whose Parent_id is 0.
-                var root_cs = cc.Where(c => c.id == 4).FirstOrDefault();
+                var root = categories.Where(c => c.id == 4).FirstOrDefault();
                 List<Category> newList = new List<Category>();
-                SortCategory(ref newList, root_cs, cc);
+                SortCategory(ref newList, root, categories);
 
                 return newList;
             }
@@ -2947,20 +2947,20 @@ namespace DraroVo.classes
                     values.Add("BlockUsers", "yes");
                 else
                     values.Add("BlockUsers", "no");
-                int QI;
+                int questionId;
                 using (var wc = new WebClientEx())
                 {
                     wc.Timeout = 30_000;
                     byte[] response = wc.UploadValues(Url, "Post", values);
-                    QI = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
+                    questionId = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
                 }
-                if (QI > 0)
+                if (questionId > 0)
                 {
-                    Question q = new Question { Title = title, Body = Definition, id = QI, Status = "منتشر شد", ModifiedDate = DateTime.Now, Permlink = GM.Get_permlink(title), Category = Category };
+                    Question q = new Question { Title = title, Body = Definition, id = questionId, Status = "منتشر شد", ModifiedDate = DateTime.Now, Permlink = GM.Get_permlink(title), Category = Category };
                     db.EditQuestion(q);
-                    return QI;
+                    return questionId;
                 }
-                return QI;
+                return questionId;
             }
             catch
             {
@@ -2994,28 +2994,28 @@ namespace DraroVo.classes
                     values.Add("BlockUsers", "yes");
                 else
                     values.Add("BlockUsers", "no");
-                int QI;
+                int questionId;
                 using (var wc = new WebClientEx())
                 {
                     wc.Timeout = 30_000;
                     byte[] response = wc.UploadValues(Url, "Post", values);
-                    QI = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
+                    questionId = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
                 }
-                if (QI > 0)
+                if (questionId > 0)
                 {
-                    if (AddQuestionNotification(QI))
+                    if (AddQuestionNotification(questionId))
                     {
                         Question q = null;
                         Dictionary<string, object> d = null;
-                        try { d = GetQuestionById(QI); } catch { }
+                        try { d = GetQuestionById(questionId); } catch { }
                         if (d != null && d.ContainsKey("Question"))
                             q = JsonConvert.DeserializeObject<Question>(d["Question"].ToString());
                         if (q == null)
-                            q = new Question { Title = title, Body = Definition, id = QI, User_id = MainActivity.PInfo.ID, Status = "منتشر شد", Visit_Count = 0, CreatedDate = DateTime.Now, ModifiedDate = DateTime.Now, Device = "android", Permlink = GM.Get_permlink(title), AnswerCount = 0, Type = Type, Category = Category, BlockUsers = BlockUsers, RemoveMine = false };
+                            q = new Question { Title = title, Body = Definition, id = questionId, User_id = MainActivity.PInfo.ID, Status = "منتشر شد", Visit_Count = 0, CreatedDate = DateTime.Now, ModifiedDate = DateTime.Now, Device = "android", Permlink = GM.Get_permlink(title), AnswerCount = 0, Type = Type, Category = Category, BlockUsers = BlockUsers, RemoveMine = false };
                         db.InserToTable<Question>(q, Database.dbName);
                     }
                 }
-                return QI;
+                return questionId;
             }
             catch (Exception ex)
             {
@@ -3039,15 +3039,15 @@ namespace DraroVo.classes
                 values.Add("SerialNumber", MainActivity.PInfo.SerialNumber);
                 values.Add("AboutME", AboutME);
 
-                int QI;
+                int result;
                 using (var wc = new WebClientEx())
                 {
                     wc.Timeout = 30_000;
                     byte[] response = wc.UploadValues(Url, "Post", values);
                     string returned = Encoding.UTF8.GetString(response);
-                    QI = int.Parse(returned, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
+                    result = int.Parse(returned, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
                 }
-                return QI;
+                return result;
             }
             catch
             {
@@ -3606,14 +3606,14 @@ namespace DraroVo.classes
                     values.Add("ParentId", ParentId.ToString());
                 values.Add("Question_id", QuestionId.ToString());
                 values.Add("Device", "Android");
-                int AI;
+                int answerId;
                 using (var wc = new WebClientEx())
                 {
                     wc.Timeout = 15_000;
                     byte[] response = wc.UploadValues(Url, "Post", values);
-                    AI = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
+                    answerId = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
                 }
-                return AI;
+                return answerId;
             }
             catch
             {
@@ -3646,10 +3646,10 @@ namespace DraroVo.classes
                     if (returned.Length > 2)
                     {
                         var lv = JsonConvert.DeserializeObject<LikeAndVisit[]>(returned);
-                        int[] xx = new int[2];
-                        xx[0] = lv[0].VisitCount;
-                        xx[1] = lv[0].LikeCount;
-                        return xx;
+                        int[] visitAndLike = new int[2];
+                        visitAndLike[0] = lv[0].VisitCount;
+                        visitAndLike[1] = lv[0].LikeCount;
+                        return visitAndLike;
                     }
                     else
                     {
