@@ -147,19 +147,19 @@ namespace DraroVo.Models
 			{
 				if (DatabaseName == "ZenvariaData.db")
 				{
-					var db3 = createDatabaseZenvariaData(tbl);
-					if (db3.Table<T>().Count() == 0)
-						db3.Insert(tbl);
+					var data = createDatabaseZenvariaData(tbl);
+					if (data.Table<T>().Count() == 0)
+						data.Insert(tbl);
 					else
-						db3.Update(tbl);
+						data.Update(tbl);
 				}
 				else if (DatabaseName == "ZenvariaDataInitial.db")
 				{
-					var db4 = createDatabaseZenvariaDataInitial(tbl);
-					if (db4.Table<T>().Count() == 0)
-						db4.Insert(tbl);
+					var initial = createDatabaseZenvariaDataInitial(tbl);
+					if (initial.Table<T>().Count() == 0)
+						initial.Insert(tbl);
 					else
-						db4.Update(tbl);
+						initial.Update(tbl);
 				}
 			}
 			catch (Exception)
@@ -175,43 +175,43 @@ namespace DraroVo.Models
 			bool flag = true;
 			if (tbl is Post)
 			{
-				SQLiteConnection db3 = createDatabaseZenvariaData(new Post());
-				if (db3.Query<Post>("select id from Post where id = ?", (tbl as Post).Id).FirstOrDefault() == null)
+				SQLiteConnection db = createDatabaseZenvariaData(new Post());
+				if (db.Query<Post>("select id from Post where id = ?", (tbl as Post).Id).FirstOrDefault() == null)
 				{
-					db3.Insert(tbl);
+					db.Insert(tbl);
 				}
 				else
 				{
-					db3.Update(tbl);
+					db.Update(tbl);
 				}
 			}
 			else if (tbl is Question)
 			{
-				SQLiteConnection sQLiteConnection = createDatabaseZenvariaData(new Question());
-				Question question = sQLiteConnection.Query<Question>("select id,SilentNotification from Question where id = ?", (tbl as Question).id).FirstOrDefault();
+				SQLiteConnection db = createDatabaseZenvariaData(new Question());
+				Question question = db.Query<Question>("select id,SilentNotification from Question where id = ?", (tbl as Question).id).FirstOrDefault();
 				if (question == null)
 				{
-					sQLiteConnection.Insert(tbl);
+					db.Insert(tbl);
 				}
 				else
 				{
 					(tbl as Question).SilentNotification = question.SilentNotification;
-					sQLiteConnection.Update(tbl);
+					db.Update(tbl);
 				}
 			}
 			else if (tbl is Answer)
 			{
-				SQLiteConnection sQLiteConnection2 = createDatabaseZenvariaData(new Answer());
-				Answer answer = sQLiteConnection2.Query<Answer>("select id from Answer where id = ?", (tbl as Answer).id).FirstOrDefault();
+				SQLiteConnection db = createDatabaseZenvariaData(new Answer());
+				Answer answer = db.Query<Answer>("select id from Answer where id = ?", (tbl as Answer).id).FirstOrDefault();
 				try
 				{
 					if (answer == null)
 					{
-						sQLiteConnection2.Insert(tbl);
+						db.Insert(tbl);
 					}
 					else
 					{
-						sQLiteConnection2.Update(tbl);
+						db.Update(tbl);
 					}
 				}
 				catch (Exception)
@@ -220,45 +220,45 @@ namespace DraroVo.Models
 			}
 			else if (tbl is Period)
 			{
-				SQLiteConnection sQLiteConnection3 = createDatabaseZenvariaData(new Period());
-				if (sQLiteConnection3.Query<Period>("select id from period where id = ?", (tbl as Period).id).FirstOrDefault() == null)
+				SQLiteConnection db = createDatabaseZenvariaData(new Period());
+				if (db.Query<Period>("select id from period where id = ?", (tbl as Period).id).FirstOrDefault() == null)
 				{
-					sQLiteConnection3.Insert(tbl);
+					db.Insert(tbl);
 				}
 				else
 				{
-					sQLiteConnection3.Update(tbl);
+					db.Update(tbl);
 				}
 			}
 			else if (tbl is MenstrualProperty)
 			{
-				SQLiteConnection sQLiteConnection4 = createDatabaseZenvariaData(new MenstrualProperty());
-				if (sQLiteConnection4.Query<MenstrualProperty>("select Id from MenstrualProperty where Id = ?", (tbl as MenstrualProperty).Id).FirstOrDefault() == null)
+				SQLiteConnection db = createDatabaseZenvariaData(new MenstrualProperty());
+				if (db.Query<MenstrualProperty>("select Id from MenstrualProperty where Id = ?", (tbl as MenstrualProperty).Id).FirstOrDefault() == null)
 				{
-					sQLiteConnection4.Insert(tbl);
+					db.Insert(tbl);
 				}
 				else
 				{
-					sQLiteConnection4.Update(tbl);
+					db.Update(tbl);
 				}
 			}
 			else if (tbl is Kick)
 			{
-				SQLiteConnection sQLiteConnection5 = createDatabaseZenvariaData(new Kick());
-				if (sQLiteConnection5.Query<Kick>("select Id from Kick where Id = ?", (tbl as Kick).Id).FirstOrDefault() == null)
+				SQLiteConnection db = createDatabaseZenvariaData(new Kick());
+				if (db.Query<Kick>("select Id from Kick where Id = ?", (tbl as Kick).Id).FirstOrDefault() == null)
 				{
-					sQLiteConnection5.Insert(tbl);
+					db.Insert(tbl);
 				}
 				else
 				{
-					sQLiteConnection5.Update(tbl);
+					db.Update(tbl);
 				}
 			}
 			else if (tbl is StickersCategory)
 			{
 				StickersCategory cat = tbl as StickersCategory;
-				SQLiteConnection sQLiteConnection6 = createDatabaseZenvariaData(new StickersCategory());
-				StickersCategory stickersCategory = sQLiteConnection6.Query<StickersCategory>("select * from StickersCategory where id = ?", cat.id).FirstOrDefault();
+				SQLiteConnection db = createDatabaseZenvariaData(new StickersCategory());
+				StickersCategory stickersCategory = db.Query<StickersCategory>("select * from StickersCategory where id = ?", cat.id).FirstOrDefault();
 				GeneralMethods generalMethods = new GeneralMethods();
 				string text = Android.App.Application.Context.FilesDir.AbsolutePath + "/stickers/main";
 				if (stickersCategory == null)
@@ -267,7 +267,7 @@ namespace DraroVo.Models
 					generalMethods.DownloadFile((tbl as StickersCategory).ImageUrl.Replace("main", "main/update"), text + "/update", (tbl as StickersCategory).id + ".png", false);
 					generalMethods.DownloadFile((tbl as StickersCategory).ImageUrl.Replace("main", "main/locked"), text + "/locked", (tbl as StickersCategory).id + ".png", false);
 					generalMethods.DownloadFile((tbl as StickersCategory).ImageUrl, text, (tbl as StickersCategory).id + ".png", false);
-					sQLiteConnection6.Insert(tbl);
+					db.Insert(tbl);
 				}
 				else if (stickersCategory.VersionCode < cat.VersionCode || cat.Status == "Downloaded")
 				{
@@ -291,41 +291,41 @@ namespace DraroVo.Models
 						generalMethods.DownloadFile((tbl as StickersCategory).ImageUrl, text, (tbl as StickersCategory).id + ".png", false);
 					}
 
-					sQLiteConnection6.Update(tbl);
+					db.Update(tbl);
 				}
 			}
 			else if (tbl is Sticker)
 			{
 				Sticker sticker = tbl as Sticker;
-				SQLiteConnection sQLiteConnection7 = createDatabaseZenvariaData(new Sticker());
-				if (sQLiteConnection7.Query<Sticker>("select Id from Sticker where id = ?", sticker.id).FirstOrDefault() == null)
+				SQLiteConnection db = createDatabaseZenvariaData(new Sticker());
+				if (db.Query<Sticker>("select Id from Sticker where id = ?", sticker.id).FirstOrDefault() == null)
 				{
-					sQLiteConnection7.Insert(tbl);
+					db.Insert(tbl);
 				}
 				else
 				{
-					sQLiteConnection7.Update(tbl);
+					db.Update(tbl);
 				}
 			}
 			else if (tbl is Child)
 			{
 				Child child = tbl as Child;
-				SQLiteConnection sQLiteConnection8 = createDatabaseZenvariaData(new Child());
-				if (sQLiteConnection8.Query<Child>("select * from Child where id = ?", child.id).FirstOrDefault() == null)
+				SQLiteConnection db = createDatabaseZenvariaData(new Child());
+				if (db.Query<Child>("select * from Child where id = ?", child.id).FirstOrDefault() == null)
 				{
-					sQLiteConnection8.Insert(tbl);
+					db.Insert(tbl);
 				}
 				else
 				{
-					sQLiteConnection8.Update(tbl);
+					db.Update(tbl);
 				}
 
 				if (child.Active)
 				{
-					foreach (Child item in sQLiteConnection8.Query<Child>("select * from Child where id <> ?", child.id).ToList())
+					foreach (Child item in db.Query<Child>("select * from Child where id <> ?", child.id).ToList())
 					{
 						item.Active = false;
-						sQLiteConnection8.Update(item);
+						db.Update(item);
 					}
 
 					MainActivity.ActiveChild = GetActiveChild();
@@ -334,59 +334,59 @@ namespace DraroVo.Models
 			else if (tbl is ChildMonth)
 			{
 				ChildMonth childMonth = tbl as ChildMonth;
-				SQLiteConnection sQLiteConnection9 = createDatabaseZenvariaData(new ChildMonth());
-				if (sQLiteConnection9.Query<Child>("select * from ChildMonth where id = ?", childMonth.id).FirstOrDefault() == null)
+				SQLiteConnection db = createDatabaseZenvariaData(new ChildMonth());
+				if (db.Query<Child>("select * from ChildMonth where id = ?", childMonth.id).FirstOrDefault() == null)
 				{
-					sQLiteConnection9.Insert(tbl);
+					db.Insert(tbl);
 				}
 				else
 				{
-					sQLiteConnection9.Update(tbl);
+					db.Update(tbl);
 				}
 			}
 			else if (tbl is WHOChildGrowth)
 			{
 				WHOChildGrowth childMonth = tbl as WHOChildGrowth;
-				SQLiteConnection sQLiteConnection10 = createDatabaseZenvariaData(new WHOChildGrowth());
-				if (sQLiteConnection10.Query<Child>("select * from WHOChildGrowth where id = ?", childMonth.id).FirstOrDefault() == null)
+				SQLiteConnection db = createDatabaseZenvariaData(new WHOChildGrowth());
+				if (db.Query<Child>("select * from WHOChildGrowth where id = ?", childMonth.id).FirstOrDefault() == null)
 				{
-					sQLiteConnection10.Insert(tbl);
+					db.Insert(tbl);
 				}
 				else
 				{
-					sQLiteConnection10.Update(tbl);
+					db.Update(tbl);
 				}
 			}
 			else if (tbl is WHOChildWeightToHeight)
 			{
 				WHOChildWeightToHeight childMonth = tbl as WHOChildWeightToHeight;
-				SQLiteConnection sQLiteConnection11 = createDatabaseZenvariaData(new WHOChildWeightToHeight());
-				if (sQLiteConnection11.Query<Child>("select * from WHOChildWeightToHeight where id = ?", childMonth.id).FirstOrDefault() == null)
+				SQLiteConnection db = createDatabaseZenvariaData(new WHOChildWeightToHeight());
+				if (db.Query<Child>("select * from WHOChildWeightToHeight where id = ?", childMonth.id).FirstOrDefault() == null)
 				{
-					sQLiteConnection11.Insert(tbl);
+					db.Insert(tbl);
 				}
 				else
 				{
-					sQLiteConnection11.Update(tbl);
+					db.Update(tbl);
 				}
 			}
 			else if (tbl is ChildMeasurement)
 			{
 				ChildMeasurement childMeasurement = tbl as ChildMeasurement;
-				SQLiteConnection sQLiteConnection12 = createDatabaseZenvariaData(new ChildMeasurement());
+				SQLiteConnection db = createDatabaseZenvariaData(new ChildMeasurement());
 				List<ChildMeasurement> list = null;
 				if (MainActivity.ActiveChild != null)
 				{
-					list = sQLiteConnection12.Query<ChildMeasurement>("select * from ChildMeasurement where InputDate = ? and ChildId = ?", childMeasurement.InputDate, childMeasurement.ChildId);
+					list = db.Query<ChildMeasurement>("select * from ChildMeasurement where InputDate = ? and ChildId = ?", childMeasurement.InputDate, childMeasurement.ChildId);
 				}
 
 				if (list == null)
 				{
-					sQLiteConnection12.Insert(tbl);
+					db.Insert(tbl);
 				}
 				else if (list.Count == 0)
 				{
-					sQLiteConnection12.Insert(tbl);
+					db.Insert(tbl);
 				}
 				else
 				{
@@ -413,16 +413,16 @@ namespace DraroVo.Models
 
 							if (flag2)
 							{
-								sQLiteConnection12.Delete(list[0]);
+								db.Delete(list[0]);
 							}
 							else
 							{
-								sQLiteConnection12.Update(list[0]);
+								db.Update(list[0]);
 							}
 						}
 						else
 						{
-							sQLiteConnection12.Delete(list[i]);
+							db.Delete(list[i]);
 						}
 					}
 				}
@@ -1368,12 +1368,12 @@ namespace DraroVo.Models
 			foreach (int item in QuestionsId)
 			{
 				Question Q = GetQuestion(item);
-				int num = db.Table<Answer>().Where((Answer c) => c.Question_id == item && c.id > Q.SeenUntilId)
+				int unread = db.Table<Answer>().Where((Answer c) => c.Question_id == item && c.id > Q.SeenUntilId)
 					.Count();
-				int num2 = db.Table<Answer>().Where((Answer c) => c.Question_id == item)
+				int total = db.Table<Answer>().Where((Answer c) => c.Question_id == item)
 					.Count();
-				Q.UnreadCount = num;
-				Q.AnswerCount = num2;
+				Q.UnreadCount = unread;
+				Q.AnswerCount = total;
 				InserToTable(Q, "ZenvariaData.db");
 			}
 		}
@@ -1583,33 +1583,33 @@ namespace DraroVo.Models
 		{
 			List<Question> list = (from c in GetTableData<Question>("ZenvariaData.db").Where((Question c) => c.UnreadCount > 0)
 				select c).ToList();
-			int num = 0;
-			int num2 = 0;
+			int unreadCount = 0;
+			int questionCount = 0;
 			string text = "";
 			foreach (Question item in list)
 			{
-				num2++;
-				num += item.UnreadCount;
+				questionCount++;
+				unreadCount += item.UnreadCount;
 				text = text + item.Title + " و ";
 			}
 
-			if (num2 == 0)
+			if (questionCount == 0)
 			{
 				Title = "شما پیغام خوانده نشده ندارید";
 				Definition = "پاسخی به پرسشهای مورد نظر شما داده نشده است";
 			}
-			else if (num2 == 1)
+			else if (questionCount == 1)
 			{
-				Title = "شما " + num.ToString().toPersianNumber() + " پیغام خوانده نشده دارید";
+				Title = "شما " + unreadCount.ToString().toPersianNumber() + " پیغام خوانده نشده دارید";
 				Definition = " در پرسش " + text.Substring(0, text.Length - 3);
 			}
 			else
 			{
-				Title = "شما " + num.ToString().toPersianNumber() + " پیغام خوانده نشده دارید";
+				Title = "شما " + unreadCount.ToString().toPersianNumber() + " پیغام خوانده نشده دارید";
 				Definition = " در پرسش های " + text.Substring(0, text.Length - 3);
 			}
 
-			return num;
+			return unreadCount;
 		}
 
 		public PublicMessage GetPublicMessageById(int id)
