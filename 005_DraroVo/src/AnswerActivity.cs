@@ -196,19 +196,19 @@ namespace DraroVo
                         resultAnswers.Clear();
                     resultAnswers = new List<Models.Answer>();
                     resultAnswers.AddRange(resultAnswersdb);
-                    List<Models.Answer> resultt;
+                    List<Models.Answer> fetched;
                     if (QuestionsActivity.curentQuestion != null)
                     {
                         if (QuestionsActivity.curentQuestion.switchNotofication.Checked && MainActivity.PInfo.UserName.ToLower() != "admin1" && MainActivity.PInfo.UserName.ToLower() != "admin3")
-                            resultt = apiM.Get_ChatRoom_Start(this, QuestionId, Database.FromAnswerId, UserQuestionId, out Questioner, Ischecked, true);
+                            fetched = apiM.Get_ChatRoom_Start(this, QuestionId, Database.FromAnswerId, UserQuestionId, out Questioner, Ischecked, true);
                         else
-                            resultt = apiM.Get_ChatRoom_Start(this, QuestionId, Database.FromAnswerId, UserQuestionId, out Questioner, Ischecked);
+                            fetched = apiM.Get_ChatRoom_Start(this, QuestionId, Database.FromAnswerId, UserQuestionId, out Questioner, Ischecked);
                     }
                     else
-                        resultt = apiM.Get_ChatRoom_Start(this, QuestionId, Database.FromAnswerId, UserQuestionId, out Questioner, Ischecked, true);
-                    if (resultt != null)
+                        fetched = apiM.Get_ChatRoom_Start(this, QuestionId, Database.FromAnswerId, UserQuestionId, out Questioner, Ischecked, true);
+                    if (fetched != null)
                     {
-                        foreach (Models.Answer item in resultt)
+                        foreach (Models.Answer item in fetched)
                         {
                             if (resultAnswers.Count == 0)
                             {
@@ -249,9 +249,9 @@ namespace DraroVo
                     {
                         foreach (var item in resultAnswersdb)
                         {
-                            var resulttt = resultAnswers.Find(c => c.id == item.id);
-                            if (resulttt != null)
-                                resulttt.Liked = item.Liked;
+                            var fetchedAnswer = resultAnswers.Find(c => c.id == item.id);
+                            if (fetchedAnswer != null)
+                                fetchedAnswer.Liked = item.Liked;
                         }
                         QuestionsActivity.SelectedQuestion.AnswerCount = resultAnswers.Count();
                     }
@@ -1238,18 +1238,18 @@ namespace DraroVo
                     bool added = false;
                     ThreadPool.QueueUserWorkItem(state =>
                     {
-                        List<Models.Answer> resultt = db.GetAnswersOfQuestion(QuestionId, answerId);
+                        List<Models.Answer> stored = db.GetAnswersOfQuestion(QuestionId, answerId);
                         answerId = 0;
                         RunOnUiThread(delegate
                         {
 
-                            if (resultt != null && resultt.Count > 0)
+                            if (stored != null && stored.Count > 0)
                             {
                                 added = true;
                                 int Maxid = 0;
                                 if (resultAnswers != null && resultAnswers.Count > 0)
                                     Maxid = resultAnswers.Max(c => c.id);
-                                foreach (var item in resultt)
+                                foreach (var item in stored)
                                 {
                                     if (item.id > Maxid)
                                     {
@@ -1331,16 +1331,16 @@ namespace DraroVo
                     {
                         try
                         {
-                            List<Models.Answer> resultt;
+                            List<Models.Answer> fetched;
                             if (QuestionsActivity.curentQuestion != null)
                             {
                                 if (QuestionsActivity.curentQuestion.switchNotofication.Checked && MainActivity.PInfo.UserName.ToLower() != "admin1" && MainActivity.PInfo.UserName.ToLower() != "admin3")
-                                    resultt = apiM.Get_ChatRoom_Notification(this, QuestionId, Database.FromAnswerId, answerId, switchNotification.Checked, true);
+                                    fetched = apiM.Get_ChatRoom_Notification(this, QuestionId, Database.FromAnswerId, answerId, switchNotification.Checked, true);
                                 else
-                                    resultt = apiM.Get_ChatRoom_Notification(this, QuestionId, Database.FromAnswerId, answerId, switchNotification.Checked);
+                                    fetched = apiM.Get_ChatRoom_Notification(this, QuestionId, Database.FromAnswerId, answerId, switchNotification.Checked);
                             }
                             else
-                                resultt = apiM.Get_ChatRoom_Notification(this, QuestionId, Database.FromAnswerId, answerId, switchNotification.Checked, true);
+                                fetched = apiM.Get_ChatRoom_Notification(this, QuestionId, Database.FromAnswerId, answerId, switchNotification.Checked, true);
                             answerId = 0;
                             bool added = false;
                             bool deleted = false;
@@ -1350,9 +1350,9 @@ namespace DraroVo
                             {
                                 if (!disposed)
                                 {
-                                    if (resultt != null)
+                                    if (fetched != null)
                                     {
-                                        foreach (Models.Answer item in resultt)
+                                        foreach (Models.Answer item in fetched)
                                         {
                                             IsLike = false;
                                             if (item.User_id == MainActivity.PInfo.ID)
