@@ -520,12 +520,12 @@ namespace DraroVo
             if (answers == null || QuestionResults == null)
                 return;
 
-            var idX = new List<int>();
+            var seenQuestionIds = new List<int>();
             foreach (var item in answers)
             {
-                if (!idX.Contains(item.Question_id))
+                if (!seenQuestionIds.Contains(item.Question_id))
                 {
-                    idX.Add(item.Question_id);
+                    seenQuestionIds.Add(item.Question_id);
 
                     // پیدا کردن سوال قدیمی در لیست و حذف آن
                     var oldItem = QuestionResults.Find(c => c.id == item.Question_id);
@@ -535,7 +535,7 @@ namespace DraroVo
             }
 
             // افزودن سوالات به روز شده به بالای لیست
-            foreach (var item in idX)
+            foreach (var item in seenQuestionIds)
             {
                 var newQuestion = db.GetQuestion(item);
                 if (newQuestion != null)
@@ -543,7 +543,7 @@ namespace DraroVo
             }
 
             // نمایش لیست به‌روز شده در RecyclerView
-            if (idX.Count > 0)
+            if (seenQuestionIds.Count > 0)
                 adapter.SetItems(QuestionResults);
         }
 
@@ -1310,26 +1310,26 @@ namespace DraroVo
             }
 
 
-            var titlee = "";
+            var toolbarTitle = "";
             switch (StatusQuestion)
             {
                 case QuestionsActivity.StatusQuestionsEnum.All:
-                    titlee = "آخرین پرسش ها";
+                    toolbarTitle = "آخرین پرسش ها";
                     break;
 
                 case QuestionsActivity.StatusQuestionsEnum.Mine:
-                    titlee = "پرسش و پاسخ من";
+                    toolbarTitle = "پرسش و پاسخ من";
                     break;
 
                 case QuestionsActivity.StatusQuestionsEnum.Hot:
-                    titlee = "پرسش های فعال";
+                    toolbarTitle = "پرسش های فعال";
                     break;
 
                 case QuestionsActivity.StatusQuestionsEnum.pinned:
-                    titlee = "اعلان های من";
+                    toolbarTitle = "اعلان های من";
                     break;
             }
-            intent.PutExtra("ToolbarTitle", titlee);
+            intent.PutExtra("ToolbarTitle", toolbarTitle);
 
             this.StartActivity(intent);
             this.OverridePendingTransition(Resource.Animation.testdownppp, Resource.Animation.exit);
@@ -1856,33 +1856,33 @@ namespace DraroVo
                 if (!AnswerVoiceActivity.ChatIsbusy)
                 {
                     AnswerVoiceActivity.ChatIsbusy = true;
-                    var IdX = new List<int>();
+                    var seenQuestionIds = new List<int>();
 
                     ThreadPool.QueueUserWorkItem(_ =>
                     {
                         try
                         {
-                            var resultt = APIMethodes.shared.Get_Answers_Notification(this, Models.Database.FromAnswerId, MainActivity.PInfo.SerialNumber, GeneralMethods.android_id, false);
+                            var newAnswers = APIMethodes.shared.Get_Answers_Notification(this, Models.Database.FromAnswerId, MainActivity.PInfo.SerialNumber, GeneralMethods.android_id, false);
 
                             RunOnUiThread(() =>
                             {
                                 try
                                 {
-                                    if (resultt != null)
+                                    if (newAnswers != null)
                                     {
-                                        foreach (var item in resultt)
+                                        foreach (var item in newAnswers)
                                         {
 
-                                            if (IdX != null)
+                                            if (seenQuestionIds != null)
                                             {
-                                                if (!IdX.Contains(item.Question_id))
+                                                if (!seenQuestionIds.Contains(item.Question_id))
                                                 {
-                                                    IdX.Add(item.Question_id);
+                                                    seenQuestionIds.Add(item.Question_id);
                                                     if (QuestionResults != null)
                                                     {
-                                                        var TempQuestionx = QuestionResults.Find(c => c.id == item.Question_id);
-                                                        if (TempQuestionx != null)
-                                                            QuestionResults.Remove(TempQuestionx);
+                                                        var staleQuestion = QuestionResults.Find(c => c.id == item.Question_id);
+                                                        if (staleQuestion != null)
+                                                            QuestionResults.Remove(staleQuestion);
                                                     }
                                                 }
                                             }
@@ -1891,15 +1891,15 @@ namespace DraroVo
 
 
                                     }
-                                    if (IdX != null)
+                                    if (seenQuestionIds != null)
                                     {
-                                        foreach (var item in IdX)
+                                        foreach (var item in seenQuestionIds)
                                         {
                                             if (db.GetQuestion(item) != null)
                                                 QuestionResults.Insert(0, db.GetQuestion(item));
                                         }
 
-                                        if (IdX.Count > 0)
+                                        if (seenQuestionIds.Count > 0)
                                         {
                                             adapter.SetItems(QuestionResults);
                                         }
