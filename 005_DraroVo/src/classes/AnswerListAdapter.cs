@@ -133,7 +133,7 @@ namespace DraroVo.classes
         private ScaleAnimation animation = new ScaleAnimation(1f, 0.8f, 1f, 0.8f, Dimension.RelativeToSelf, 0.5f, Dimension.RelativeToSelf, 0.5f);
         private int ShowSeenId = -100;
         private bool stopProgress = false;
-        private string Fold;
+        private string voiceFolder;
         private int PlayPosition = -1;
         private bool whilethread = true;
         private bool RequestFindLikes = false;
@@ -294,9 +294,9 @@ namespace DraroVo.classes
                 {
                     HaveVoice = true;
                     t = item.Body.Split(new string[] { "|~|" }, StringSplitOptions.RemoveEmptyEntries);
-                    Fold = Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, t[2]);
-                    FilePath = Path.Combine(Fold, t[1] + ".m4a");
-                    if (!IsInsideFolder(Android.App.Application.Context.FilesDir.AbsolutePath, Fold) || !IsInsideFolder(Fold, FilePath))
+                    voiceFolder = Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, t[2]);
+                    FilePath = Path.Combine(voiceFolder, t[1] + ".m4a");
+                    if (!IsInsideFolder(Android.App.Application.Context.FilesDir.AbsolutePath, voiceFolder) || !IsInsideFolder(voiceFolder, FilePath))
                         FilePath = "";
                 }
                 else
@@ -722,9 +722,9 @@ namespace DraroVo.classes
                 }
                 else if (FilePath != "" && item.User_id == MainActivity.PInfo.ID && IsInsideFolder(Android.App.Application.Context.FilesDir.AbsolutePath, System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, t[1] + ".m4a")) && System.IO.File.Exists(System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, t[1] + ".m4a")))
                 {
-                    if (!System.IO.Directory.Exists(Fold))
+                    if (!System.IO.Directory.Exists(voiceFolder))
                     {
-                        System.IO.Directory.CreateDirectory(Fold);
+                        System.IO.Directory.CreateDirectory(voiceFolder);
                     }
                     System.IO.File.Move(System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, t[1] + ".m4a"), FilePath);
                     item.VoiceStatus = 2;
@@ -833,11 +833,11 @@ namespace DraroVo.classes
             Answer item = this[position];
             string[] bodySplit = item.Body.Split(new string[] { "|~|" }, StringSplitOptions.RemoveEmptyEntries);
 
-            string Fold = System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, bodySplit[2]);
+            string voiceFolder = System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, bodySplit[2]);
 
-            string FilePath = System.IO.Path.Combine(Fold, bodySplit[1] + ".m4a");
+            string FilePath = System.IO.Path.Combine(voiceFolder, bodySplit[1] + ".m4a");
 
-            if (!IsInsideFolder(Android.App.Application.Context.FilesDir.AbsolutePath, Fold) || !IsInsideFolder(Fold, FilePath))
+            if (!IsInsideFolder(Android.App.Application.Context.FilesDir.AbsolutePath, voiceFolder) || !IsInsideFolder(voiceFolder, FilePath))
                 return;
 
             if (item.VoiceStatus == 0)
@@ -851,11 +851,11 @@ namespace DraroVo.classes
 
                     string address = GeneralMethods.ZenvariaCDN + "/voices/" + Dic[0] + "/" + int.Parse(Dic[1]) + "/" + bodySplit[1] + ".m4a";
 
-                    bool downloaded = GM.DownloadFile(address, Fold, bodySplit[1] + ".m4a");
+                    bool downloaded = GM.DownloadFile(address, voiceFolder, bodySplit[1] + ".m4a");
                     if (!downloaded)
                     {
                         string second = address.Substring(0, address.Length - 3) + "mp3";
-                        downloaded = GM.DownloadFile(second, Fold, bodySplit[1] + ".m4a");
+                        downloaded = GM.DownloadFile(second, voiceFolder, bodySplit[1] + ".m4a");
                     }
                     context.RunOnUiThread(() =>
                     {
