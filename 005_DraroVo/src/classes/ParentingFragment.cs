@@ -240,9 +240,9 @@ namespace DraroVo.classes
                 alert.SetCancelable(false);
                 alert.SetIcon(Resource.Drawable.exclamationmarktriangle);
 
-                var ale = alert.Show();
+                var alertDialog = alert.Show();
 
-                TextView textView = (TextView)ale.FindViewById(Android.Resource.Id.Message);
+                TextView textView = (TextView)alertDialog.FindViewById(Android.Resource.Id.Message);
 
 
                 textView.TextSize = 11;
