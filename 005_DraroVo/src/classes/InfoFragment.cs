@@ -468,7 +468,7 @@ namespace DraroVo.classes
                                         {
                                             line = 565;
 
-                                            int position2 = 0;
+                                            int birthYearPosition = 0;
                                             if (MainActivity.PInfo.ChildBirth != null)
                                             {
                                                 if (GM.DatetimeToPersian(MainActivity.PInfo.ChildBirth.Value, out day, out month, out year))
@@ -476,8 +476,8 @@ namespace DraroVo.classes
                                                     line = 566;
                                                     spinnerDayChildBirth.SetSelection(day - 1);
                                                     spinnerMonthChildBirth.SetSelection(month - 1);
-                                                    position2 = adapterYChildBirth.GetPosition(FormatHelper.toPersianNumber(year.ToString()));
-                                                    spinnerYearChildBirth.SetSelection(position2);
+                                                    birthYearPosition = adapterYChildBirth.GetPosition(FormatHelper.toPersianNumber(year.ToString()));
+                                                    spinnerYearChildBirth.SetSelection(birthYearPosition);
                                                     line = 567;
                                                 }
                                             }
