@@ -61,7 +61,7 @@ namespace DraroVo
             dialog.Show();
             ThreadPool.QueueUserWorkItem(state =>
             {
-                comments = (List<CommentPost>)APIMethodes.shared.Select_Comments_By_PostID(PostSingleNewActivity.PostId);
+                comments = APIMethodes.shared.Select_Comments_By_PostID(PostSingleNewActivity.PostId);
                 if (comments != null)
                 {
                     CAdapter = new CommentListAdapterRevised(this, comments);
@@ -147,7 +147,7 @@ namespace DraroVo
                 List<CommentPost> commentsList = null;
                 try
                 {
-                    commentsList = (List<CommentPost>)APIMethodes.shared.Select_Comments_By_PostID(PostSingleNewActivity.PostId);
+                    commentsList = APIMethodes.shared.Select_Comments_By_PostID(PostSingleNewActivity.PostId);
                 }
                 catch
                 {

@@ -27,21 +27,21 @@ namespace DraroVo.classes
             {
                 if(i+3 < listUsers.Count)
                 {
-                    User[] users = new User[] { (User)listUsers[i],(User)listUsers[i+1], (User)listUsers[i +2],(User)listUsers[i+3] };
+                    User[] users = new User[] { listUsers[i],listUsers[i+1], listUsers[i +2],listUsers[i+3] };
                     ListUsers.Add(users);
                 }else if(i + 2 < listUsers.Count)
                 {
-                    User[] users = new User[] { (User)listUsers[i], (User)listUsers[i + 1], (User)listUsers[i + 2] };
+                    User[] users = new User[] { listUsers[i], listUsers[i + 1], listUsers[i + 2] };
                     ListUsers.Add(users);
                 }
                 else if(i+1 < listUsers.Count)
                 {
-                    User[] users = new User[] { (User)listUsers[i], (User)listUsers[i + 1] };
+                    User[] users = new User[] { listUsers[i], listUsers[i + 1] };
                     ListUsers.Add(users);
                 }
                 else
                 {
-                    User[] users = new User[] { (User)listUsers[i]};
+                    User[] users = new User[] { listUsers[i]};
                     ListUsers.Add(users);
                 }
             }

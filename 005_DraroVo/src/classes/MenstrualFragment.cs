@@ -202,7 +202,7 @@ namespace DraroVo.classes
                         if (MainActivity.PInfo.LMP != null)
                         {
                             i = 4;
-                            int dayCount = (int)DateTime.Today.Subtract((DateTime)MainActivity.PInfo.LMP).Days % (int)MainActivity.PInfo.MenstrualLength;
+                            int dayCount = DateTime.Today.Subtract((DateTime)MainActivity.PInfo.LMP).Days % (int)MainActivity.PInfo.MenstrualLength;
                             int befor = (int)MainActivity.PInfo.MenstrualLength - dayCount;
                             i = 5;
                             if (befor < 12)
@@ -304,14 +304,14 @@ namespace DraroVo.classes
                             if (MainActivity.PInfo.LMP != null)
                             {
                                 i = 15;
-                                if ((DateTime)MainActivity.PInfo.LMP.Value.AddDays((int)MainActivity.PInfo.MenstrualMax) > DateTime.Today)
+                                if (MainActivity.PInfo.LMP.Value.AddDays((int)MainActivity.PInfo.MenstrualMax) > DateTime.Today)
                                 {
                                     i = 16;
                                     tvDays.SetTextSize(Android.Util.ComplexUnitType.Sp, 24);
-                                    int minDay = (int)MainActivity.PInfo.MenstrualMin - (int)DateTime.Today.Subtract((DateTime)MainActivity.PInfo.LMP).Days;
+                                    int minDay = (int)MainActivity.PInfo.MenstrualMin - DateTime.Today.Subtract((DateTime)MainActivity.PInfo.LMP).Days;
                                     int maxDay = (int)MainActivity.PInfo.MenstrualMax - (int)MainActivity.PInfo.MenstrualMin;
                                     int chanc = 0;
-                                    int daynow = (int)DateTime.Today.Subtract((DateTime)MainActivity.PInfo.LMP).Days;
+                                    int daynow = DateTime.Today.Subtract((DateTime)MainActivity.PInfo.LMP).Days;
 
                                     tvDays.Text = FormatHelper.toPersianNumber(((daynow + 1).ToString())) + " دوره";
 

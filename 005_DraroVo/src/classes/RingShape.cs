@@ -111,9 +111,9 @@ namespace DraroVo.classes
                 if (MainActivity.PInfo.RegularMenstrual == null)
                     return 28;
                 else if ((bool)MainActivity.PInfo.RegularMenstrual == true)
-                    return new double[] { (int)MainActivity.PInfo.MenstrualLength }[0];
+                    return (int)MainActivity.PInfo.MenstrualLength;
                 else
-                    return new double[] { (int)MainActivity.PInfo.MenstrualMax }[0];
+                    return (int)MainActivity.PInfo.MenstrualMax;
             }
         }
 
