@@ -59,7 +59,6 @@ namespace DraroVo
 
         private void WebClient_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
-            int progressPercentage = (int)e.ProgressPercentage;
         }
         
         
@@ -135,7 +134,6 @@ namespace DraroVo
                 
         public async Task<int> StartPlayerAsync(string url, int progress)
         {
-            var fileName = Path.GetFileName(url);
             var filePath = Path.Combine(FilesDir.AbsolutePath, System.DateTime.Now.Ticks.ToString() + ".mp3"); // Ensure unique file name
 
             bool downloadSuccess = await DownloadFileAsync(url, filePath);
@@ -242,7 +240,7 @@ namespace DraroVo
 
                 using (var reader = new BinaryReader(System.IO.File.Open(filePath, System.IO.FileMode.Open)))
                 {
-                    var bytes = reader.ReadBytes(4);
+                    reader.ReadBytes(4);
                 }
 
                 return true;

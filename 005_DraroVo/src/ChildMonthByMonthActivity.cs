@@ -48,7 +48,6 @@ namespace DraroVo
             int progress = Intent.GetIntExtra("Progress", -1);
             Seekbar_ProgressChanged(progress);
 
-            var path = FilesDir.AbsolutePath + "/fonts/IRANSansMobile_Light.ttf";
 
             try
             {
@@ -614,7 +613,6 @@ namespace DraroVo
 
         private void Savemonthfile(string st)
         {
-            var Sdcard = Android.OS.Environment.ExternalStorageDirectory.Path;
             using (StreamWriter writer = new StreamWriter(Path.Combine(Application.Context.FilesDir.AbsolutePath, "childmonth.html"), true))
             {
                 writer.Write(st);

@@ -172,7 +172,6 @@ namespace DraroVo
                         }
                         AndroidX.AppCompat.App.AlertDialog dialog = alert.Show();
                         TextView messageText = (TextView)dialog.FindViewById(Android.Resource.Id.Message);
-                        TextView titleText = (TextView)dialog.FindViewById(Android.Resource.Id.Title);
                         Button yesButton = (Button)dialog.FindViewById(Android.Resource.Id.Button1);
                         Button noButton2 = (Button)dialog.FindViewById(Android.Resource.Id.Button2);
                         Button noButton3 = (Button)dialog.FindViewById(Android.Resource.Id.Button3);

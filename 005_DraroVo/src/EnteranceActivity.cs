@@ -42,7 +42,6 @@ namespace DraroVo
             SetContentView(Resource.Layout.layoutEnterance);
 
             viewSwitcher        = FindViewById<ViewSwitcher>(Resource.Id.viewSwitcher);
-            KenBurnsView kenBurn = FindViewById<KenBurnsView>(Resource.Id.ken_burns_images);
 
             Button btLogin      = FindViewById<Button>(Resource.Id.btLogin);
             Button btActivate  = FindViewById<Button>(Resource.Id.btActive);

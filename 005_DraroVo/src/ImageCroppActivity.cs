@@ -54,7 +54,6 @@ namespace DraroVo
         {
             editor.Crop(new System.Drawing.Rectangle(), false);
             string path = Application.Context.FilesDir.AbsolutePath;
-            string fileName = System.IO.Path.Combine(path, "AlbumChild.png");
             GM.SaveImageInPath(editor.Bitmap, path, "AlbumChild", CompressFormat.Png);
             SetResult(Result.Ok);
             Finish();
@@ -109,7 +108,6 @@ namespace DraroVo
             base.OnActivityResult(requestCode, resultCode, data);
             if (requestCode == 71 && resultCode == Result.Ok)
             {
-                Intent intent = new Intent(this, typeof(ImageCroppActivity));
                 using System.IO.Stream stream = ContentResolver.OpenInputStream(data.Data);
                 Bitmap yourSelectedImage = null;
                 BitmapFactory.Options options = new BitmapFactory.Options();

@@ -345,7 +345,6 @@ namespace DraroVo
 
         private void Editor_ItemSelected(object sender, ItemSelectedEventArgs e)
         {
-            string itemName = e.SelectedItemName;
             if (e.Settings is CustomViewSettings customViewSettings)
             {
                 editor.RotatableElements = ImageEditorElements.Custom;
@@ -486,7 +485,6 @@ namespace DraroVo
                     }
                 }
             }
-            bool isstickerisNewOrOld = isReplaced;
 
             if (toolbarItemName == "Bring Front")
             {
@@ -505,7 +503,6 @@ namespace DraroVo
             AppCompatImageView img = new AppCompatImageView(this);
             img.SetImageBitmap(GM.ConvertSvgToBitmap(StickerLocalPath, 1500));
             img.LayoutParameters = new ViewGroup.LayoutParams(200, 200);
-            var a = Assets;
             img.SetMaxHeight(MainActivity.dpHeight / 2);
             img.SetMaxWidth(MainActivity.dpWidth / 2);
             img.LayoutChange += CustomView_LayoutChange;

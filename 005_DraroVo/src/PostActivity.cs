@@ -119,7 +119,6 @@ namespace DraroVo
                 Switch switchPost = FindViewById<Switch>(Resource.Id.switchPost);
                 switchPost.CheckedChange += switchPost_CheckedChange;
             });
-            LinearLayout splash_screen = this.FindViewById<LinearLayout>(Resource.Id.splash_screen);
 
             ImageButton btn_serach = this.FindViewById<ImageButton>(Resource.Id.btSerach);
 

@@ -98,8 +98,6 @@ namespace DraroVo
             URL = GeneralMethods.ZenvariaCDN + "/postplain/" + PostId.ToString() + "/nomargin/";
             webViewPost.LoadUrl(GeneralMethods.ZenvariaCDN + "/postplain/" + PostId.ToString() + "/nomargin/");
             webViewPost.Settings.SetPluginState(WebSettings.PluginState.On);
-            int paddingTop = webViewPost.PaddingTop;
-            int paddingBottom = webViewPost.PaddingBottom;   // اختیاری
 
             webViewPost.ScrollChange += WebViewPost_ScrollChange;
 
@@ -156,7 +154,6 @@ namespace DraroVo
 
             // --- Image ---
             // --- Display Size ---
-            int width = Resources.DisplayMetrics.WidthPixels;
 
             intHeight = 0;
             if (PostActivity.SelectedBitmap != null)

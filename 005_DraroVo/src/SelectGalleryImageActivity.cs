@@ -128,7 +128,6 @@ namespace DraroVo
 
                 AlertDialog Dialog = Builder.Show();
                 TextView messageText = (TextView)Dialog.FindViewById(Android.Resource.Id.Message);
-                Button nbutton = (Button)Dialog.FindViewById(Android.Resource.Id.Button2);
                 messageText.TextSize = 11f;
 
                 var tf = Typeface.CreateFromAsset(Assets, "fonts/IRANSansMobile_Medium.ttf");

@@ -236,7 +236,6 @@ namespace DraroVo
                     {
                         childChaned = true;
 
-                        Boolean trimCrop = crpView.CropToPadding;
                         Bitmap finalbit = crpView.Crop().Trim(true);
                         var fileOs = new FileStream(System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, "childtemp.jpg"), FileMode.Create);
                         finalbit.Compress(Bitmap.CompressFormat.Jpeg, 95, fileOs);
@@ -248,7 +247,6 @@ namespace DraroVo
                     }
                     else
                     {
-                        Boolean trimCrop = crpView.CropToPadding;
                         Bitmap finalbit = crpView.Crop().Trim(true);
                         var fileOs = new FileStream(System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, "ZenvariaProfileImage.jpg"), FileMode.Create);
                         finalbit.Compress(Bitmap.CompressFormat.Jpeg, 95, fileOs);

@@ -393,7 +393,6 @@ namespace DraroVo
             AlertDialog dlg = alert.Show();
 
             TextView messageText = (TextView)dlg.FindViewById(Android.Resource.Id.Message);
-            Button positiveBtn = (Button)dlg.FindViewById(Android.Resource.Id.Button3);
             messageText.TextSize = 11;
             Typeface font = Typeface.CreateFromAsset(this.Assets, "fonts/IRANSansMobile_Medium.ttf");
             messageText.SetTypeface(font, TypefaceStyle.Normal);

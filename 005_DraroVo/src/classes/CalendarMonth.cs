@@ -211,7 +211,6 @@ namespace DraroVo.classes
             {
 
             Line = 1;
-            Int32 mp = this.MonthPosition;
             PregnancyBackId = -1;
 
             if (UpdateParameters)
@@ -477,7 +476,6 @@ namespace DraroVo.classes
                 if (MainActivity.PInfo.PeriodLength != null)
                 {
                     Line = 25;
-                    List<int> MenstrualList = new List<int>();
                     if (MainActivity.PInfo.LMP != null)
                     {
                         Line = 26;
@@ -569,7 +567,6 @@ namespace DraroVo.classes
                             if (!(MainActivity.PInfo.LMP.Value.AddDays(menMin) > EndDate) || !(MainActivity.PInfo.LMP.Value.AddDays(menMax) < this.FirstDateinMonth))
                             {
                                 Line = 36;
-                                int currentPosition = this.MonthPosition;
                                 TimeSpan ts = MainActivity.PInfo.LMP.Value.Subtract(this.FirstDateinMonth);
                                 for (int i = menMin; i < menMax; i++)
                                     if ((i + ts.Days >= 0) && (i + ts.Days < this.NumberOfDaysInTheMonth))

@@ -40,7 +40,6 @@ namespace DraroVo.classes
             textview1.SetTextColor(Color.White);
             textview1.Gravity = Android.Views.GravityFlags.Center;
 
-            var params2 = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
             var textView2 = new TextView(Chart.Context);
             textView2.Text = "وزن: " + FormatHelper.toPersianNumber(((WeekWeight)tooltipView.ChartDataPoint).Weight.ToString("F1")) + " کیلوگرم";
             textView2.TextSize = 11;
@@ -94,7 +93,6 @@ namespace DraroVo.classes
             textview1.SetTextColor(Color.White);
             textview1.Gravity = Android.Views.GravityFlags.Center;
 
-            var params2 = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
             var textView2 = new TextView(Chart.Context);
 
             textView2.Text = "وزن: " + FormatHelper.toPersianNumber(((thisChildGrowth)tooltipView.ChartDataPoint).Value.ToString("F1")) + " کیلوگرم";

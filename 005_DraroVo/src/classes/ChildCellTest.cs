@@ -167,9 +167,8 @@ namespace DraroVo.classes
                 imgChild = null;
                 Java.Lang.JavaSystem.Gc();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string s = e.Message;
             }
         }
     }

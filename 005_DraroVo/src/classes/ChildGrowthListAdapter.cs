@@ -61,7 +61,6 @@ namespace DraroVo.classes
 
             view.FindViewById<TextView>(Resource.Id._tvWeight).Text = FormatHelper.toPersianNumber(item.Value.ToString()) + suffix;
             Button bt1 = view.FindViewById<Button>(Resource.Id._deleteBt);
-            ImageView ivBtn = view.FindViewById<ImageView>(Resource.Id.btnActionImage);
 
             bt1.Tag = item.Id.ToString();
            

@@ -252,9 +252,8 @@ namespace DraroVo.classes
                 imgCloth = null;
                 Java.Lang.JavaSystem.Gc();
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                var msg = ex.Message;
 
             }
         }

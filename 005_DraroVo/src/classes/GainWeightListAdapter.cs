@@ -59,7 +59,6 @@ namespace DraroVo.classes
             view.FindViewById<TextView>(Resource.Id.txtDate).Text = FormatHelper.toPersianNumber(item.PregnancyDay);
             view.FindViewById<TextView>(Resource.Id.txtStatus).Text = FormatHelper.toPersianNumber(item.Weight.ToString()) + " کیلوگرم";
             var btnDel = view.FindViewById<Button>(Resource.Id.btnDel);
-            var btnEdit = view.FindViewById<ImageView>(Resource.Id.imgEdit);
             btnDel.Tag = item.Id.ToString();
             btnDel.Click -= Bt_Click;
             btnDel.Click += Bt_Click;
@@ -75,7 +74,6 @@ namespace DraroVo.classes
             builder.SetPositiveButton("بلی!", (IntentSender, EventArgs) =>
             {
                 var bt = sender as Button;
-                var con = context as GainWeightListActivity;
                 int id = int.Parse(bt.Tag.ToString());
                 GainWeightProp itm = list.Where(a => a.Id == id).SingleOrDefault();
                 list.Remove(itm);

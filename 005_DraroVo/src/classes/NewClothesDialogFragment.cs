@@ -58,7 +58,6 @@ namespace DraroVo.classes
                     LinearLayout.LayoutParams p = new LinearLayout.LayoutParams(-2, -1);
                     clothCell[i].LayoutParameters = p;
                     clothCell[i].ClothCellClick += NewClothesDialogFragment_ClothCellClick;
-                    int with = clothCell[i].Width;
                     clothCell[i].ClothName = ListCloth[i].ClothName;
                     try
                     {

@@ -72,7 +72,6 @@ namespace DraroVo.classes
             {
                 this.Dismiss();
             };
-            TextView tvTitleSnackBar = view.FindViewById<TextView>(Resource.Id.tvTitleSnackBar);
             etText = view.FindViewById<EditText>(Resource.Id.txtAnswer);
             var snackBar = view.FindViewById<LinearLayout>(Resource.Id.parentContainerDailyPostComment);
             snackBar.Clickable = true;
