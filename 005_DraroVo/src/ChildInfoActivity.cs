@@ -154,7 +154,7 @@ namespace DraroVo
         private void BtGoToCommon_Click(object sender, System.EventArgs e)
         {
 
-            MainActivity.PInfo.Status = (byte)0;
+            MainActivity.PInfo.Status = (byte)Enums.EnumPersonalStatus.Provide;
             MainActivity.PInfo.ChildBirth = null;
             db.InsertOrUpdateTable<PersonalInfo>(MainActivity.PInfo, "ZenvariaData.db");
             var result = new Intent(this, typeof(MainActivity));

@@ -142,7 +142,7 @@ namespace DraroVo
 
         private void BtChild_Click(object sender, EventArgs e)
         {
-            StartActivityForResult(typeof(ChildrenActivity), 2002);
+            StartActivityForResult(typeof(ChildrenActivity), (int)Enums.ActivityResults.ChildrenActivity);
             OverridePendingTransition(Resource.Animation.slideInRight, Resource.Animation.slideOutLeft);
         }
 

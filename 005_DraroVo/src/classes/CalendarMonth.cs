@@ -8,6 +8,7 @@ using DraroVo.classes;
 using System.Globalization;
 using Microsoft.AppCenter.Crashes;
 using DraroVo.Models;
+using static DraroVo.Models.Enums;
 using System.Linq;
 
 namespace DraroVo.classes
@@ -682,7 +683,7 @@ namespace DraroVo.classes
                 if (MainActivity.PInfo.ChildBirth != null)
                 {
                     Line = 47;
-                    if ((MainActivity.PInfo.ChildBirth > this.firstDateinMonth && MainActivity.PInfo.ChildBirth < EndDate) || (MainActivity.PInfo.ChildBirth <= this.firstDateinMonth && MainActivity.PInfo.Status == 2))
+                    if ((MainActivity.PInfo.ChildBirth > this.firstDateinMonth && MainActivity.PInfo.ChildBirth < EndDate) || (MainActivity.PInfo.ChildBirth <= this.firstDateinMonth && MainActivity.PInfo.Status == (int)EnumPersonalStatus.NewBorn))
                     {
                         TimeSpan cs = MainActivity.PInfo.ChildBirth.Value.Subtract(this.firstDateinMonth);
                         for (int i = 0; i < 42; i++)

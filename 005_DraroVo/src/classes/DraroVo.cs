@@ -8,6 +8,7 @@ using FFImageLoading;
 using FFImageLoading.Work;
 using DraroVo.classes;
 using DraroVo.Models;
+using static DraroVo.Models.Enums;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -257,7 +258,7 @@ namespace DraroVo.classes
               
             seekbarWeek = view.FindViewById<SeekBar>(Resource.Id.seekbar_week);
 
-            if (MainActivity.PInfo.Status == 1)
+            if (MainActivity.PInfo.Status == (int)EnumPersonalStatus.Pregnant)
                 GetChildBirth();
 
             LinearBirth.Click += LinearBirth_Click;
@@ -268,7 +269,7 @@ namespace DraroVo.classes
             seekbarWeek.ProgressChanged += seekbarWeek_ProgressChanged;
             seekbarWeek.Progress = MainActivity.MyWeek - 1;
 
-            if (MainActivity.PInfo.Status != 1)
+            if (MainActivity.PInfo.Status != (int)EnumPersonalStatus.Pregnant)
             {
                 LayoutPregnancy1.Visibility = ViewStates.Gone;
                 LayoutPregnancy2.Visibility = ViewStates.Gone;
@@ -383,7 +384,7 @@ namespace DraroVo.classes
 
         private void seekbarWeek_ProgressChanged(object sender, SeekBar.ProgressChangedEventArgs e)
         {
-            if (MainActivity.PInfo.Status == 1)
+            if (MainActivity.PInfo.Status == (int)EnumPersonalStatus.Pregnant)
             {
 
                 int imgvSonoId = 0;
@@ -496,7 +497,7 @@ namespace DraroVo.classes
         public override void OnStart()
         {
             base.OnStart();
-            if (MainActivity.PInfo.Status == 1)
+            if (MainActivity.PInfo.Status == (int)EnumPersonalStatus.Pregnant)
             {
                 SetCheckListWeek(MainActivity.MyWeek - 1);
                 System.Threading.ThreadPool.QueueUserWorkItem((state) =>
