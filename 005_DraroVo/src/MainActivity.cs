@@ -124,7 +124,7 @@ namespace DraroVo
             else if (pregnancyFragment != null)
             {
                 pregnancyFragment.SetSeekbarWeek();
-                pregnancyFragment.GetChildBirth();
+                pregnancyFragment.ShowChildBirth();
             }
             else if (menstrualFragment != null && MenstrualFragment.UpdateMenstrual)
             {

@@ -259,7 +259,7 @@ namespace DraroVo.classes
             seekbarWeek = view.FindViewById<SeekBar>(Resource.Id.seekbar_week);
 
             if (MainActivity.PInfo.Status == (int)EnumPersonalStatus.Pregnant)
-                GetChildBirth();
+                ShowChildBirth();
 
             LinearBirth.Click += LinearBirth_Click;
             LinearPregnancyWeek.Click += PregnancyWeek_Click;
@@ -441,15 +441,15 @@ namespace DraroVo.classes
 
         }
 
-        public void GetChildBirth()
+        public void ShowChildBirth()
         {
             if (MainActivity.PInfo.PregnancyStartDay.Value.Year < 2000) return;
             DateTime cBirthTime = MainActivity.PInfo.PregnancyStartDay.Value.AddDays(7 * 40 - 1);
 
             if (cBirthTime > DateTime.Today)
             {
-                TimeSpan dfssf = cBirthTime.Subtract(DateTime.Today);
-                tvBirth2.Text = "به زایمان شما " + dfssf.Days + " روز باقی مانده";
+                TimeSpan daysToBirth = cBirthTime.Subtract(DateTime.Today);
+                tvBirth2.Text = "به زایمان شما " + daysToBirth.Days + " روز باقی مانده";
                 tvBirth1.Text = "زمان زایمان: " + GM.MiladiToShamsiMonthName(cBirthTime);
                 string[] birthsplit = GM.MiladiToShamsiMonthName(cBirthTime).Split(new char[] { ' ' }, StringSplitOptions.None);
                 tvIconBirth.Text = birthsplit[0] + "\n" + birthsplit[1];
@@ -476,17 +476,17 @@ namespace DraroVo.classes
 
         private void SetCheckListWeek(int myweek)
         {
-            int temp = db.GetCountUnCheckedCheclKistPregnancy(seekbarWeek.Progress + 1);
-            if (temp == 0)
+            int uncheckedCount = db.GetCountUnCheckedCheclKistPregnancy(seekbarWeek.Progress + 1);
+            if (uncheckedCount == 0)
                 tvIconCheckList.Text = "تکمیل";
             else
-                tvIconCheckList.Text = temp + "\nمورد";
+                tvIconCheckList.Text = uncheckedCount + "\nمورد";
 
             tvCheckList1.Text = "چک لیست هفته " + GM.NumberToLetter(seekbarWeek.Progress + 1) + " بارداری";
             if (myweek > seekbarWeek.Progress)
             {
 
-                if (temp > 0) tvCheckList2.Text = "تعداد " + (temp) + " مورد از چک لیست هنوز تیک نخورده است";
+                if (uncheckedCount > 0) tvCheckList2.Text = "تعداد " + (uncheckedCount) + " مورد از چک لیست هنوز تیک نخورده است";
                 else tvCheckList2.Text = "چک لیست این هفته به خوبی انجام شده است";
 
             }
