@@ -210,7 +210,7 @@ namespace DraroVo
             {
                 if (holder is ImageViewHolder imageHolder)
                 {
-                    using (var bitmap = BitmapFactory.DecodeResource(context.Resources, SetSonoImage(position)))
+                    using (var bitmap = BitmapFactory.DecodeResource(context.Resources, GetSonoImage(position)))
                     {
                         imageHolder.Image.SetImageBitmap(bitmap);
                     }
@@ -228,7 +228,7 @@ namespace DraroVo
                 return new ImageViewHolder(imageView);
             }
 
-            public int SetSonoImage(int position)
+            public int GetSonoImage(int position)
             {
                 // this method is to set images according to position and button is clicked
 
