@@ -74,7 +74,7 @@ namespace DraroVo
         {
             if (message == null)
                 return;
-            PublicMessagesActivity.Constructor(message);
+            PublicMessagesActivity.SetMessage(message);
             StartActivity(typeof(PublicMessagesActivity));
             OverridePendingTransition(Resource.Animation.slide_in_left, Resource.Animation.slide_out_left);
         }

@@ -2,7 +2,7 @@
  * One public message and its comments, as CommentsActivity is for a post:
  * the sender, title, text and time, then the comments (CommentListAdapterRevised, which knows this
  * screen by its title "پیام اومایی"); a comment or a reply goes through SendTextDialogFragment, which
- * calls refresh() after sending. The message comes from Constructor (the list, or the services before
+ * calls refresh() after sending. The message comes from SetMessage (the list, or the services before
  * their notification opens this screen by name), else from the last one the profile keeps.
  */
 using System;
@@ -25,7 +25,7 @@ namespace DraroVo
         static PublicMessage message;
 
         /// <summary>The message the screen shows when it opens next.</summary>
-        public static void Constructor(PublicMessage publicMessage)
+        public static void SetMessage(PublicMessage publicMessage)
         {
             message = publicMessage;
         }

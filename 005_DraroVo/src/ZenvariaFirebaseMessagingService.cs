@@ -288,7 +288,7 @@ namespace DraroVo
                 if (publicMessage == null)
                     return null;
 
-                PublicMessagesActivity.Constructor(publicMessage);
+                PublicMessagesActivity.SetMessage(publicMessage);
                 var publicPrefix = "";
                 if (!string.IsNullOrEmpty(publicMessage.Prefix))
                 {

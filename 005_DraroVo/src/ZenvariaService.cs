@@ -215,7 +215,7 @@ namespace DraroVo
                             PublicMessage publicMessage = APIMethodes.shared.Get_New_PublicMessages(this, PInfo.LastSeenPublicMessageId.Value, PInfo.SerialNumber, DeviceId);
                             if (publicMessage != null)
                             {
-                                PublicMessagesActivity.Constructor(publicMessage);
+                                PublicMessagesActivity.SetMessage(publicMessage);
 
                                 var Public_Prefix = "";
 
@@ -266,7 +266,7 @@ namespace DraroVo
                         PublicMessage publicMessage = APIMethodes.shared.Get_New_PublicMessages(this, MainActivity.PInfo.LastSeenPublicMessageId.Value, MainActivity.PInfo.SerialNumber, DeviceId);
                         if (publicMessage != null)
                         {
-                            PublicMessagesActivity.Constructor(publicMessage);
+                            PublicMessagesActivity.SetMessage(publicMessage);
 
                             var Public_Prefix = "";
 
