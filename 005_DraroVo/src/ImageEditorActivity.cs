@@ -50,10 +50,10 @@ namespace DraroVo
             editor = new SfImageEditor(this);
             editor.LayoutDirection = LayoutDirection.Ltr;
             View v = this.LayoutInflater.Inflate(Resource.Layout.ImageEditorTools, null);
-            ImageView bb = v.FindViewById<ImageView>(Resource.Id.imgEditorMock);
-            ImageView bf = v.FindViewById<ImageView>(Resource.Id.imgEditorMock2);
-            bb.Click += ImgBack_Click;
-            bf.Click += ImgFront_Click;
+            ImageView imgBack = v.FindViewById<ImageView>(Resource.Id.imgEditorMock);
+            ImageView imgFront = v.FindViewById<ImageView>(Resource.Id.imgEditorMock2);
+            imgBack.Click += ImgBack_Click;
+            imgFront.Click += ImgFront_Click;
             Popupbackfront = new PopupWindow(v, (MainActivity.dpWidth / 9), ViewGroup.LayoutParams.WrapContent);
             EditMode = Intent.GetBooleanExtra("EditMode", false);
             ImagePath = Intent.GetStringExtra("ImagePath");
