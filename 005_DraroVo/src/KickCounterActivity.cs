@@ -30,7 +30,7 @@ namespace DraroVo
         static bool started;
         static int KickCount;
         static ProgressBar circularbar;
-        int progressStatus;
+        int elapsedSeconds;
         Animation myAnim;
         static DateTime StartTime;
         static System.Threading.Timer timer;
@@ -39,7 +39,7 @@ namespace DraroVo
         static DateTime LastKick;
         GeneralMethods GM = new GeneralMethods();
         Database db = new Database();
-        int progressStatus1 = 7200;
+        int remainingSeconds = 7200;
         static AlertDialog.Builder alert;
         static bool FinishedStartedCounting;
 
@@ -102,8 +102,8 @@ namespace DraroVo
                 TimeSpan duration = DateTime.Now.Subtract(StartTime);
                 if((int)duration.TotalSeconds < 7200)
                 {
-                    progressStatus = (int)duration.TotalSeconds;
-                    progressStatus1 = 7200 - (int)duration.TotalSeconds;
+                    elapsedSeconds = (int)duration.TotalSeconds;
+                    remainingSeconds = 7200 - (int)duration.TotalSeconds;
                     SetKickCircle();
                 }
             }
@@ -210,7 +210,7 @@ namespace DraroVo
                 SetKickCircle();
                 tvTimeLeft.Text = "02:00:00";
                 circularbar.Progress = 7200;
-                progressStatus = 7200;
+                elapsedSeconds = 7200;
                 tvTimeStart.Text = "در انتظار شروع";
             });
             alert.SetNegativeButton("ادامه شمارش", (IntentSender, EventArgs) =>
@@ -256,8 +256,8 @@ namespace DraroVo
                 if (!started)
                 {
                     LastKick = DateTime.Now.AddSeconds(-20);
-                    progressStatus = 0;
-                    progressStatus1 = 7200;
+                    elapsedSeconds = 0;
+                    remainingSeconds = 7200;
                     tvTimeStart.Text = "شروع در " + DateTime.Now.Hour.ToString("D2") + ":" + DateTime.Now.Minute.ToString("D2");
                     started = true;
                     StartTime = DateTime.Now;
@@ -298,15 +298,15 @@ namespace DraroVo
         }
         void HandleTimerCallback(object state)
         {
-            if (progressStatus < 7200)
+            if (elapsedSeconds < 7200)
             {
                 RunOnUiThread(() =>
                 {
-                    progressStatus++;
-                    progressStatus1--;
-                    circularbar.Progress = progressStatus1;
-                    tvTimeLeft.Text = GetTimeLeft(progressStatus);
-                    if (progressStatus == 7200)
+                    elapsedSeconds++;
+                    remainingSeconds--;
+                    circularbar.Progress = remainingSeconds;
+                    tvTimeLeft.Text = GetTimeLeft(elapsedSeconds);
+                    if (elapsedSeconds == 7200)
                     {
                         DateTime dtEnd = DateTime.Now;
                         Kick kick = new Kick { StartDate = StartTime, EndDate = dtEnd, Count = KickCount };
@@ -525,7 +525,7 @@ namespace DraroVo
                     SetKickCircle();
                     tvTimeLeft.Text = "02:00:00";
                     circularbar.Progress = 7200;
-                    progressStatus = 7200;
+                    elapsedSeconds = 7200;
                     tvTimeStart.Text = "در انتظار شروع";
                     alert = new AlertDialog.Builder(this, Resource.Style.MyAlertDialogTheme);
                     TimeSpan duration = dtEnd.Subtract(StartTime);
