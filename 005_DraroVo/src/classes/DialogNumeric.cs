@@ -219,11 +219,11 @@ namespace DraroVo.classes
         {
             if (val != 0)
             {
-                int z = (int)(val * 10 % 10);
-                int z2 = (int)val;
+                int tenths = (int)(val * 10 % 10);
+                int whole = (int)val;
 
-                numpicker.Value = z2;
-                numpicker2.Value = z;
+                numpicker.Value = whole;
+                numpicker2.Value = tenths;
                 numpicker2.Enabled = true;
 
             }
