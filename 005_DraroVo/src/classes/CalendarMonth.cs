@@ -289,7 +289,7 @@ namespace DraroVo.classes
                     Line = 15;
                 /* پیدا کردن ستونی که باید دکمه هفتگی هفته بارداری نمایش داده شود */
                 TimeSpan tsPregnancyWeek = this.FirstDateinMonth.Subtract(MainActivity.PInfo.PregnancyStartDay.Value);//در ماه چندم هستیم
-                int TmpWeekCell = 3 + (tsPregnancyWeek.Days / 7);
+                int weekCell = 3 + (tsPregnancyWeek.Days / 7);
 
 
                 /* خط زیر هفته 40 بارداری را نمایش می دهد */
@@ -297,13 +297,13 @@ namespace DraroVo.classes
                     this.CalendarCellsArray[InitialDayOfMonth + 279 - tsPregnancyWeek.Days].BirthVisible = true;
 
                 Line = 16;
-                if (TmpWeekCell <= 43)
+                if (weekCell <= 43)
                 {
-                    if (TmpWeekCell > 40)
-                        TmpWeekCell = 40;
+                    if (weekCell > 40)
+                        weekCell = 40;
 
 
-                    switch (TmpWeekCell)
+                    switch (weekCell)
                     {
                         case 1:
                             PregnancyBackId = Resource.Drawable.pregnantdate2;
@@ -584,11 +584,11 @@ namespace DraroVo.classes
                         }
 
                         Line = 38;
-                        var SE = from c in CalendarActivity.PeriodList
+                        var fertileWindows = from c in CalendarActivity.PeriodList
                                  where ((c.StartDate.AddDays(-19) <= EndDate) && (c.StartDate.AddDays(-12) >= this.FirstDateinMonth))
                                  select c;
 
-                        foreach (var item in SE.ToList())
+                        foreach (var item in fertileWindows.ToList())
                         {
                             TimeSpan ts = item.StartDate.AddDays(-19).Subtract(FirstDateinMonth);
                             for (int i = 0; i < 8; i++)
@@ -633,12 +633,12 @@ namespace DraroVo.classes
 
                         Line = 39;
                         /* سلول های دارای پریود خاتمه دار */
-                        var SM = from c in CalendarActivity.PeriodList
+                        var periodsInMonth = from c in CalendarActivity.PeriodList
                                  where (c.StartDate <= EndDate && c.EndDate >= this.FirstDateinMonth)
                                  select c;
 
                         Line = 40;
-                        foreach (var item in SM.ToList())
+                        foreach (var item in periodsInMonth.ToList())
                         {
                             Line = 41;
                             TimeSpan tsstart = item.StartDate.Subtract(FirstDateinMonth);
