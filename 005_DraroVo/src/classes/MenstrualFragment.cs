@@ -154,7 +154,7 @@ namespace DraroVo.classes
 
         private string GetTodayString()
         {
-            var DC = new PersianCalendar();
+            var persian = new PersianCalendar();
             string todayString = "";
             switch (DateTime.Today.DayOfWeek)
             {
@@ -182,7 +182,7 @@ namespace DraroVo.classes
                 default:
                     break;
             }
-            todayString = todayString + " " + DC.GetDayOfMonth(DateTime.Today).ToString() + " " + GM.MonthNumberToName(DC.GetMonth(DateTime.Today));
+            todayString = todayString + " " + persian.GetDayOfMonth(DateTime.Today).ToString() + " " + GM.MonthNumberToName(persian.GetMonth(DateTime.Today));
             return todayString;
         }
 
