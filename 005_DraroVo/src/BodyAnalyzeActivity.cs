@@ -658,14 +658,14 @@ namespace DraroVo
             chart.Series.Add(MakeBmiLineSeries(idealBMI - 1, "ایده آل - 1"));
             chart.Series.Add(MakeBmiLineSeries(idealBMI + 1, "ایده آل + 1"));
 
-            var my = new ObservableCollection<ChartPoint>
+            var userPoint = new ObservableCollection<ChartPoint>
             {
                 new ChartPoint(myWeight, myHeight)
             };
 
             chart.Series.Add(new ScatterSeries
             {
-                ItemsSource = my,
+                ItemsSource = userPoint,
                 XBindingPath = "X",
                 YBindingPath = "Y",
                 Label = "وضعیت من"
