@@ -113,22 +113,22 @@ namespace DraroVo
             {
                 ThreadPool.QueueUserWorkItem(_ =>
                 {
-                    string R;
-                    try { R = APIMethodes.shared.ForgetPasswordChangePassword(username, etCode.Text, etNewPass.Text); }
-                    catch { R = "-1"; }
+                    string reply;
+                    try { reply = APIMethodes.shared.ForgetPasswordChangePassword(username, etCode.Text, etNewPass.Text); }
+                    catch { reply = "-1"; }
 
                     RunOnUiThread(() =>
                     {
-                        if (R == "1")
+                        if (reply == "1")
                         {
                             tvLoginResult.Text = "تغییر رمز با موفقیت انجام شد، با این اطلاعات کاربری به اپلیکیشن اوما وارد شوید.";
                             tvSendingCodeMessage.Visibility = ViewStates.Gone;
                             linear1.Visibility = ViewStates.Gone;
                             btEnter.Visibility = ViewStates.Visible;
                         }
-                        else if (R == "0")
+                        else if (reply == "0")
                             tvLoginResult.Text = "مشکلی در اعتبارسنجی شما پیش آمده است، دوباره اقدام نمایید.";
-                        else if (R == "-1")
+                        else if (reply == "-1")
                         {
                             InternetConnection();
                             scroll1.FullScroll(FocusSearchDirection.Down);
@@ -154,13 +154,13 @@ namespace DraroVo
             {
                 ThreadPool.QueueUserWorkItem(_ =>
                 {
-                    string R;
-                    try { R = APIMethodes.shared.ForgotPasswordVerification(username, etCode.Text); }
-                    catch { R = "-1"; }
+                    string reply;
+                    try { reply = APIMethodes.shared.ForgotPasswordVerification(username, etCode.Text); }
+                    catch { reply = "-1"; }
 
                     RunOnUiThread(() =>
                     {
-                        if (R == "1")
+                        if (reply == "1")
                         {
                             etNewPass.Visibility = ViewStates.Visible;
                             btChangePass.Visibility = ViewStates.Visible;
@@ -169,7 +169,7 @@ namespace DraroVo
                             tvSendingCodeMessage.Text = "نام کاربری شما " + username + " است، لطفاً رمز عبور جدید خود را وارد نمایید.";
                             tvLoginResult.Text = "";
                         }
-                        else if (R == "0")
+                        else if (reply == "0")
                         {
                             etNewPass.Visibility = ViewStates.Gone;
                             btChangePass.Visibility = ViewStates.Gone;
@@ -178,7 +178,7 @@ namespace DraroVo
                             tvLoginResult.Text = "کد وارد شده اشتباه اشت، لطفاً با دقت وارد نمایید.";
                             scroll1.FullScroll(FocusSearchDirection.Down);
                         }
-                        else if (R == "-1")
+                        else if (reply == "-1")
                         {
                             etNewPass.Visibility = ViewStates.Gone;
                             btChangePass.Visibility = ViewStates.Gone;
@@ -216,7 +216,7 @@ namespace DraroVo
                 });
 
                 // ارتباط با سرور اوما برای بازیابی اطلاعات ورود
-                string R = APIMethodes.shared.ForgotPassword(etUsername.Text);
+                string reply = APIMethodes.shared.ForgotPassword(etUsername.Text);
 
                 //نمایش جواب در واسط کاربری
                 RunOnUiThread(() =>
@@ -224,7 +224,7 @@ namespace DraroVo
                     etNewPass.Visibility = ViewStates.Gone;
                     btChangePass.Visibility = ViewStates.Gone;
 
-                    if (R == "0")
+                    if (reply == "0")
                     {
                         btConfirm.Visibility = ViewStates.Visible;
                         btSend.Visibility = ViewStates.Invisible;
@@ -233,7 +233,7 @@ namespace DraroVo
                         tvLoginResult.Text = "فردی با اطلاعات کاربری وارد شده یافت نشد، درصورتیکه پیش از این عضوی از اوما هستید، اطلاعات خود را بصورت صحیح وارد نمایید.";
                         scroll1.FullScroll(FocusSearchDirection.Down);
                     }
-                    else if (R == "-1")
+                    else if (reply == "-1")
                     {
                         btConfirm.Visibility = ViewStates.Visible;
                         btSend.Visibility = ViewStates.Invisible;
@@ -242,14 +242,14 @@ namespace DraroVo
                         InternetConnection();
                         scroll1.FullScroll(FocusSearchDirection.Down);
                     }
-                    else if (R.Length < 40)
+                    else if (reply.Length < 40)
                     {
                         tvSendingCodeMessage.Text = "کد اعتبار سنجی ارسال شده به گوشی خود را وارد نموده و سپس تأیید نمایید.";
                         btConfirm.Visibility = ViewStates.Gone;
                         btSend.Visibility = ViewStates.Visible;
                         etUsername.Visibility = ViewStates.Gone;
                         etCode.Visibility = ViewStates.Visible;
-                        username = R;
+                        username = reply;
                         tvLoginResult.Text = "";
                         scroll1.FullScroll(FocusSearchDirection.Down);
 
