@@ -50,12 +50,12 @@ namespace DraroVo.classes
             view.FindViewById<TextView>(Resource.Id._tvTime).Text = GM.ConvertDateToPastTime(item.DateTime);
             view.FindViewById<TextView>(Resource.Id._tvUsername).Text = item.Firstname + " " +  item.Lastname;
 
-            Button bt1 = view.FindViewById<Button>(Resource.Id._replyBt);
+            Button btReply = view.FindViewById<Button>(Resource.Id._replyBt);
 
-            bt1.SetTag(1653248723, GetReplyParentId(item));
-            bt1.SetTag(1653248724, item.Firstname + " " + item.Lastname);
-            bt1.Click -= Bt_Click;
-            bt1.Click += Bt_Click;
+            btReply.SetTag(1653248723, GetReplyParentId(item));
+            btReply.SetTag(1653248724, item.Firstname + " " + item.Lastname);
+            btReply.Click -= Bt_Click;
+            btReply.Click += Bt_Click;
 
             if (!string.IsNullOrEmpty(item.Avatar))
             {
@@ -80,7 +80,7 @@ namespace DraroVo.classes
                 view.FindViewById<LinearLayout>(Resource.Id.replyPalette).Visibility = ViewStates.Gone;
                 
                 view.FindViewById<LinearLayout>(Resource.Id.commentBoard).SetBackgroundColor(Color.Rgb(193, 193, 205));
-                bt1.Visibility = ViewStates.Visible;
+                btReply.Visibility = ViewStates.Visible;
 
 
             }
@@ -95,7 +95,7 @@ namespace DraroVo.classes
                 view.FindViewById<LinearLayout>(Resource.Id.commentBoard).SetBackgroundColor(Color.Rgb(231, 231, 244));
      
                
-                bt1.Visibility = ViewStates.Visible;
+                btReply.Visibility = ViewStates.Visible;
 
 
             }
@@ -116,16 +116,16 @@ namespace DraroVo.classes
 
         void Bt_Click(object sender, EventArgs e)
         {
-            Button bt1 = sender as Button;
+            Button btReply = sender as Button;
 
             if (context.Title == "PublicMessagesActivity")
             {
-                (context as PublicMessagesActivity).ShowDialogFroSub(bt1.GetTag(1653248724).ToString(), int.Parse(bt1.GetTag(1653248723).ToString()));
+                (context as PublicMessagesActivity).ShowDialogFroSub(btReply.GetTag(1653248724).ToString(), int.Parse(btReply.GetTag(1653248723).ToString()));
 
             }
             else
             {
-                (context as CommentsActivity).ShowDialogFroSub(bt1.GetTag(1653248724).ToString(), int.Parse(bt1.GetTag(1653248723).ToString()));
+                (context as CommentsActivity).ShowDialogFroSub(btReply.GetTag(1653248724).ToString(), int.Parse(btReply.GetTag(1653248723).ToString()));
 
             }
         }
@@ -176,12 +176,12 @@ namespace DraroVo.classes
             view.FindViewById<TextView>(Resource.Id._tvTime).Text = GM.ConvertDateToPastTime(item.DateTime);
             view.FindViewById<TextView>(Resource.Id._tvUsername).Text = item.Firstname + " " + item.Lastname;
 
-            Button bt1 = view.FindViewById<Button>(Resource.Id._replyBt);
+            Button btReply = view.FindViewById<Button>(Resource.Id._replyBt);
 
-            bt1.SetTag(1653248723, GetReplyParentId(item));
-            bt1.SetTag(1653248724, item.Firstname + " " + item.Lastname);
-            bt1.Click -= Bt_Click;
-            bt1.Click += Bt_Click;
+            btReply.SetTag(1653248723, GetReplyParentId(item));
+            btReply.SetTag(1653248724, item.Firstname + " " + item.Lastname);
+            btReply.Click -= Bt_Click;
+            btReply.Click += Bt_Click;
 
             var img_user = view.FindViewById<ImageView>(Resource.Id._roundedImg);
 
@@ -214,7 +214,7 @@ namespace DraroVo.classes
             {
                 paletteComment.SetBackgroundColor(Color.Rgb(238, 238, 238));
                 view.FindViewById<LinearLayout>(Resource.Id.commentBoard).SetBackgroundColor(Color.Rgb(193, 193, 205));
-                bt1.Visibility = ViewStates.Visible;
+                btReply.Visibility = ViewStates.Visible;
                 paletteLP.RightMargin = 0;
                 paletteLP.LeftMargin = 0;
                 paletteLP.BottomMargin = 0;
@@ -223,7 +223,7 @@ namespace DraroVo.classes
             {
                 paletteComment.SetBackgroundColor(Color.Rgb(253, 253, 253));
                 view.FindViewById<LinearLayout>(Resource.Id.commentBoard).SetBackgroundColor(Color.Rgb(231, 231, 244));
-                bt1.Visibility = ViewStates.Visible;
+                btReply.Visibility = ViewStates.Visible;
 
                 paletteLP.RightMargin = 25;
                 paletteLP.LeftMargin = 25;
@@ -253,7 +253,7 @@ namespace DraroVo.classes
             try
             {
                 line = 1;
-                Button bt1 = sender as Button;
+                Button btReply = sender as Button;
                 line = 2;
 
                 var activity = context as Activity;
@@ -262,7 +262,7 @@ namespace DraroVo.classes
                 if (activity.Title == "پیام اومایی")
                 {
                     line = 4;
-                    (context as PublicMessagesActivity).ShowDialogFroSub(bt1.GetTag(1653248724).ToString(), int.Parse(bt1.GetTag(1653248723).ToString()));
+                    (context as PublicMessagesActivity).ShowDialogFroSub(btReply.GetTag(1653248724).ToString(), int.Parse(btReply.GetTag(1653248723).ToString()));
                     line = 5;
 
                 }
@@ -270,7 +270,7 @@ namespace DraroVo.classes
                 {
                     line = 6;
 
-                    (context as CommentsActivity).ShowDialogFroSub(bt1.GetTag(1653248724).ToString(), int.Parse(bt1.GetTag(1653248723).ToString()));
+                    (context as CommentsActivity).ShowDialogFroSub(btReply.GetTag(1653248724).ToString(), int.Parse(btReply.GetTag(1653248723).ToString()));
                     line = 7;
 
                 }
