@@ -60,12 +60,12 @@ namespace DraroVo.classes
             }
 
             view.FindViewById<TextView>(Resource.Id._tvWeight).Text = FormatHelper.toPersianNumber(item.Value.ToString()) + suffix;
-            Button bt1 = view.FindViewById<Button>(Resource.Id._deleteBt);
+            Button btDelete = view.FindViewById<Button>(Resource.Id._deleteBt);
 
-            bt1.Tag = item.Id.ToString();
+            btDelete.Tag = item.Id.ToString();
            
-            bt1.Click -= Bt_Click;
-            bt1.Click += Bt_Click;
+            btDelete.Click -= Bt_Click;
+            btDelete.Click += Bt_Click;
                       
 
             return view;
@@ -78,8 +78,8 @@ namespace DraroVo.classes
             dialog.SetMessage(GM.KindlyNameStartPersian + " " + "آیا از حذف این ردیف اطمینان دارید؟");
             dialog.SetTitle("حذف وزن");
             dialog.SetPositiveButton("بلی!", (IntentSender, EventArgs) => {
-                Button bt1 = sender as Button;
-                int id = int.Parse(bt1.Tag.ToString());
+                Button btDelete = sender as Button;
+                int id = int.Parse(btDelete.Tag.ToString());
 
                 ChildGrowthtProp item = list.Where(a => a.Id == id).SingleOrDefault();
                 list.Remove(item);
