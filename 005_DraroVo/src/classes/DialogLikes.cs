@@ -59,10 +59,10 @@ namespace DraroVo.classes
             V = inflater.Inflate(Resource.Layout.likespopup, container, false);
             ListView listview1 = V.FindViewById<ListView>(Resource.Id._listview);
 
-            TextView tv1 = V.FindViewById<TextView>(Resource.Id.textView1);
-            tv1.Text = "اومایی هایی که پسندیدند!";
-            Button bt1 = V.FindViewById<Button>(Resource.Id.bt1);
-            bt1.Click += Btclose_Click;
+            TextView tvTitle = V.FindViewById<TextView>(Resource.Id.textView1);
+            tvTitle.Text = "اومایی هایی که پسندیدند!";
+            Button btClose = V.FindViewById<Button>(Resource.Id.bt1);
+            btClose.Click += Btclose_Click;
             ThreadPool.QueueUserWorkItem(o => {
 
 
