@@ -173,8 +173,8 @@ namespace DraroVo
                         AndroidX.AppCompat.App.AlertDialog dialog = alert.Show();
                         TextView messageText = (TextView)dialog.FindViewById(Android.Resource.Id.Message);
                         Button yesButton = (Button)dialog.FindViewById(Android.Resource.Id.Button1);
-                        Button noButton2 = (Button)dialog.FindViewById(Android.Resource.Id.Button2);
-                        Button noButton3 = (Button)dialog.FindViewById(Android.Resource.Id.Button3);
+                        Button noButton = (Button)dialog.FindViewById(Android.Resource.Id.Button2);
+                        Button neutralButton = (Button)dialog.FindViewById(Android.Resource.Id.Button3);
                         if (messageText != null)
                         {
                             messageText.TextSize = 11;
@@ -185,13 +185,13 @@ namespace DraroVo
                         {
                             yesButton.TextSize = 12;
                         }
-                        if (noButton2 != null)
+                        if (noButton != null)
                         {
-                            noButton2.TextSize = 12;
+                            noButton.TextSize = 12;
                         }
-                        if (noButton3 != null)
+                        if (neutralButton != null)
                         {
-                            noButton3.TextSize = 12;
+                            neutralButton.TextSize = 12;
                         }
                     }
                     catch
