@@ -50,10 +50,10 @@ namespace DraroVo
             editor = new SfImageEditor(this);
             editor.LayoutDirection = LayoutDirection.Ltr;
             View v = this.LayoutInflater.Inflate(Resource.Layout.ImageEditorTools, null);
-            ImageView bb = v.FindViewById<ImageView>(Resource.Id.imgEditorMock);
-            ImageView bf = v.FindViewById<ImageView>(Resource.Id.imgEditorMock2);
-            bb.Click += ImgBack_Click;
-            bf.Click += ImgFront_Click;
+            ImageView imgBack = v.FindViewById<ImageView>(Resource.Id.imgEditorMock);
+            ImageView imgFront = v.FindViewById<ImageView>(Resource.Id.imgEditorMock2);
+            imgBack.Click += ImgBack_Click;
+            imgFront.Click += ImgFront_Click;
             Popupbackfront = new PopupWindow(v, (MainActivity.dpWidth / 9), ViewGroup.LayoutParams.WrapContent);
             EditMode = Intent.GetBooleanExtra("EditMode", false);
             ImagePath = Intent.GetStringExtra("ImagePath");
@@ -345,7 +345,6 @@ namespace DraroVo
 
         private void Editor_ItemSelected(object sender, ItemSelectedEventArgs e)
         {
-            string itemName = e.SelectedItemName;
             if (e.Settings is CustomViewSettings customViewSettings)
             {
                 editor.RotatableElements = ImageEditorElements.Custom;
@@ -486,7 +485,6 @@ namespace DraroVo
                     }
                 }
             }
-            bool isstickerisNewOrOld = isReplaced;
 
             if (toolbarItemName == "Bring Front")
             {
@@ -505,7 +503,6 @@ namespace DraroVo
             AppCompatImageView img = new AppCompatImageView(this);
             img.SetImageBitmap(GM.ConvertSvgToBitmap(StickerLocalPath, 1500));
             img.LayoutParameters = new ViewGroup.LayoutParams(200, 200);
-            var a = Assets;
             img.SetMaxHeight(MainActivity.dpHeight / 2);
             img.SetMaxWidth(MainActivity.dpWidth / 2);
             img.LayoutChange += CustomView_LayoutChange;

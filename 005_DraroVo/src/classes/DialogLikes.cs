@@ -27,21 +27,21 @@ namespace DraroVo.classes
             {
                 if(i+3 < listUsers.Count)
                 {
-                    User[] users = new User[] { (User)listUsers[i],(User)listUsers[i+1], (User)listUsers[i +2],(User)listUsers[i+3] };
+                    User[] users = new User[] { listUsers[i],listUsers[i+1], listUsers[i +2],listUsers[i+3] };
                     ListUsers.Add(users);
                 }else if(i + 2 < listUsers.Count)
                 {
-                    User[] users = new User[] { (User)listUsers[i], (User)listUsers[i + 1], (User)listUsers[i + 2] };
+                    User[] users = new User[] { listUsers[i], listUsers[i + 1], listUsers[i + 2] };
                     ListUsers.Add(users);
                 }
                 else if(i+1 < listUsers.Count)
                 {
-                    User[] users = new User[] { (User)listUsers[i], (User)listUsers[i + 1] };
+                    User[] users = new User[] { listUsers[i], listUsers[i + 1] };
                     ListUsers.Add(users);
                 }
                 else
                 {
-                    User[] users = new User[] { (User)listUsers[i]};
+                    User[] users = new User[] { listUsers[i]};
                     ListUsers.Add(users);
                 }
             }
@@ -59,10 +59,10 @@ namespace DraroVo.classes
             V = inflater.Inflate(Resource.Layout.likespopup, container, false);
             ListView listview1 = V.FindViewById<ListView>(Resource.Id._listview);
 
-            TextView tv1 = V.FindViewById<TextView>(Resource.Id.textView1);
-            tv1.Text = "اومایی هایی که پسندیدند!";
-            Button bt1 = V.FindViewById<Button>(Resource.Id.bt1);
-            bt1.Click += Btclose_Click;
+            TextView tvTitle = V.FindViewById<TextView>(Resource.Id.textView1);
+            tvTitle.Text = "اومایی هایی که پسندیدند!";
+            Button btClose = V.FindViewById<Button>(Resource.Id.bt1);
+            btClose.Click += Btclose_Click;
             ThreadPool.QueueUserWorkItem(o => {
 
 
