@@ -674,8 +674,7 @@ namespace DraroVo.classes
                     }
                     catch (WebException ex)
                     {
-                        // The exception details are read into locals that are never used after
-                        // this. Only the null result reaches the caller.
+                        // Only the null result reaches the caller.
 
                         try
                         {
@@ -2002,9 +2001,7 @@ namespace DraroVo.classes
 
         }
         /// <summary>
-        /// Turns bytes sent into a percentage of imagesize. For example 50,000 bytes of a
-        /// 200,000-byte payload gives 25. With imagesize 0 the double division gives Infinity or
-        /// NaN rather than throwing. The result is kept only in a local.
+        /// Hears the upload's progress and does nothing with it.
         /// </summary>
         private void Client_UploadProgressChanged(object sender, UploadProgressChangedEventArgs e)
         {
