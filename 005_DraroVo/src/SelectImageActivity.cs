@@ -142,8 +142,8 @@ namespace DraroVo
 
         private void BtChild_Click(object sender, EventArgs e)
         {
-            StartActivityForResult(typeof(ChildrenActivity), 2002);
-            OverridePendingTransition(Resource.Animation.slideInRight, 2130772000);
+            StartActivityForResult(typeof(ChildrenActivity), (int)Enums.ActivityResults.ChildrenActivity);
+            OverridePendingTransition(Resource.Animation.slideInRight, Resource.Animation.slideOutLeft);
         }
 
         private void BtAboutMe_Click(object sender, EventArgs e)
@@ -236,7 +236,6 @@ namespace DraroVo
                     {
                         childChaned = true;
 
-                        Boolean trimCrop = crpView.CropToPadding;
                         Bitmap finalbit = crpView.Crop().Trim(true);
                         var fileOs = new FileStream(System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, "childtemp.jpg"), FileMode.Create);
                         finalbit.Compress(Bitmap.CompressFormat.Jpeg, 95, fileOs);
@@ -248,7 +247,6 @@ namespace DraroVo
                     }
                     else
                     {
-                        Boolean trimCrop = crpView.CropToPadding;
                         Bitmap finalbit = crpView.Crop().Trim(true);
                         var fileOs = new FileStream(System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, "ZenvariaProfileImage.jpg"), FileMode.Create);
                         finalbit.Compress(Bitmap.CompressFormat.Jpeg, 95, fileOs);
@@ -259,7 +257,7 @@ namespace DraroVo
 
                         AlertDialog.Builder builder = new AlertDialog.Builder(this);
                         builder.SetCancelable(false); // This blocks the 'BACK' button  
-                        builder.SetView(2131558533);
+                        builder.SetView(Resource.Layout.WaitingDialog);
                         dialogA = builder.Create();
                         dialogA.Show();
                         Boolean result = false;

@@ -193,7 +193,7 @@ namespace DraroVo.classes
                     wc.Timeout = 30000;
                     // The reply bytes are not inspected. Success is judged only by the absence of
                     // an exception.
-                    var result = wc.UploadValues(Url, "Post", values);
+                    wc.UploadValues(Url, "Post", values);
                 }
                 return true;
             }
@@ -278,9 +278,8 @@ namespace DraroVo.classes
                     return returned;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var e = ex.Message;
                 return "-1";
             }
         }
@@ -628,9 +627,8 @@ namespace DraroVo.classes
                         LoginZenvariaSubdomain result = JsonConvert.DeserializeObject<LoginZenvariaSubdomain>(returned);
                         return result;
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        var e = ex.Message;
                         return null;
                     }
                 }
@@ -676,11 +674,7 @@ namespace DraroVo.classes
                     }
                     catch (WebException ex)
                     {
-                        // The exception details are read into locals that are never used after
-                        // this. Only the null result reaches the caller.
-                        var e = ex.Message;
-                        var in1 = ex.InnerException?.Message;
-                        var in2 = ex.InnerException?.InnerException?.Message;
+                        // Only the null result reaches the caller.
 
                         try
                         {
@@ -729,9 +723,8 @@ namespace DraroVo.classes
                         List<Cloth> result = JsonConvert.DeserializeObject<List<Cloth>>(returned);
                         return result;
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        var e = ex.Message;
                         return null;
                     }
                 }
@@ -765,9 +758,8 @@ namespace DraroVo.classes
                     return CategoryChangedDate;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var e = ex.Message;
                 return null;
             }
         }
@@ -1167,17 +1159,17 @@ namespace DraroVo.classes
                         var Menstruals = JsonConvert.DeserializeObject<List<MenstrualProperty>>(Data["Menstruals"].ToString());
                         var ChildMeasurement = JsonConvert.DeserializeObject<List<ChildMeasurement>>(Data["ChildMeasurements"].ToString());
                         var personalInfo = JsonConvert.DeserializeObject<APIPersonalInfo>(Data["Info"].ToString());
-                        // tmpi counts the periods, so LMP takes the StartDate of the last period
+                        // periodIndex counts the periods, so LMP takes the StartDate of the last period
                         // in the order the server sent them. With three periods, LMP is the third
                         // one's StartDate.
-                        int tmpi = 0;
+                        int periodIndex = 0;
                         DateTime? LMP = null;
                         if (periods != null)
                             foreach (Period p in periods)
                             {
-                                tmpi++;
+                                periodIndex++;
                                 db.InserToTable<Period>(p, Database.dbName);
-                                if (tmpi == periods.Count)
+                                if (periodIndex == periods.Count)
                                     LMP = p.StartDate;
                             }
                         if (Menstruals != null)
@@ -1226,9 +1218,8 @@ namespace DraroVo.classes
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var err = ex.Message;
                 return 0;
             }
         }
@@ -1594,9 +1585,8 @@ namespace DraroVo.classes
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var err = ex.Message;
                 return 0;
             }
         }
@@ -1647,14 +1637,14 @@ namespace DraroVo.classes
                         var Menstruals = JsonConvert.DeserializeObject<List<MenstrualProperty>>(Data["Menstruals"].ToString());
                         var ChildMeasurement = JsonConvert.DeserializeObject<List<ChildMeasurement>>(Data["ChildMeasurements"].ToString());
                         var personalInfo = JsonConvert.DeserializeObject<APIPersonalInfo>(Data["Info"].ToString());
-                        int tmpi = 0;
+                        int periodIndex = 0;
                         DateTime? LMP = null;
                         if (periods != null)
                             foreach (Period p in periods)
                             {
-                                tmpi++;
+                                periodIndex++;
                                 db.InserToTable<Period>(p, Database.dbName);
-                                if (tmpi == periods.Count)
+                                if (periodIndex == periods.Count)
                                     LMP = p.StartDate;
                             }
                         if (Menstruals != null)
@@ -1700,22 +1690,18 @@ namespace DraroVo.classes
             }
             catch (WebException err)
             {
-                var msg = err.Status.ToString();
                 var responce = err.Response as HttpWebResponse;
                 if (responce != null)
                 {
-                    var msgx = ((int)responce.StatusCode).ToString() + " " + responce.StatusCode.ToString();
                     using (var reader = new System.IO.StreamReader(responce.GetResponseStream()))
                     {
-                        var t = reader.ReadToEnd();
+                        reader.ReadToEnd();
                     }
                 }
-                var innerExp = err.InnerException?.Message;
                 return "0";
             }
-            catch (Exception exc)
+            catch (Exception)
             {
-                var err = exc.Message;
 
                 return "0";
             }
@@ -1895,9 +1881,8 @@ namespace DraroVo.classes
                     return true;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var err = ex.Message;
                 GeneralMethods.InfoProfileUploading = false;
                 return true;
             }
@@ -1932,9 +1917,8 @@ namespace DraroVo.classes
                     return true;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var err = ex.Message;
                 return false;
             }
         }
@@ -1993,7 +1977,6 @@ namespace DraroVo.classes
                     NameValueCollection values = new NameValueCollection();
                     values.Add("api_key", API_KEY);
                     values.Add("Action", "SendVoice");
-                    var x = System.IO.File.Exists(PathVoice);
                     string buildResult = GM.ConvertFileToBase64String(PathVoice);
                     imagesize = Encoding.ASCII.GetByteCount(buildResult);
                     if (ParentId.HasValue)
@@ -2018,13 +2001,10 @@ namespace DraroVo.classes
 
         }
         /// <summary>
-        /// Turns bytes sent into a percentage of imagesize. For example 50,000 bytes of a
-        /// 200,000-byte payload gives 25. With imagesize 0 the double division gives Infinity or
-        /// NaN rather than throwing. The result is kept only in a local.
+        /// Hears the upload's progress and does nothing with it.
         /// </summary>
         private void Client_UploadProgressChanged(object sender, UploadProgressChangedEventArgs e)
         {
-            var TotalValue = e.BytesSent * 100d / imagesize;
         }
 
         /// <summary>
@@ -2282,13 +2262,13 @@ namespace DraroVo.classes
                     returned = Encoding.UTF8.GetString(result);
                 }
 
-                List<Category> cc = JsonConvert.DeserializeObject<List<Category>>(returned);
+                List<Category> categories = JsonConvert.DeserializeObject<List<Category>>(returned);
                 // The category with id 4 is only the starting point and is not itself added to the
-                // list. If no such category exists, root_cs is null and SortCategory starts from
+                // list. If no such category exists, root is null and SortCategory starts from
                 // the top-level entries whose Parent_id is 0.
-                var root_cs = cc.Where(c => c.id == 4).FirstOrDefault();
+                var root = categories.Where(c => c.id == 4).FirstOrDefault();
                 List<Category> newList = new List<Category>();
-                SortCategory(ref newList, root_cs, cc);
+                SortCategory(ref newList, root, categories);
 
                 return newList;
             }
@@ -2515,8 +2495,7 @@ namespace DraroVo.classes
                 using (var wc = new WebClientEx())
                 {
                     wc.Timeout = 30_000;
-                    byte[] response = wc.UploadValues(Url, "Post", values);
-                    string returned = Encoding.UTF8.GetString(response);
+                    wc.UploadValues(Url, "Post", values);
                 }
                 return true;
             }
@@ -2965,21 +2944,20 @@ namespace DraroVo.classes
                     values.Add("BlockUsers", "yes");
                 else
                     values.Add("BlockUsers", "no");
-                int QI;
+                int questionId;
                 using (var wc = new WebClientEx())
                 {
                     wc.Timeout = 30_000;
                     byte[] response = wc.UploadValues(Url, "Post", values);
-                    string returned = Encoding.UTF8.GetString(response);
-                    QI = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
+                    questionId = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
                 }
-                if (QI > 0)
+                if (questionId > 0)
                 {
-                    Question q = new Question { Title = title, Body = Definition, id = QI, Status = "منتشر شد", ModifiedDate = DateTime.Now, Permlink = GM.Get_permlink(title), Category = Category };
+                    Question q = new Question { Title = title, Body = Definition, id = questionId, Status = "منتشر شد", ModifiedDate = DateTime.Now, Permlink = GM.Get_permlink(title), Category = Category };
                     db.EditQuestion(q);
-                    return QI;
+                    return questionId;
                 }
-                return QI;
+                return questionId;
             }
             catch
             {
@@ -3013,29 +2991,28 @@ namespace DraroVo.classes
                     values.Add("BlockUsers", "yes");
                 else
                     values.Add("BlockUsers", "no");
-                int QI;
+                int questionId;
                 using (var wc = new WebClientEx())
                 {
                     wc.Timeout = 30_000;
                     byte[] response = wc.UploadValues(Url, "Post", values);
-                    string returned = Encoding.UTF8.GetString(response);
-                    QI = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
+                    questionId = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
                 }
-                if (QI > 0)
+                if (questionId > 0)
                 {
-                    if (AddQuestionNotification(QI))
+                    if (AddQuestionNotification(questionId))
                     {
                         Question q = null;
                         Dictionary<string, object> d = null;
-                        try { d = GetQuestionById(QI); } catch { }
+                        try { d = GetQuestionById(questionId); } catch { }
                         if (d != null && d.ContainsKey("Question"))
                             q = JsonConvert.DeserializeObject<Question>(d["Question"].ToString());
                         if (q == null)
-                            q = new Question { Title = title, Body = Definition, id = QI, User_id = MainActivity.PInfo.ID, Status = "منتشر شد", Visit_Count = 0, CreatedDate = DateTime.Now, ModifiedDate = DateTime.Now, Device = "android", Permlink = GM.Get_permlink(title), AnswerCount = 0, Type = Type, Category = Category, BlockUsers = BlockUsers, RemoveMine = false };
+                            q = new Question { Title = title, Body = Definition, id = questionId, User_id = MainActivity.PInfo.ID, Status = "منتشر شد", Visit_Count = 0, CreatedDate = DateTime.Now, ModifiedDate = DateTime.Now, Device = "android", Permlink = GM.Get_permlink(title), AnswerCount = 0, Type = Type, Category = Category, BlockUsers = BlockUsers, RemoveMine = false };
                         db.InserToTable<Question>(q, Database.dbName);
                     }
                 }
-                return QI;
+                return questionId;
             }
             catch (Exception ex)
             {
@@ -3059,15 +3036,15 @@ namespace DraroVo.classes
                 values.Add("SerialNumber", MainActivity.PInfo.SerialNumber);
                 values.Add("AboutME", AboutME);
 
-                int QI;
+                int result;
                 using (var wc = new WebClientEx())
                 {
                     wc.Timeout = 30_000;
                     byte[] response = wc.UploadValues(Url, "Post", values);
                     string returned = Encoding.UTF8.GetString(response);
-                    QI = int.Parse(returned, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
+                    result = int.Parse(returned, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
                 }
-                return QI;
+                return result;
             }
             catch
             {
@@ -3626,14 +3603,14 @@ namespace DraroVo.classes
                     values.Add("ParentId", ParentId.ToString());
                 values.Add("Question_id", QuestionId.ToString());
                 values.Add("Device", "Android");
-                int AI;
+                int answerId;
                 using (var wc = new WebClientEx())
                 {
                     wc.Timeout = 15_000;
                     byte[] response = wc.UploadValues(Url, "Post", values);
-                    AI = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
+                    answerId = int.Parse(Encoding.UTF8.GetString(response), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
                 }
-                return AI;
+                return answerId;
             }
             catch
             {
@@ -3666,10 +3643,10 @@ namespace DraroVo.classes
                     if (returned.Length > 2)
                     {
                         var lv = JsonConvert.DeserializeObject<LikeAndVisit[]>(returned);
-                        int[] xx = new int[2];
-                        xx[0] = lv[0].VisitCount;
-                        xx[1] = lv[0].LikeCount;
-                        return xx;
+                        int[] visitAndLike = new int[2];
+                        visitAndLike[0] = lv[0].VisitCount;
+                        visitAndLike[1] = lv[0].LikeCount;
+                        return visitAndLike;
                     }
                     else
                     {
@@ -3892,8 +3869,7 @@ namespace DraroVo.classes
                 {
                     wc.Timeout = 30_000;
                     wc.Timeout = 30_000;
-                    byte[] result = wc.UploadValues(Url, "Post", values);
-                    var returned = Encoding.UTF8.GetString(result);
+                    wc.UploadValues(Url, "Post", values);
                     return true;
                 }
             }
@@ -3919,8 +3895,7 @@ namespace DraroVo.classes
                 using (var wc = new WebClientEx())
                 {
                     wc.Timeout = 30_000;
-                    byte[] result = wc.UploadValues(Url, "Post", values);
-                    var returned = Encoding.UTF8.GetString(result);
+                    wc.UploadValues(Url, "Post", values);
                     return true;
 
                 }

@@ -133,7 +133,7 @@ namespace DraroVo.classes
         private ScaleAnimation animation = new ScaleAnimation(1f, 0.8f, 1f, 0.8f, Dimension.RelativeToSelf, 0.5f, Dimension.RelativeToSelf, 0.5f);
         private int ShowSeenId = -100;
         private bool stopProgress = false;
-        private string Fold;
+        private string voiceFolder;
         private int PlayPosition = -1;
         private bool whilethread = true;
         private bool RequestFindLikes = false;
@@ -145,9 +145,9 @@ namespace DraroVo.classes
             myAnim = AnimationUtils.LoadAnimation(context, Resource.Animation.bounciteextend);
             MyBounceInterpolator interpolator = new MyBounceInterpolator(0.2, 30);
             myAnim.Interpolator = interpolator;
-            if (((AnswerVoiceActivity)context).SeenUntillId >= 0)
+            if (context.SeenUntillId >= 0)
             {
-                Answer a = list.Find(c => c.id > ((AnswerVoiceActivity)context).SeenUntillId);
+                Answer a = list.Find(c => c.id > context.SeenUntillId);
                 if (a != null)
                     ShowSeenId = a.id;
             }
@@ -168,12 +168,12 @@ namespace DraroVo.classes
 
                     if (playing)
                     {
-                        ((AnswerVoiceActivity)context).RunOnUiThread(() =>
+                        context.RunOnUiThread(() =>
                         {
-                            if (PlayPosition > -1 && ((AnswerVoiceActivity)context).listviewAnswers != null)
+                            if (PlayPosition > -1 && context.listviewAnswers != null)
                             {
-                                int firstPosition = ((AbsListView)((AnswerVoiceActivity)context).listviewAnswers).FirstVisiblePosition;
-                                int lastPosition = firstPosition + ((AnswerVoiceActivity)context).listviewAnswers.ChildCount;
+                                int firstPosition = context.listviewAnswers.FirstVisiblePosition;
+                                int lastPosition = firstPosition + context.listviewAnswers.ChildCount;
 
                                 if (PlayPosition >= firstPosition && PlayPosition <= lastPosition && !stopProgress)
                                 {
@@ -182,7 +182,7 @@ namespace DraroVo.classes
                                         if (_player != null)
                                             this[PlayPosition].SeekBarValue = _player.CurrentPosition;
 
-                                        if (!((AnswerVoiceActivity)context).isScrolling)
+                                        if (!context.isScrolling)
                                             this.NotifyDataSetChanged();
                                     }
                                     catch { }
@@ -252,7 +252,7 @@ namespace DraroVo.classes
             holder = row?.Tag as AnswerRowHolder;
             if (holder == null)
             {
-                row = ((AnswerVoiceActivity)context).LayoutInflater.Inflate(Resource.Layout.UnReadAnswerDrawer, parent, false);
+                row = context.LayoutInflater.Inflate(Resource.Layout.UnReadAnswerDrawer, parent, false);
                 holder = new AnswerRowHolder();
                 holder.ImgMyPhoto = row.FindViewById<ImageView>(Resource.Id.ChatMyPhoto);
                 holder.ImgTheirPhoto = row.FindViewById<ImageView>(Resource.Id.ChatTheirPhoto);
@@ -294,9 +294,9 @@ namespace DraroVo.classes
                 {
                     HaveVoice = true;
                     t = item.Body.Split(new string[] { "|~|" }, StringSplitOptions.RemoveEmptyEntries);
-                    Fold = Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, t[2]);
-                    FilePath = Path.Combine(Fold, t[1] + ".m4a");
-                    if (!IsInsideFolder(Android.App.Application.Context.FilesDir.AbsolutePath, Fold) || !IsInsideFolder(Fold, FilePath))
+                    voiceFolder = Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, t[2]);
+                    FilePath = Path.Combine(voiceFolder, t[1] + ".m4a");
+                    if (!IsInsideFolder(Android.App.Application.Context.FilesDir.AbsolutePath, voiceFolder) || !IsInsideFolder(voiceFolder, FilePath))
                         FilePath = "";
                 }
                 else
@@ -722,9 +722,9 @@ namespace DraroVo.classes
                 }
                 else if (FilePath != "" && item.User_id == MainActivity.PInfo.ID && IsInsideFolder(Android.App.Application.Context.FilesDir.AbsolutePath, System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, t[1] + ".m4a")) && System.IO.File.Exists(System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, t[1] + ".m4a")))
                 {
-                    if (!System.IO.Directory.Exists(Fold))
+                    if (!System.IO.Directory.Exists(voiceFolder))
                     {
-                        System.IO.Directory.CreateDirectory(Fold);
+                        System.IO.Directory.CreateDirectory(voiceFolder);
                     }
                     System.IO.File.Move(System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, t[1] + ".m4a"), FilePath);
                     item.VoiceStatus = 2;
@@ -759,12 +759,12 @@ namespace DraroVo.classes
             imgPlay.Click += ImgPlay_Click;
 
 
-            if (item.id == ((AnswerVoiceActivity)context).NowLikedId)
+            if (item.id == context.NowLikedId)
             {
                 if (item.User_id == MainActivity.PInfo.ID)
                 {
                     ChatMyLike.StartAnimation(myAnim);
-                    ((AnswerVoiceActivity)context).NowLikedId = 0;
+                    context.NowLikedId = 0;
                 }
             }
 
@@ -833,11 +833,11 @@ namespace DraroVo.classes
             Answer item = this[position];
             string[] bodySplit = item.Body.Split(new string[] { "|~|" }, StringSplitOptions.RemoveEmptyEntries);
 
-            string Fold = System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, bodySplit[2]);
+            string voiceFolder = System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, bodySplit[2]);
 
-            string FilePath = System.IO.Path.Combine(Fold, bodySplit[1] + ".m4a");
+            string FilePath = System.IO.Path.Combine(voiceFolder, bodySplit[1] + ".m4a");
 
-            if (!IsInsideFolder(Android.App.Application.Context.FilesDir.AbsolutePath, Fold) || !IsInsideFolder(Fold, FilePath))
+            if (!IsInsideFolder(Android.App.Application.Context.FilesDir.AbsolutePath, voiceFolder) || !IsInsideFolder(voiceFolder, FilePath))
                 return;
 
             if (item.VoiceStatus == 0)
@@ -851,11 +851,11 @@ namespace DraroVo.classes
 
                     string address = GeneralMethods.ZenvariaCDN + "/voices/" + Dic[0] + "/" + int.Parse(Dic[1]) + "/" + bodySplit[1] + ".m4a";
 
-                    bool downloaded = GM.DownloadFile(address, Fold, bodySplit[1] + ".m4a");
+                    bool downloaded = GM.DownloadFile(address, voiceFolder, bodySplit[1] + ".m4a");
                     if (!downloaded)
                     {
                         string second = address.Substring(0, address.Length - 3) + "mp3";
-                        downloaded = GM.DownloadFile(second, Fold, bodySplit[1] + ".m4a");
+                        downloaded = GM.DownloadFile(second, voiceFolder, bodySplit[1] + ".m4a");
                     }
                     context.RunOnUiThread(() =>
                     {
@@ -970,14 +970,14 @@ namespace DraroVo.classes
                     List<User> listuser = null;
                     try { listuser = APIMethodes.shared.FindWhoLiked(this[position].id); } catch { }
 
-                    ((Activity)context).RunOnUiThread(() =>
+                    context.RunOnUiThread(() =>
                     {
                         try
                         {
                             if (listuser != null && listuser.Count > 0)
                             {
-                                FragmentTransaction ft = ((Activity)context).FragmentManager.BeginTransaction();
-                                Fragment prev = ((Activity)context).FragmentManager.FindFragmentByTag("dialog");
+                                FragmentTransaction ft = context.FragmentManager.BeginTransaction();
+                                Fragment prev = context.FragmentManager.FindFragmentByTag("dialog");
                                 if (prev != null) ft.Remove(prev);
                                 ft.AddToBackStack(null);
                                 new DialogLikes(context, listuser).Show(ft, "dialog");
@@ -1193,7 +1193,7 @@ namespace DraroVo.classes
             string[] MyTag = ((sender as LinearLayout).Tag).ToString().Split(new char[] { '|' });
             Animatedindex = int.Parse(MyTag[1]) + 1;
 
-            ((AnswerVoiceActivity)context).unreadposition = int.Parse(MyTag[2]);
+            context.unreadposition = int.Parse(MyTag[2]);
             ClickRepliedMessage?.Invoke(int.Parse(MyTag[2]), int.Parse(MyTag[1]));
         }
         private void Imgprofile_Click(object sender, EventArgs e)
@@ -1245,7 +1245,7 @@ namespace DraroVo.classes
                 ThreadPool.QueueUserWorkItem(_ =>
                 {
                     Done = APIMethodes.shared.IncreaseLikeAnswer(this[position].id);
-                    ((Activity)context).RunOnUiThread(() =>
+                    context.RunOnUiThread(() =>
                     {
                         if (!Done)
                         {
@@ -1278,7 +1278,7 @@ namespace DraroVo.classes
                     {
                         Done = APIMethodes.shared.DecreaseLikeAnswer(this[position].id);
 
-                        ((Activity)context).RunOnUiThread(() =>
+                        context.RunOnUiThread(() =>
                         {
                             if (!Done)
                             {
@@ -1408,7 +1408,6 @@ namespace DraroVo.classes
                         }
                         catch (System.Exception ex)
                         {
-                            var m = ex.Message;
                             Log.Error("SimpleAudioPlayer", "Playback error: " + ex.Message);
                             return 0;
                         }
@@ -1424,7 +1423,6 @@ namespace DraroVo.classes
             }
             catch (System.Exception ex)
             {
-                var m = ex.Message;
                 Log.Error("SimpleAudioPlayer", "Unexpected error: " + ex.Message);
                 return 0;
             }

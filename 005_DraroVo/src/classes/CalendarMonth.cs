@@ -8,6 +8,7 @@ using DraroVo.classes;
 using System.Globalization;
 using Microsoft.AppCenter.Crashes;
 using DraroVo.Models;
+using static DraroVo.Models.Enums;
 using System.Linq;
 
 namespace DraroVo.classes
@@ -211,7 +212,6 @@ namespace DraroVo.classes
             {
 
             Line = 1;
-            Int32 mp = this.MonthPosition;
             PregnancyBackId = -1;
 
             if (UpdateParameters)
@@ -289,7 +289,7 @@ namespace DraroVo.classes
                     Line = 15;
                 /* پیدا کردن ستونی که باید دکمه هفتگی هفته بارداری نمایش داده شود */
                 TimeSpan tsPregnancyWeek = this.FirstDateinMonth.Subtract(MainActivity.PInfo.PregnancyStartDay.Value);//در ماه چندم هستیم
-                int TmpWeekCell = 3 + (tsPregnancyWeek.Days / 7);
+                int weekCell = 3 + (tsPregnancyWeek.Days / 7);
 
 
                 /* خط زیر هفته 40 بارداری را نمایش می دهد */
@@ -297,13 +297,13 @@ namespace DraroVo.classes
                     this.CalendarCellsArray[InitialDayOfMonth + 279 - tsPregnancyWeek.Days].BirthVisible = true;
 
                 Line = 16;
-                if (TmpWeekCell <= 43)
+                if (weekCell <= 43)
                 {
-                    if (TmpWeekCell > 40)
-                        TmpWeekCell = 40;
+                    if (weekCell > 40)
+                        weekCell = 40;
 
 
-                    switch (TmpWeekCell)
+                    switch (weekCell)
                     {
                         case 1:
                             PregnancyBackId = Resource.Drawable.pregnantdate2;
@@ -477,7 +477,6 @@ namespace DraroVo.classes
                 if (MainActivity.PInfo.PeriodLength != null)
                 {
                     Line = 25;
-                    List<int> MenstrualList = new List<int>();
                     if (MainActivity.PInfo.LMP != null)
                     {
                         Line = 26;
@@ -569,7 +568,6 @@ namespace DraroVo.classes
                             if (!(MainActivity.PInfo.LMP.Value.AddDays(menMin) > EndDate) || !(MainActivity.PInfo.LMP.Value.AddDays(menMax) < this.FirstDateinMonth))
                             {
                                 Line = 36;
-                                int currentPosition = this.MonthPosition;
                                 TimeSpan ts = MainActivity.PInfo.LMP.Value.Subtract(this.FirstDateinMonth);
                                 for (int i = menMin; i < menMax; i++)
                                     if ((i + ts.Days >= 0) && (i + ts.Days < this.NumberOfDaysInTheMonth))
@@ -586,11 +584,11 @@ namespace DraroVo.classes
                         }
 
                         Line = 38;
-                        var SE = from c in CalendarActivity.PeriodList
+                        var fertileWindows = from c in CalendarActivity.PeriodList
                                  where ((c.StartDate.AddDays(-19) <= EndDate) && (c.StartDate.AddDays(-12) >= this.FirstDateinMonth))
                                  select c;
 
-                        foreach (var item in SE.ToList())
+                        foreach (var item in fertileWindows.ToList())
                         {
                             TimeSpan ts = item.StartDate.AddDays(-19).Subtract(FirstDateinMonth);
                             for (int i = 0; i < 8; i++)
@@ -635,12 +633,12 @@ namespace DraroVo.classes
 
                         Line = 39;
                         /* سلول های دارای پریود خاتمه دار */
-                        var SM = from c in CalendarActivity.PeriodList
+                        var periodsInMonth = from c in CalendarActivity.PeriodList
                                  where (c.StartDate <= EndDate && c.EndDate >= this.FirstDateinMonth)
                                  select c;
 
                         Line = 40;
-                        foreach (var item in SM.ToList())
+                        foreach (var item in periodsInMonth.ToList())
                         {
                             Line = 41;
                             TimeSpan tsstart = item.StartDate.Subtract(FirstDateinMonth);
@@ -685,7 +683,7 @@ namespace DraroVo.classes
                 if (MainActivity.PInfo.ChildBirth != null)
                 {
                     Line = 47;
-                    if ((MainActivity.PInfo.ChildBirth > this.firstDateinMonth && MainActivity.PInfo.ChildBirth < EndDate) || (MainActivity.PInfo.ChildBirth <= this.firstDateinMonth && MainActivity.PInfo.Status == 2))
+                    if ((MainActivity.PInfo.ChildBirth > this.firstDateinMonth && MainActivity.PInfo.ChildBirth < EndDate) || (MainActivity.PInfo.ChildBirth <= this.firstDateinMonth && MainActivity.PInfo.Status == (int)EnumPersonalStatus.NewBorn))
                     {
                         TimeSpan cs = MainActivity.PInfo.ChildBirth.Value.Subtract(this.firstDateinMonth);
                         for (int i = 0; i < 42; i++)

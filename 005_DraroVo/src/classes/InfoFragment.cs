@@ -15,6 +15,7 @@ using Lyft.Scissors;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using DraroVo.Models;
+using DraroVo.classes.Enums;
 using Org.Json;
 using SQLite;
 using Syncfusion.SfImageEditor.Android;
@@ -36,7 +37,7 @@ namespace DraroVo.classes
 {
     public class InfoFragment : AndroidX.Fragment.App.Fragment
     {
-        private const int ErrorIconResource = 17301624;
+        private const int ErrorIconResource = Android.Resource.Drawable.IcNotificationOverlay;
         int day, month, year;
         DateTime datecheck;
         public bool initialloading;
@@ -74,7 +75,6 @@ namespace DraroVo.classes
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             View view = inflater.Inflate(Resource.Layout.home_info, container, false);
-            var CurrentDialog = Tag;
 
             scrollView1 = view.FindViewById<ScrollView>(Resource.Id.scrollView1);
             btConfirmInfo = view.FindViewById<Button>(Resource.Id.btConfirmInfo);
@@ -221,7 +221,7 @@ namespace DraroVo.classes
             {
                 tvActiveChild.Text = MainActivity.ActiveChild.Name;
             }
-            if (MainActivity.PInfo.Status == 1)//if status is Pregnant
+            if (MainActivity.PInfo.Status == (int)EnumPersonalStatus.Pregnant)//if status is Pregnant
             {
                 if (MainActivity.PInfo.PregnancyStartDay != null)
                 {
@@ -367,7 +367,7 @@ namespace DraroVo.classes
                     spinnerYear.SetSelection(position);
                 }
             }
-            if (MainActivity.PInfo.Status == 1)//if status is Pregnant
+            if (MainActivity.PInfo.Status == (int)EnumPersonalStatus.Pregnant)//if status is Pregnant
             {
                 if (MainActivity.PInfo.PregnancyStartDay != null)
                 {
@@ -468,7 +468,7 @@ namespace DraroVo.classes
                                         {
                                             line = 565;
 
-                                            int position2 = 0;
+                                            int birthYearPosition = 0;
                                             if (MainActivity.PInfo.ChildBirth != null)
                                             {
                                                 if (GM.DatetimeToPersian(MainActivity.PInfo.ChildBirth.Value, out day, out month, out year))
@@ -476,8 +476,8 @@ namespace DraroVo.classes
                                                     line = 566;
                                                     spinnerDayChildBirth.SetSelection(day - 1);
                                                     spinnerMonthChildBirth.SetSelection(month - 1);
-                                                    position2 = adapterYChildBirth.GetPosition(FormatHelper.toPersianNumber(year.ToString()));
-                                                    spinnerYearChildBirth.SetSelection(position2);
+                                                    birthYearPosition = adapterYChildBirth.GetPosition(FormatHelper.toPersianNumber(year.ToString()));
+                                                    spinnerYearChildBirth.SetSelection(birthYearPosition);
                                                     line = 567;
                                                 }
                                             }
@@ -583,7 +583,6 @@ namespace DraroVo.classes
                                         line = 24;
                                         var mAlertDialog = dialog.Show();
                                         var alertTextMessage = (TextView)mAlertDialog.FindViewById(Android.Resource.Id.Message);
-                                        var alertTitle = (TextView)mAlertDialog.FindViewById(Android.Resource.Id.Title);
                                         var firstButton = (Button)mAlertDialog.FindViewById(Android.Resource.Id.Button1);
                                         var seconedButton = (Button)mAlertDialog.FindViewById(Android.Resource.Id.Button2);
                                         var thirdButton = (Button)mAlertDialog.FindViewById(Android.Resource.Id.Button3);
@@ -685,7 +684,7 @@ namespace DraroVo.classes
         }
         void imgHomeProfile_Click(object sender, EventArgs e)
         {
-            Activity.StartActivityForResult(typeof(SelectImageActivity), 101);
+            Activity.StartActivityForResult(typeof(SelectImageActivity), (int)HubRequest.ProfilePhoto);
         }
         void etUsernam_Click(object sender, EventArgs e)
         {
@@ -724,7 +723,6 @@ namespace DraroVo.classes
                             dialog.SetCancelable(false);
                             var mAlertDialog = dialog.Show();
                             var alertTextMessage = (TextView)mAlertDialog.FindViewById(Android.Resource.Id.Message);
-                            var alertTitle = (TextView)mAlertDialog.FindViewById(Android.Resource.Id.Title);
                             alertTextMessage.TextSize = 12;
                             Typeface typeFace = Typeface.CreateFromAsset(Activity.Assets, "fonts/IRANSansMobile_Medium.ttf");
                             alertTextMessage.SetTypeface(typeFace, TypefaceStyle.Normal);

@@ -19,6 +19,8 @@ using Android.Views;
 using ImageViews.Rounded;
 using Android.Graphics;
 using DraroVo.Models;
+using DraroVo.classes.Enums;
+using static DraroVo.Models.Enums;
 using Android;
 using Android.Content.PM;
 using Android.Util;
@@ -70,7 +72,7 @@ namespace DraroVo.classes
                         shouldShowWarning = true;
                     }
 
-                    var activity = (Activity)Activity;
+                    var activity = Activity;
                     if (shouldShowWarning && activity != null)
                     {
                         activity.RunOnUiThread(() =>
@@ -86,8 +88,8 @@ namespace DraroVo.classes
                                     Intent childInfoIntent = new Intent(Activity, typeof(ChildInfoActivity));
                                     childInfoIntent.PutExtra("Type", "Insert");
                                     childInfoIntent.PutExtra("LeaveParenting", true);
-                                    ((Activity)Activity).StartActivityForResult(childInfoIntent, 193);
-                                    ((Activity)Activity).OverridePendingTransition(Resource.Animation.push_in, Resource.Animation.push_out);
+                                    Activity.StartActivityForResult(childInfoIntent, (int)HubRequest.FirstChild);
+                                    Activity.OverridePendingTransition(Resource.Animation.push_in, Resource.Animation.push_out);
                                 });
                                 errorAlert.SetCancelable(false);
                                 errorAlert.SetIcon(Resource.Drawable.exclamationmarktriangle);
@@ -107,7 +109,7 @@ namespace DraroVo.classes
                         });
                     }
                     else
-                        ((Activity)Activity).RunOnUiThread(() =>
+                        Activity.RunOnUiThread(() =>
                         {
                             // Children fetched from the server: show the active one.
                             MainActivity.ActiveChild ??= db.GetActiveChild();
@@ -172,7 +174,7 @@ namespace DraroVo.classes
                 Intent intent = new Intent(Activity, typeof(BlockAccesActivity));
                 intent.PutExtra("ZenvariaChild", true);
                 StartActivity(intent);
-                ((Activity)Activity).OverridePendingTransition(Resource.Animation.push_in, Resource.Animation.push_out);
+                Activity.OverridePendingTransition(Resource.Animation.push_in, Resource.Animation.push_out);
             }
         }
 
@@ -238,10 +240,9 @@ namespace DraroVo.classes
                 alert.SetCancelable(false);
                 alert.SetIcon(Resource.Drawable.exclamationmarktriangle);
 
-                var ale = alert.Show();
+                var alertDialog = alert.Show();
 
-                TextView textView = (TextView)ale.FindViewById(Android.Resource.Id.Message);
-                Button POSITIVEbutton = (Button)ale.FindViewById(Android.Resource.Id.Button1);
+                TextView textView = (TextView)alertDialog.FindViewById(Android.Resource.Id.Message);
 
 
                 textView.TextSize = 11;
@@ -254,7 +255,7 @@ namespace DraroVo.classes
             {
                 Intent intent = new Intent(Activity, typeof(ImageCroppActivity));
                 intent.PutExtra("ImagePath", properImagePath);
-                ((Activity)Activity).StartActivityForResult(intent, 73);
+                Activity.StartActivityForResult(intent, (int)HubRequest.AlbumCover);
             }
 
 
@@ -720,14 +721,14 @@ namespace DraroVo.classes
             Intent intent = new Intent(Activity, typeof(ChildrenGalleryActivity));
             intent.PutExtra("From", "Main");
             StartActivity(intent);
-            ((Activity)Activity).OverridePendingTransition(Resource.Animation.push_in, Resource.Animation.push_out);
+            Activity.OverridePendingTransition(Resource.Animation.push_in, Resource.Animation.push_out);
         }
 
         public override void OnStart()
         {
             base.OnStart();
 
-            imgMonth.LayoutParameters.Height = (int)((MainActivity.dpWidth / 2) - (int)(MainActivity.DisplayDensity * 28));
+            imgMonth.LayoutParameters.Height = (MainActivity.dpWidth / 2) - (int)(MainActivity.DisplayDensity * 28);
 
         }
 
@@ -780,7 +781,7 @@ namespace DraroVo.classes
                 }
                 else
                     intent.PutExtra("ImagePath", path);
-                ((Activity)Activity).StartActivityForResult(intent, 73);
+                Activity.StartActivityForResult(intent, (int)HubRequest.AlbumCover);
             }
         }
 
@@ -829,7 +830,7 @@ namespace DraroVo.classes
         {
             if (MainActivity.ActiveChild == null)
             {
-                MainActivity.PInfo.Status = 0;
+                MainActivity.PInfo.Status = (byte)EnumPersonalStatus.Provide;
                 db.InsertOrUpdateTable(MainActivity.PInfo, "ZenvariaData.db");
                 Activity.Finish();
                 return;
