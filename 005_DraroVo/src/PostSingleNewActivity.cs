@@ -25,6 +25,7 @@ namespace DraroVo
         static int intHeight = 0;
         bool postliked = false;
         bool postdisliked = false;
+        bool likeSending, dislikeSending; // a like or dislike request is on its way; taps meanwhile are ignored
         public static bool postpinned = false;
         public static string HtmlString;
         static TextView tvPostTitle;
@@ -436,7 +437,10 @@ namespace DraroVo
                         // Load the post asynchronously (keeps UI responsive under load)
                         ThreadPool.QueueUserWorkItem(_ =>
                         {
-                            var P = DraroVo.classes.APIMethodes.shared.GetPostById(id);
+                            Models.Post P = null;
+                            try { P = DraroVo.classes.APIMethodes.shared.GetPostById(id); } catch { }
+                            if (P == null)
+                                return;
                             PostActivity.SelectedBitmap = GM.GetImageBitmapFromUrl(
                                 GeneralMethods.GetPostImageUrl(P.Picture));
 
@@ -448,10 +452,13 @@ namespace DraroVo
                                 tvViewSingleCount.Text = P.VisitCount.ToString();
                                 tvTimerSinglePost.Text = GM.ConvertDateToPastTime(P.ModifyDate);
 
-                                int width = Resources.DisplayMetrics.WidthPixels;
-                                intHeight = (int)(PostActivity.SelectedBitmap.Height /
-                                                  (double)PostActivity.SelectedBitmap.Width * width);
-                                header_image.SetMaxHeight(intHeight);
+                                if (PostActivity.SelectedBitmap != null)
+                                {
+                                    int width = Resources.DisplayMetrics.WidthPixels;
+                                    intHeight = (int)(PostActivity.SelectedBitmap.Height /
+                                                      (double)PostActivity.SelectedBitmap.Width * width);
+                                    header_image.SetMaxHeight(intHeight);
+                                }
                                 AttachAnimator();
                             });
                         });
@@ -514,12 +521,15 @@ namespace DraroVo
                     string dirPath = Application.Context.FilesDir.AbsolutePath + "/Postimages";
                     string imagePath = System.IO.Path.Combine(dirPath, PostId.ToString() + ".jpg");
 
-                    PostActivity.SelectedBitmap = GM.GetImageBitmapFromUrl(GeneralMethods.GetPostImageUrl(PostActivity.SelectedPost.Picture));
-                    if (GM.SaveImageInPath(PostActivity.SelectedBitmap, dirPath, PostId.ToString(), Bitmap.CompressFormat.Jpeg))
+                    ThreadPool.QueueUserWorkItem(_ =>
                     {
-                        PostActivity.SelectedPost.LocalImage = imagePath;
-                    }
-                    db.InserToTable<Models.Post>(PostActivity.SelectedPost, "ZenvariaData.db");
+                        PostActivity.SelectedBitmap = GM.GetImageBitmapFromUrl(GeneralMethods.GetPostImageUrl(PostActivity.SelectedPost.Picture));
+                        if (GM.SaveImageInPath(PostActivity.SelectedBitmap, dirPath, PostId.ToString(), Bitmap.CompressFormat.Jpeg))
+                        {
+                            PostActivity.SelectedPost.LocalImage = imagePath;
+                        }
+                        db.InserToTable<Models.Post>(PostActivity.SelectedPost, "ZenvariaData.db");
+                    });
                 }
                 else if (PostActivity.SelectedPost.LikeState == 0)
                 {
@@ -552,6 +562,9 @@ namespace DraroVo
             }
             set
             {
+                if (dislikeSending)
+                    return;
+                dislikeSending = true;
                 ThreadPool.QueueUserWorkItem(state =>
                 {
                     int DislikeCount;
@@ -612,6 +625,7 @@ namespace DraroVo
                             db.InserToTable<Models.Post>(NewPost, "ZenvariaData.db");
                         }
                     });
+                    RunOnUiThread(() => dislikeSending = false);
                 });
             }
         }
@@ -642,6 +656,9 @@ namespace DraroVo
             }
             set
             {
+                if (likeSending)
+                    return;
+                likeSending = true;
                 ThreadPool.QueueUserWorkItem(_ =>
                 {
                     int LikeCount = -1;
@@ -662,6 +679,7 @@ namespace DraroVo
 
                     RunOnUiThread(() =>
                     {
+                        likeSending = false;
                         if (success)
                         {
                             if (postliked)

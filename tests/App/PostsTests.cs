@@ -175,7 +175,12 @@ namespace DraroVo.Tests
 		{
 			SignIn ();
 			Read (0);
-			Tap (Resource.Id.linearPostSingleLike);
+			ActivityThread.Run (() => { // a second tap before the first is answered counts once
+				var like = ActivityThread.Current.FindViewById (Resource.Id.linearPostSingleLike);
+				like.PerformClick ();
+				like.PerformClick ();
+			});
+			ActivityThread.WaitIdle ();
 			Until (() => Text (Resource.Id.tvPostSingleLikeCount) == "1");
 			Until (() => Stored (PostSingleNewActivity.PostId)?.LikeState == 1);
 			Tap (Resource.Id.linearPostSingleDislike);
@@ -203,6 +208,7 @@ namespace DraroVo.Tests
 			Read (1);
 			int id = PostSingleNewActivity.PostId;
 			Tap (Resource.Id.linearPinPost);
+			Until (() => Stored (id) != null);
 			var row = Stored (id);
 			Assert.True (row.Pinned);
 			Assert.Contains ("نخستین دندان", row.Body);
@@ -223,6 +229,7 @@ namespace DraroVo.Tests
 			Tap (Resource.Id.linearPostSingleLike);
 			Until (() => Stored (id)?.LikeState == 1);
 			Tap (Resource.Id.linearPinPost);
+			Until (() => Stored (id).Pinned);
 			Assert.Equal (1, Stored (id).LikeState);
 			int visits = Stored (id).VisitCount;
 			ActivityThread.Back ();
@@ -259,6 +266,7 @@ namespace DraroVo.Tests
 		{
 			SignIn ();
 			var a = Read (0);
+			string title = Text (Resource.Id.postTitle);
 			int other = ServerPostId ("خواب نوزاد");
 			var web = ActivityThread.Run (() => a.FindViewById<Android.Webkit.WebView> (Resource.Id.webviewPost));
 			ActivityThread.Run (() => web.ClickLink (Server.Url + "/postplain/" + other + "/nomargin/"));
@@ -267,10 +275,19 @@ namespace DraroVo.Tests
 			ActivityThread.Run (() => web.ClickLink ("https://www.example.com/x"));
 			ActivityThread.WaitIdle ();
 			Assert.Equal ("https://www.example.com/x", ActivityThread.Intents.Last ().Data.ToString ());
-			ActivityThread.Back ();
-			ActivityThread.WaitIdle ();
+			using var store = new global::Server.Store (Path.Combine (Server.DataDir, "server"));
+			string picture = store.One ("SELECT Picture FROM posts WHERE Id=?", PostSingleNewActivity.PostId).S ("Picture");
+			store.X ("UPDATE posts SET Picture=? WHERE Id=?", "/uploads/posts/none.png", PostSingleNewActivity.PostId);
+			try {
+				ActivityThread.Back (); // the post's picture is missing now: the page comes back without one
+				ActivityThread.WaitIdle ();
+			} finally {
+				store.X ("UPDATE posts SET Picture=? WHERE Id=?", picture, PostSingleNewActivity.PostId);
+			}
 			Assert.IsType<PostSingleNewActivity> (ActivityThread.Current);
 			Assert.EndsWith ("/postplain/" + PostSingleNewActivity.PostId + "/nomargin/", web.Url);
+			Until (() => Text (Resource.Id.postTitle) == title);
+			Assert.Empty (ActivityThread.Errors);
 		}
 
 		[Fact]
