@@ -337,7 +337,7 @@ namespace DraroVo
                 dialog = builder.Create();
                 dialog.Show();
 
-                bool RepeatName = false;
+                bool RepeatName = false, Failed = false;
                 ThreadPool.QueueUserWorkItem(state =>
                 {
                     string[] parts;
@@ -405,6 +405,10 @@ namespace DraroVo
                     {
                         RepeatName = true;
                     }
+                    else if (!int.TryParse(parts[0], out int savedId) || savedId <= 0)
+                    {
+                        Failed = true;
+                    }
                     else
                     {
                         ImageChanged = false;
@@ -424,6 +428,13 @@ namespace DraroVo
                         {
                             GM.CustomToast(this, "پیش از این فرزندی با نام " + etName.Text + " وارد کرده اید");
                         }
+                        else if (Failed)
+                        {
+                            GM.CustomToast(this,
+                                parts[0] == "-3"
+                                    ? "خطا در ارتباط با سرور. لطفاً اینترنت را بررسی کنید."
+                                    : "ثبت اطلاعات فرزند ناموفق بود.");
+                        }
                         else
                         {
                             this.SetResult(Result.Ok);
@@ -442,6 +453,7 @@ namespace DraroVo
 
         public override void OnBackPressed()
         {
+            ImageChanged = false;
             this.Finish();
         }
 

@@ -300,12 +300,17 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void ADeleteTheServerRefusesKeepsTheChild ()
+		public void AnEditOrADeleteTheServerRefusesKeepsTheChild ()
 		{
 			SignIn ();
 			Db.InserToTable (new Child { id = 900000, Name = "سینا", Birthdate = DateTime.Today.AddDays (-30), Gender = true, Active = true }, Database.dbName);
 			OpenChildren ();
 			TapCell (0);
+			Type (Resource.Id.etName, "سینا جان");
+			Tap (Resource.Id.btConfirm);
+			Until (() => ActivityThread.Toasts.Contains ("ثبت اطلاعات فرزند ناموفق بود."));
+			Assert.IsType<ChildInfoActivity> (ActivityThread.Current);
+			Assert.Equal ("سینا", Children.Single ().Name);
 			Tap (Resource.Id.btRemove);
 			Press (Android.Resource.Id.Button1);
 			Until (() => ActivityThread.Toasts.Contains ("حذف فرزند ناموفق بود."));
@@ -337,6 +342,21 @@ namespace DraroVo.Tests
 			var image = Children.Single (c => c.Name == "آرش").Image;
 			Assert.StartsWith ("/uploads/children/", image);
 			Assert.Contains (JsonConvert.ToString (image), Post (("Action", "GetChildren"), ("SerialNumber", serial), ("AndroidId", AndroidId)));
+
+			// a photo picked for a form left with the back key is not sent with the next child
+			Tap (Resource.Id.btAddChild);
+			Tap (Resource.Id.imgChild);
+			Tap (Resource.Id.btFromGallery);
+			Pick (Picture (400, 300));
+			Tap (Resource.Id.btconfirm);
+			Until (() => ActivityThread.Current is ChildInfoActivity);
+			ActivityThread.Back ();
+			ActivityThread.WaitIdle ();
+			Tap (Resource.Id.btAddChild);
+			FillChild ("سارا", false, 1, 1, "1403");
+			Tap (Resource.Id.btConfirm);
+			Until (() => ActivityThread.Current is ChildrenActivity);
+			Assert.Null (Children.Single (c => c.Name == "سارا").Image);
 		}
 
 		[Fact]
