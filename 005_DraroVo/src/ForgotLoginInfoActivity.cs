@@ -86,7 +86,6 @@ namespace DraroVo
                 tvLoginResult.Text = "";
                 scroll1.FullScroll(FocusSearchDirection.Down);
             }
-            ExpectingSMS = true;
 
         }
 
@@ -125,6 +124,7 @@ namespace DraroVo
                             tvSendingCodeMessage.Visibility = ViewStates.Gone;
                             linear1.Visibility = ViewStates.Gone;
                             btEnter.Visibility = ViewStates.Visible;
+                            ExpectingSMS = false;
                         }
                         else if (reply == "0")
                             tvLoginResult.Text = "مشکلی در اعتبارسنجی شما پیش آمده است، دوباره اقدام نمایید.";
@@ -250,6 +250,7 @@ namespace DraroVo
                         etUsername.Visibility = ViewStates.Gone;
                         etCode.Visibility = ViewStates.Visible;
                         username = reply;
+                        ExpectingSMS = true;
                         tvLoginResult.Text = "";
                         scroll1.FullScroll(FocusSearchDirection.Down);
 

@@ -304,6 +304,10 @@ namespace DraroVo.Tests
 
 			Tap (Resource.Id.btEnter);
 			Assert.Equal (user, Text (Resource.Id.username));
+			Tap (Resource.Id.llForgotUserInfo); // the recovery is over: it starts again from the user name
+			Assert.Equal ((ViewStates.Gone, ViewStates.Visible), (Shown (Resource.Id.etCode), Shown (Resource.Id.etUsername)));
+			ActivityThread.Back ();
+			ActivityThread.WaitIdle ();
 			Type (Resource.Id.password, "newpass1");
 			Tap (Resource.Id.btenter);
 			AssertHubAlone ();
@@ -311,9 +315,18 @@ namespace DraroVo.Tests
 		}
 
 		[Fact]
-		public void RecoveryReopensAtCodeEntryUntilItsBackButton ()
+		public void RecoveryReopensAtCodeEntryWhileACodeIsAwaitedUntilItsBackButton ()
 		{
+			var (user, mobile) = Fresh ();
+			Account (user, mobile, "pass123", "phone");
 			OpenRecovery ();
+			ActivityThread.Back ();
+			ActivityThread.WaitIdle ();
+			Tap (Resource.Id.llForgotUserInfo);
+			Assert.Equal ((ViewStates.Gone, ViewStates.Visible), (Shown (Resource.Id.etCode), Shown (Resource.Id.etUsername)));
+			Type (Resource.Id.etUsername, user);
+			Tap (Resource.Id.btConfirm);
+			Until (() => Shown (Resource.Id.etCode) == ViewStates.Visible);
 			ActivityThread.Back ();
 			ActivityThread.WaitIdle ();
 			Tap (Resource.Id.llForgotUserInfo);
