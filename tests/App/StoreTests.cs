@@ -288,6 +288,12 @@ namespace DraroVo.Tests
 				Tap (Resource.Id.llback);
 				Assert.IsType<MainActivity> (ActivityThread.Current);
 			}
+			ActivityThread.Run (() => { // the waiting dialog cancelled at once: the hub closes and no page opens
+				ActivityThread.Current.FindViewById (id).PerformClick ();
+				ActivityThread.TopDialog.Cancel ();
+			});
+			ActivityThread.WaitIdle ();
+			Assert.DoesNotContain (ActivityThread.Stack, a => a is LoadURLActivity && !a.IsFinishing);
 			Assert.Equal ("pass123".CreateMD5 (), Sql ("SELECT group_concat(Pass) FROM partner_users WHERE UserName=@u AND site=@s", ("@s", site.Trim ('/'))));
 		}
 
@@ -319,9 +325,17 @@ namespace DraroVo.Tests
 			ActivityThread.WaitIdle ();
 			var cell = ActivityThread.Run (() => ActivityThread.TopDialog.FindViewById<LinearLayout> (Resource.Id.ll).GetChildAt (0));
 			Assert.Equal ("۱۸۵۰۰۰ تومان", ActivityThread.Run (() => cell.FindViewById<TextView> (Resource.Id._tvClothPrice).Text));
-			ActivityThread.Run (() => cell.FindViewById (Resource.Id._imgCloth).PerformClick ());
+			ActivityThread.Run (() => { // the row laid out again: the cell is detached and attached once more
+				var row = (Android.Views.ViewGroup) cell.Parent;
+				row.RemoveView (cell);
+				row.AddView (cell);
+				cell.FindViewById (Resource.Id._imgCloth).PerformClick ();
+			});
 			Until (() => ActivityThread.Current is LoadURLActivity);
 			Assert.Matches ("^" + Server.Url + "/shop/\\?p=41&autologin_code=[0-9a-f]{32}$", Page);
+			Tap (Resource.Id.llback);
+			Assert.IsType<MainActivity> (ActivityThread.Current);
+			Assert.Null (ActivityThread.TopDialog);
 		}
 	}
 }

@@ -225,8 +225,11 @@ namespace DraroVo.classes
 
             if (ClothCellClick != null)
             {
+                imgCloth.Click -= ImgCloth_Click;
                 imgCloth.Click += ImgCloth_Click;
+                tvClothname.Click -= ImgCloth_Click;
                 tvClothname.Click += ImgCloth_Click;
+                tvPrice.Click -= ImgCloth_Click;
                 tvPrice.Click += ImgCloth_Click;
             }
 

@@ -62,7 +62,7 @@ namespace DraroVo.classes
                 var loginZenvaria = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, PartnerSites.Diet);
                 if (loginZenvaria == null)
                 {
-                    Activity.RunOnUiThread(() => {
+                    Activity?.RunOnUiThread(() => {
                        GeneralMethods g = new GeneralMethods();
                         g.CustomToast(this.Activity, "ارتباط با سرور زیستا دایت برقرار نشد.");
                         dialog.Dismiss();
@@ -87,7 +87,7 @@ namespace DraroVo.classes
                     else if (loginZenvaria.message == "error auth")
                     {
                         GeneralMethods GM = new GeneralMethods();
-                        Activity.RunOnUiThread(() =>
+                        Activity?.RunOnUiThread(() =>
                         {
                             dialog.Dismiss();
                             GM.CustomToast(this.Context, "مشکلی با اعتبار سنجی شما پیش آمده است، با پشتیبانی در ارتباط باشید.");
@@ -99,8 +99,10 @@ namespace DraroVo.classes
                     else
                         Url = PartnerSites.Diet + "/?autologin_code=" + loginZenvaria.autologin;
                 }
-                Activity.RunOnUiThread(() =>
+                Activity?.RunOnUiThread(() =>
                 {
+                    if (Activity == null || Activity.IsFinishing)
+                        return;
                     var intent = new Intent(Activity, typeof(LoadURLActivity));
                     intent.AddFlags(ActivityFlags.SingleTop);
                     intent.PutExtra("URL", Url);

@@ -70,7 +70,7 @@ namespace DraroVo.classes
                 var loginZenvaria = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, PartnerSites.Gym);
                 if (loginZenvaria == null)
                 {
-                    Activity.RunOnUiThread(() => {
+                    Activity?.RunOnUiThread(() => {
                         GeneralMethods g = new GeneralMethods();
                         g.CustomToast(this.Activity, "ارتباط با سرور آکادمی ورزشی زیستا برقرار نشد.");
                         dialog.Dismiss();
@@ -95,7 +95,7 @@ namespace DraroVo.classes
                     else if (loginZenvaria.message == "error auth")
                     {
                         GeneralMethods GM = new GeneralMethods();
-                        Activity.RunOnUiThread(() => {
+                        Activity?.RunOnUiThread(() => {
                             dialog.Dismiss();
                             GM.CustomToast(this.Context, "مشکلی با اعتبار سنجی شما پیش آمده است، با پشتیبانی در ارتباط باشید.");
                             return;
@@ -105,7 +105,9 @@ namespace DraroVo.classes
                     else
                         Url = PartnerSites.Gym + "/?autologin_code=" + loginZenvaria.autologin;
                 }
-                Activity.RunOnUiThread(() => {
+                Activity?.RunOnUiThread(() => {
+                    if (Activity == null || Activity.IsFinishing)
+                        return;
                     var intent = new Intent(Activity, typeof(LoadURLActivity));
                     intent.AddFlags(ActivityFlags.SingleTop);
                     intent.PutExtra("URL", Url);

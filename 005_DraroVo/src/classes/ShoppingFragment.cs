@@ -56,7 +56,7 @@ namespace DraroVo.classes
                 LoginZenvariaSubdomain response = APIMethodes.shared.GetAutoLogin(MainActivity.PInfo.Mobile, Models.API.PartnerSites.Shop);
                 if (response == null)
                 {
-                    Activity.RunOnUiThread(() =>
+                    Activity?.RunOnUiThread(() =>
                     {
                         var GM = new GeneralMethods();
                         GM.CustomToast(Activity, "ارتباط با سرور فروشگاه ارکا برقرار نشد.");
@@ -80,7 +80,7 @@ namespace DraroVo.classes
                 else if (response.message == "error auth")
                 {
                     GeneralMethods GM = new GeneralMethods();
-                    Activity.RunOnUiThread(() =>
+                    Activity?.RunOnUiThread(() =>
                     {
                         dialog.Dismiss();
                         GM.CustomToast(Context, "مشکلی با اعتبار سنجی شما پیش آمده است، با پشتیبانی در ارتباط باشید.");
@@ -92,8 +92,10 @@ namespace DraroVo.classes
                     url = Models.API.PartnerSites.Shop + "/?autologin_code=" + response.autologin;
                 }
 
-                Activity.RunOnUiThread(() =>
+                Activity?.RunOnUiThread(() =>
                 {
+                    if (Activity == null || Activity.IsFinishing)
+                        return;
                     var intent = new Intent(Activity, typeof(LoadURLActivity));
                     intent.AddFlags(ActivityFlags.ReorderToFront);
                     intent.PutExtra("URL", url);
