@@ -187,8 +187,11 @@ namespace DraroVo
                 List<Models.Answer> resultAnswersdb = db.GetAnswersOfQuestion(QuestionId, 0, out errorcount);
                 if (errorcount == 500)
                 {
-                    btShowPreviuos.Visibility = ViewStates.Visible;
-                    btShowPreviuos.Click += BtShowPreviuos_Click;
+                    RunOnUiThread(() =>
+                    {
+                        btShowPreviuos.Visibility = ViewStates.Visible;
+                        btShowPreviuos.Click += BtShowPreviuos_Click;
+                    });
                 }
                 if (Ischecked)
                 {

@@ -1545,6 +1545,8 @@ namespace DraroVo.Models
 			{
 				menstrualProperty = new MenstrualProperty
 				{
+					Id = int.Parse(anthropometry.DateMenstrual.ToString("yyyyMMdd")),
+					DateMenstrual = anthropometry.DateMenstrual,
 					Weight = anthropometry.Weight,
 					neck = anthropometry.neck,
 					shoulder = anthropometry.shoulder,
@@ -1617,6 +1619,7 @@ namespace DraroVo.Models
 			try
 			{
 				return (from c in createDatabaseZenvariaData(new PublicMessage()).Table<PublicMessage>()
+					where c.Id == id
 					orderby c.Id
 					select c).ToList().FirstOrDefault();
 			}

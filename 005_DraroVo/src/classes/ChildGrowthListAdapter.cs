@@ -93,7 +93,7 @@ namespace DraroVo.classes
             });
 
             dialog.SetCancelable(false);
-            dialog.SetIcon(2131231256);
+            dialog.SetIcon(Resource.Mipmap.ic_logo2);
 
             AndroidX.AppCompat.App.AlertDialog alert = dialog.Show();
 
